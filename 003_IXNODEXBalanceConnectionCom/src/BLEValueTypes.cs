@@ -1,0 +1,10 @@
+namespace IXNODEX.BalanceConnection.Com
+{
+    public enum BLEValueTypes
+    {
+        Services,
+        ReadChars,
+        WriteChars,
+        NonAdvancedsettings
+    }
+}

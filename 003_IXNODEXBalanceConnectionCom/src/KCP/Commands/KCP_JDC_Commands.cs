@@ -1,0 +1,42 @@
+using IXNODEX.BalanceConnection.Com.Helper;
+using IXNODEX.Core;
+using System.Collections.Generic;
+
+namespace IXNODEX.BalanceConnection.Com.KCP.Commands
+{
+    public class KCP_JDC_Get_Command : KCPReadCommandBase<KCP_JDC_Get_Command.AnswerClass>
+    {
+        public KCP_JDC_Get_Command()
+            : base("JDC", true)
+        {
+        }
+
+        protected override void ParseParameters(string statusCode, string[] parameters)
+        {
+            if (Answer.Status == KCPAnswerStatusCodes.Ack)
+                Answer.Max = UnitValue<WeightValue, WeightUnit>.FromString(parameters[0] + " " + parameters[1]);
+        }
+
+        public class AnswerClass : KCPCommandBase<AnswerClass>.AnswerBase
+        {
+            public WeightValue Max { get; set; }
+        }
+    }
+
+    public class KCP_JDC_Set_Command : KCPCommandBaseWithAck
+    {
+        public WeightValue Max { get; private set; }
+
+        public KCP_JDC_Set_Command(WeightValue max)
+            : base("JDC", true)
+        {
+            Max = max;
+        }
+
+        protected override IEnumerable<KCPCommandBaseParameter> GetParametersInternal()
+        {
+            yield return new KCPCommandBaseParameterDouble("number", Max.ValueInUnit());
+            yield return new KCPCommandBaseParameterUnit("unit", Max.Unit, false);
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using IXNODEX.BalanceConnection.Com.Helper;
+using IXNODEX.BalanceConnection.Com.KCP.Commands;
+using System.Collections.Generic;
+
+namespace IXNODEX.BalanceConnection.Com.KCP.Commands
+{
+    public class KCP_Reset_Command : KCPCommandBaseWithAck
+    {
+        public KCP_Reset_Command()
+            : base("@", false)
+        {
+        }
+
+        protected override IEnumerable<KCPCommandBaseParameter> GetParametersInternal()
+        {
+            yield break;
+        }
+    }
+}

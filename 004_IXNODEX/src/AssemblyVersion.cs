@@ -1,0 +1,7 @@
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Xml.Serialization;
+
+namespace IXNODEX
+{
+}

@@ -1,0 +1,8 @@
+namespace IXNODEX.BalanceConnection
+{
+    public enum DeviceOperationArgumentSpecModes
+    {
+        ValuePattern = 0,
+        AskUser = 1,
+    }
+}

@@ -1,0 +1,5 @@
+using IXNODEX.BalanceConnection.DataHandling;
+
+namespace IXNODEX.BalanceConnection.OutputPatterns
+{
+}

@@ -1,0 +1,24 @@
+/*
+ * Scales a TimeSpan by a factor, for example 2 seconds times 1.5 gives 3 seconds.
+ */
+using System;
+
+
+
+namespace IXNODEX
+{
+    public static class ExtensionsDateTime
+    {
+        public static TimeSpan Multiply(this TimeSpan t, int fac)
+        {
+            // Multiplying in decimal cannot overflow here, and a result beyond the long range
+            // throws OverflowException on the cast.
+            return new TimeSpan((long)((decimal)t.Ticks * fac));
+        }
+
+        public static TimeSpan Multiply(this TimeSpan t, double fac)
+        {
+            return new TimeSpan((long)(t.Ticks * fac));
+        }
+    }
+}

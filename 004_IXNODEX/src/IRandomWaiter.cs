@@ -1,0 +1,7 @@
+namespace IXNODEX
+{
+    public interface IRandomWaiter
+    {
+        void WaitRandom(int fromMs, int toMs);
+    }
+}

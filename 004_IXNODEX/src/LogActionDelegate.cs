@@ -1,0 +1,7 @@
+namespace IXNODEX
+{
+    public delegate void LogActionDelegate(
+        LogPriority priority, 
+        string msg
+    );
+}

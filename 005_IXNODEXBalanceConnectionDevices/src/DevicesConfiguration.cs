@@ -1,0 +1,12 @@
+using IXNODEX.BalanceConnection.Core.Parser;
+
+
+namespace IXNODEX.BalanceConnection.Devices
+{
+	public static class DevicesConfiguration
+	{
+		public static void EnsureLoaded()
+		{
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace IXNODEX.BalanceConnection
+{
+    public enum LegacyTransmitMode
+    {
+        TRANSMIT_KEYBOARD,
+        TRANSMIT_TIMER
+    }
+}

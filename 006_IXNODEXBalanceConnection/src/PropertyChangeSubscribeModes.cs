@@ -1,0 +1,9 @@
+namespace IXNODEX.BalanceConnection
+{
+    public enum PropertyChangeSubscribeModes
+    {
+        Permanent,
+        WeakReference,
+        ManualDispose
+    }
+}

@@ -1,0 +1,8 @@
+namespace IXNODEX.BalanceConnection.Triggers
+{
+    public enum TriggerType
+    {
+        HotKey,
+        Timer,
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using IXNODEX.Com.Environment.OPUS20Protocol;
+
+namespace IXNODEX.Com.Environment
+{
+	public class SingleRelHumidityReader : ISingleValueSensorReader
+	{
+		private SensorReader _sensorReader;
+
+		public SingleRelHumidityReader(SensorReader sensorReader)
+		{
+			_sensorReader = sensorReader;
+		}
+
+        public double? GetCurrentValue(SensorType sensorType = SensorType.External)
+        {
+			return _sensorReader.GetRelHumidity();
+        }
+
+        public IList<SensorValue> GetValuesInDateInterval(DateInterval dateInterval, SensorType type = SensorType.External)
+        {            
+			throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace IXNODEX.Com
+{
+    public interface IKCPCmdAnswer
+    {
+        IKCPCmd Command { get; set; }
+
+        bool IsSuccess { get; }
+        KCPAnswerStatusCodes Status { get; }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+
+namespace IXNODEX.Com.KCP.Commands
+{
+	public class KCP_Reset_Command : KCPCommandBaseWithAck
+	{
+		public KCP_Reset_Command()
+			: base("@", false)
+		{
+		}
+
+		protected override IEnumerable<KCPCommandBaseParameter> GetParametersInternal()
+		{
+			yield break;
+		}
+	}
+}

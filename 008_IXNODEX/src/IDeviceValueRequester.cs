@@ -1,0 +1,6 @@
+namespace IXNODEX {
+    public interface IDeviceValueRequester
+    {
+        void RequestValue(ComPort comPort);
+    }
+}

@@ -1,0 +1,7 @@
+using System.IO;
+
+namespace IXNODEX.Data {
+    public interface IFileBackupper {
+        FileInfo DoBackup();
+    }
+}

@@ -1,0 +1,5 @@
+using System.Collections.Generic;
+
+namespace IXNODEX {
+    public class DateIntervalCollection : List<DateIntervalCollection> {    }
+}

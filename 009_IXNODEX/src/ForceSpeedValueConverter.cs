@@ -1,0 +1,6 @@
+namespace IXNODEX
+{
+    public class ForceSpeedValueConverter : UnitValueConverter<ForceSpeedValue, ForceSpeedUnit>
+    {
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Globalization;
+
+
+namespace IXNODEX
+{
+    public class GravityValueConverter : System.ComponentModel.TypeConverter
+    {
+        public override bool CanConvertTo(System.ComponentModel.ITypeDescriptorContext context, Type destinationType)
+        {
+            return (destinationType == typeof(string));
+        }
+
+        public override bool CanConvertFrom(System.ComponentModel.ITypeDescriptorContext context, Type sourceType)
+        {
+            return  (sourceType == typeof(string));
+        }
+
+        public override object ConvertTo(System.ComponentModel.ITypeDescriptorContext context, CultureInfo culture,
+                                         object value, Type destinationType)
+        {
+            GravityValue tv = (GravityValue)value;
+            return tv.ToString( );
+        }
+
+        public override object ConvertFrom(System.ComponentModel.ITypeDescriptorContext context,
+                                           CultureInfo culture, object value)
+        {
+            string szn = (string)value;
+
+            if( string.IsNullOrEmpty( szn ) )
+                return null;
+
+            return GravityValue.FromString( szn );
+        }
+    }
+
+}

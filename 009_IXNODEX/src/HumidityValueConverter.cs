@@ -1,0 +1,6 @@
+namespace IXNODEX
+{
+    public class HumidityValueConverter : UnitValueConverter<HumidityValue, HumidityUnit>
+    {
+    }
+}

@@ -1,0 +1,10 @@
+/*
+ * Waits a random time between two millisecond bounds.
+ */
+namespace IXNODEX
+{
+	public interface IRandomWaiter
+	{
+		void WaitRandom(int fromMs, int toMs);
+	}
+}

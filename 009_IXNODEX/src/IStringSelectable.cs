@@ -1,0 +1,5 @@
+namespace IXNODEX{
+    public interface IStringSelectable : IShortDescable {       
+        string GetSelectableString();
+    }
+}

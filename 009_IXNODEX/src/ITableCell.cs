@@ -1,0 +1,7 @@
+using System;
+
+namespace IXNODEX {
+    public interface ITableCell {
+        String Value { get; }
+    }
+}

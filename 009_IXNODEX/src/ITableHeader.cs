@@ -1,0 +1,7 @@
+using System;
+
+namespace IXNODEX {
+    public interface ITableHeader {
+        String Value { get; }
+    }
+}

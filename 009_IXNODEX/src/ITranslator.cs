@@ -1,0 +1,5 @@
+namespace IXNODEX {
+    public interface ITranslator {
+        string Translate(string languageShort, string textInternalName, bool withLanguageFallback = true, bool withFallbackToKey = true);
+    }
+}

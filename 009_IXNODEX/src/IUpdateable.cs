@@ -1,0 +1,7 @@
+namespace IXNODEX{
+    public interface IUpdateable{
+        void BeginUpdate();        
+        void EndUpdate();
+        bool IsUpdating { get; }
+    }
+}

@@ -1,0 +1,5 @@
+namespace IXNODEX{
+    public interface IUserBase{
+        string UserName { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace IXNODEX {
+    public enum IXNODEXDatabaseTypes {
+        SQLServer,
+        SQLite
+    }
+}

@@ -1,0 +1,10 @@
+namespace IXNODEX {
+    public enum IXNODEXStringComparisonTypes {
+        Identical,
+        IdenticalCI,
+        ContainsCI,
+        SameStartCI,
+        SameEndCI,
+        SuperFuzzy
+    }
+}

@@ -1,0 +1,5 @@
+using System;
+
+namespace IXNODEX{
+    public delegate void LogActionDelegate(LogPriority priority, String msg);
+}

@@ -1,0 +1,6 @@
+namespace IXNODEX
+{
+    public class MVpVValueConverter : UnitValueConverter<MVpVValue, MVpVUnit>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace IXNODEX
+{
+    public class MVpVpNValueConverter : UnitValueConverter<MVpVpNValue, MVpVpNUnit>
+    {
+    }
+}

@@ -1,0 +1,3 @@
+namespace IXNODEX{
+    public delegate void ReportProgressHandler(object sender, ReportProgressEventArgs args);    
+}

@@ -1,0 +1,6 @@
+namespace IXNODEX{
+    public enum SagePositionAuslagerStatus {
+        NichtAngefordert,
+        Angefordert,
+    }
+}

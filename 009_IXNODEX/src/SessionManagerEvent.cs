@@ -1,0 +1,3 @@
+namespace IXNODEX{
+    public delegate void SessionManagerEvent(ICoreSessionManager sessionManager);  // in global methods
+}

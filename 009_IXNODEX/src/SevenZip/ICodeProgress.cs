@@ -1,0 +1,5 @@
+namespace SevenZip {
+    public interface ICodeProgress {
+        void SetProgress(long inSize, long outSize);
+    }
+}

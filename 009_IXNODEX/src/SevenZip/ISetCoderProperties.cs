@@ -1,0 +1,5 @@
+namespace SevenZip {
+    public interface ISetCoderProperties {
+        void SetCoderProperties(CoderPropID[] propIDs, object[] properties);
+    }
+}

@@ -1,0 +1,5 @@
+namespace SevenZip {
+    public interface ISetDecoderProperties {
+        void SetDecoderProperties(byte[] properties);
+    }
+}

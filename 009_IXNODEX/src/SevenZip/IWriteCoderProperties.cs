@@ -1,0 +1,7 @@
+using System.IO;
+
+namespace SevenZip {
+    public interface IWriteCoderProperties {
+        void WriteCoderProperties(Stream outStream);
+    }
+}

@@ -1,0 +1,9 @@
+using IXNODEX;
+
+namespace IXNODEX {
+    public enum TestStatus {
+        Passed,
+        Failed,
+        Unknown
+    }
+}

@@ -1,0 +1,6 @@
+namespace IXNODEX
+{
+    public class TimeValueConverter : UnitValueConverter<TimeValue, TimeUnit>
+    {
+    }
+}

@@ -1,0 +1,3 @@
+namespace IXNODEX{
+    public enum ToleranceTypes { Absolute, RelativePercent, RelativeExponential }
+}

@@ -1,0 +1,10 @@
+using System.Windows.Forms;
+using log4net;
+
+namespace IXNODEX.BalanceConnection.GUI
+{
+    class FormPleaseWait
+    {
+        public FormPleaseWait() { }
+    }
+}

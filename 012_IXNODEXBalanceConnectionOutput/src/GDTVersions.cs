@@ -1,0 +1,8 @@
+namespace IXNODEX.BalanceConnection.Output
+{
+    public enum GDTVersions
+    {
+        V3_0,
+        V3_1
+    }
+}

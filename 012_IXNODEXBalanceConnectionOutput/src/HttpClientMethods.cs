@@ -1,0 +1,9 @@
+namespace IXNODEX.BalanceConnection.Output
+{
+    public enum HttpClientMethods
+    {
+        Get,
+        Post
+    }
+
+}

@@ -1,0 +1,7 @@
+namespace IXNODEX.BalanceConnection.Output
+{
+    public interface IHexBox
+    {
+        void AppendScrollAsync(byte[] bytes);
+    }
+}

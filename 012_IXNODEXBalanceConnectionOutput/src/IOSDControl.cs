@@ -1,0 +1,15 @@
+using IXNODEX.BalanceConnection.Com;
+using IXNODEX.BalanceConnection.Output.UI;
+using IXNODEX.Com;
+
+namespace IXNODEX.BalanceConnection.Output
+{
+    public interface IOSDControl
+    {
+        void InitializeOSD();
+        void SetVisiMode(bool vis);
+        bool IsForPort(OSDOutputPort outputPort);
+        PortState Check();
+        string GetUniqueID();
+    }
+}

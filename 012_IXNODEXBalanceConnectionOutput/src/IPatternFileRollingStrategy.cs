@@ -1,0 +1,7 @@
+namespace IXNODEX.BalanceConnection.Output
+{
+    public interface IPatternFileRollingStrategy
+    {
+        string FilePathPattern { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using IXNODEX.BalanceConnection.Output.UI;
+using IXNODEX.BalanceConnection.OutputPatterns;
+
+namespace IXNODEX.BalanceConnection.Output
+{
+    public interface IPatternOutputPortConfiguration
+    {
+        bool FormattedOutput { get; set; }
+        OutputPattern SimpleOutputPattern { get; set; }
+    }
+
+}
