@@ -20,5 +20,13 @@ namespace IXNODEX
         {
             return new TimeSpan((long)(t.Ticks * fac));
         }
+
+        /// <summary>
+        /// Date and time that sort as text, e.g. 2026-12-18 10:47:59.
+        /// </summary>
+        public static string ToStringSortable(this DateTime d)
+        {
+            return d.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 }

@@ -80,40 +80,24 @@ namespace IXNODEX
         public static bool IsMicrosoftStoreBuild = false;
 
         /// <summary>
-        /// The params array is cast to IEnumerable&lt;char&gt; so the call binds to the overload
-        /// below instead of back to this one, which would recurse forever.
+        /// Plain static forms of the ExtensionsString methods of the same names, for callers that
+        /// write Helper.RemoveAnyOf(text, "-"); they are no extension methods themselves, so
+        /// text.RemoveAnyOf(...) binds to ExtensionsString alone. A string argument binds to the
+        /// IEnumerable&lt;char&gt; overload and removes each of its characters.
         /// </summary>
-        public static string RemoveAnyOf(this string text, params char[] toRemove)
+        public static string RemoveAnyOf(string text, params char[] toRemove)
         {
-            return RemoveAnyOf(text, (IEnumerable<char>)toRemove);
+            return ExtensionsString.RemoveAnyOf(text, (IEnumerable<char>)toRemove);
         }
 
-        /// <summary>
-        /// Copies every character that is not in toRemove, evaluating toRemove.Contains once per
-        /// character, so cost grows with both lengths. Example: "a-b-c" with '-' gives "abc". A
-        /// null text throws at text.Length, unlike RemoveAnyBlanks.
-        /// </summary>
-        public static string RemoveAnyOf(this string text, IEnumerable<char> toRemove)
+        public static string RemoveAnyOf(string text, IEnumerable<char> toRemove)
         {
-            var sb = new StringBuilder(text.Length);
-            foreach (char c in text)
-            {
-                if (!toRemove.Contains(c))
-                    sb.Append(c);
-            }
-            return sb.ToString();
+            return ExtensionsString.RemoveAnyOf(text, toRemove);
         }
 
-        /// <summary>
-        /// Removes only spaces and tabs; line breaks and other whitespace stay. Null passes through
-        /// as null.
-        /// </summary>
-        public static string RemoveAnyBlanks(this string text)
+        public static string RemoveAnyBlanks(string text)
         {
-            if (text == null)
-                return null;
-            else
-                return text.Replace(" ", "").Replace("\t", "");
+            return ExtensionsString.RemoveAnyBlanks(text);
         }
 
 
@@ -457,6 +441,15 @@ namespace IXNODEX
 
         #endregion Graph related
 
+        #region Geometry
+
+        public static double DegreeToRadian(double degree)
+        {
+            return degree * Math.PI / 180.0;
+        }
+
+        #endregion Geometry
+
         #region Numbers
 
         public static class Numbers
@@ -568,6 +561,24 @@ namespace IXNODEX
             public static string Format(double x, int digits)
             {
                 return Format(x, digits, false);
+            }
+
+            public static string Format(double x)
+            {
+                return Format(x, false);
+            }
+
+            /// <summary>
+            /// Without a digit count: double's default text, which shows up to 15 significant
+            /// digits and drops trailing zeros, so 12.5 gives "12.5" and 0.1 + 0.2 gives "0.3".
+            /// With invariant the separator is always a dot (unlike Format(x, digits, true), which
+            /// uses GlobalCulture), so the text reads back through String2Double anywhere.
+            /// </summary>
+            public static string Format(double x, bool invariant)
+            {
+                if (invariant)
+                    return Double2InvariantString(x);
+                return x.ToString();
             }
 
             /// <summary>
@@ -723,6 +734,103 @@ namespace IXNODEX
                 if (val.IndexOf(",") < 0)
                     return 0;
                 return val.Substring(val.IndexOf(",") + 1).Length;
+            }
+
+            /// <summary>
+            /// Decimals needed to show the number in val completely, exponent included: "0.5" gives
+            /// 1, "12" gives 0, "1E-05" gives 5, "2.5E-07" gives 8 and "1.5E+3" gives 0. Meant for
+            /// double's default text in any culture, which may switch to exponent form.
+            /// </summary>
+            public static int CountDigitsToFullyDisplay(string val)
+            {
+                var parts = val.Trim().ToUpperInvariant().Split('E');
+                int exponent = parts.Length > 1 ? int.Parse(parts[1], NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture) : 0;
+                return Math.Max(0, CountDigits(parts[0]) - exponent);
+            }
+
+            /// <summary>
+            /// True when x lies within tolerance of the nearest whole number: 16.8 is not close
+            /// with 0.0001, 2.01 is close with 0.02.
+            /// </summary>
+            public static bool IsCloseToInteger(double x, double tolerance)
+            {
+                return Math.Abs(x - Math.Round(x)) <= tolerance;
+            }
+
+            /// <summary>
+            /// Number of significant digits of x, leading and trailing zeros not counted, at most
+            /// 15: 12.5, 0.0125 and 12500 all give 3. Zero, NaN and the infinities give 0.
+            /// </summary>
+            public static int GetSignificantDigits(double x)
+            {
+                if (x == 0 || double.IsNaN(x) || double.IsInfinity(x))
+                    return 0;
+                var mantissa = Math.Abs(x).ToString("E14", NumberFormatInfo.InvariantInfo).Split('E')[0];
+                return mantissa.Replace(".", "").TrimEnd('0').Length;
+            }
+
+            /// <summary>
+            /// Decimals worth showing for a value with this uncertainty: those whose last place,
+            /// 10^-digits, lies nearest to the uncertainty on a log scale. 0.005 gives 2, 0.001 and
+            /// 0.003 give 3, 5e-6 gives 5 and 20 gives -1 (tens). Zero, negative, NaN or infinite
+            /// uncertainties give int.MinValue, the mark of unset digits.
+            /// </summary>
+            public static int GuessDigitsFromUncertainty2(double uncertainty)
+            {
+                if (!(uncertainty > 0) || double.IsInfinity(uncertainty))
+                    return int.MinValue;
+                return (int)Math.Round(-Math.Log10(uncertainty), MidpointRounding.AwayFromZero);
+            }
+
+            /// <summary>
+            /// Rounds x up, towards positive infinity, to digits decimals; negative digits round
+            /// to tens, hundreds and so on. 1.21 with 1 gives 1.3, 1.2 with 1 stays 1.2 (not 1.3
+            /// from the floating noise of 1.2 * 10), 1234 with -2 gives 1300.
+            /// </summary>
+            public static double RoundUp(double x, int digits)
+            {
+                return UnshiftDecimals(Math.Ceiling(ShiftDecimals(x, digits)), digits);
+            }
+
+            /// <summary>
+            /// Rounds x to significantDigits significant digits the usual way (half away from zero)
+            /// unless that lowers it by more than relThresholdUntilWhenItsOKToRoundDown of itself;
+            /// then it rounds up (the EA-4/02 and DAkkS rule for uncertainties: two digits, 5 %).
+            /// The text keeps trailing zeros of the significant digits. With 2 digits and 0.05:
+            /// 0.0123 gives "0.012", 0.01261 gives "0.013", 1.049 gives "1.0", 0.995 gives "1.0";
+            /// with 0: 1.01 gives "1.1".
+            /// </summary>
+            public static string RoundUpOnSignificantDigitsAsString(double x, double relThresholdUntilWhenItsOKToRoundDown, int significantDigits)
+            {
+                if (x == 0 || double.IsNaN(x) || double.IsInfinity(x))
+                    return Format(x);
+                int digits = significantDigits - (int)Math.Floor(Math.Log10(Math.Abs(x))) - 1;
+                double rounded = UnshiftDecimals(Math.Round(ShiftDecimals(x, digits), MidpointRounding.AwayFromZero), digits);
+                if (rounded < x && (x - rounded) / Math.Abs(x) > relThresholdUntilWhenItsOKToRoundDown)
+                    rounded = RoundUp(x, digits);
+                // rounding may carry into a new place (9.96 to 10): keep to significantDigits
+                digits = Math.Min(digits, significantDigits - (int)Math.Floor(Math.Log10(Math.Abs(rounded))) - 1);
+                return Format(rounded, Math.Max(digits, 0));
+            }
+
+            /// <summary>
+            /// x moved digits decimal places to the left of the point (x * 10^digits; for negative
+            /// digits a division, which keeps whole powers exact). A result within 1e-9 (relative)
+            /// of a whole or half number is set to it, so 1.2 at 1 digit gives 12, not
+            /// 12.000000000000002, and rounding goes the way the decimal text says.
+            /// </summary>
+            private static double ShiftDecimals(double x, int digits)
+            {
+                double power = Math.Pow(10.0, Math.Abs(digits));
+                double shifted = digits >= 0 ? x * power : x / power;
+                double half = Math.Round(shifted * 2) / 2;
+                return Math.Abs(shifted - half) <= 1e-9 * Math.Max(1.0, Math.Abs(shifted)) ? half : shifted;
+            }
+
+            private static double UnshiftDecimals(double shifted, int digits)
+            {
+                double power = Math.Pow(10.0, Math.Abs(digits));
+                return digits >= 0 ? shifted / power : shifted * power;
             }
         }
 
@@ -904,6 +1012,25 @@ namespace IXNODEX
         public static class Strings
         {
             /// <summary>
+            /// Encodes text for HTML; with lineBreaksToBr, each line break becomes a br tag.
+            /// </summary>
+            public static string EncodeHtml(string text, bool lineBreaksToBr)
+            {
+                var html = System.Net.WebUtility.HtmlEncode(text ?? "");
+                if (lineBreaksToBr)
+                    html = html.Replace("\r\n", "\n").Replace("\n", "<br />");
+                return html;
+            }
+
+            /// <summary>
+            /// Drops every character outside 7-bit ASCII.
+            /// </summary>
+            public static string RemoveNonASCII(string text)
+            {
+                return new string(text.Where(c => c < 128).ToArray());
+            }
+
+            /// <summary>
             /// Vowel sets held as sequences; RemoveVowels passes Vowels to RemoveAnyOf, which tests
             /// membership once per character.
             /// </summary>
@@ -930,7 +1057,7 @@ namespace IXNODEX
             /// Afterwards only characters for which char.IsLetterOrDigit is true are kept, which
             /// includes non-ASCII letters and digits of other scripts. Null returns null.
             /// </summary>
-            public static string RemoveNonAlphaNumeric(string name, bool preserveSpaces)
+            public static string RemoveNonAlphaNumeric(string name, bool preserveSpaces = false)
             {
                 if (name == null)
                     return null;
@@ -1237,6 +1364,11 @@ namespace IXNODEX
             /// BitConverter yields uppercase pairs joined by dashes, such as "0A-FF", or "0AFF"
             /// without dashes; StringToBytes reads both forms back.
             /// </summary>
+            public static string BytesToString(IEnumerable<byte> bytes, bool withDashes = true)
+            {
+                return BytesToString(bytes.ToArray(), withDashes);
+            }
+
             public static string BytesToString(byte[] bytes, bool withDashes = true)
             {
                 var txt = BitConverter.ToString(bytes);
@@ -1260,7 +1392,7 @@ namespace IXNODEX
             {
                 get
                 {
-                    return Debugger.IsAttached;
+                    return System.Diagnostics.Debugger.IsAttached;
                 }
             }
 
@@ -1595,6 +1727,43 @@ namespace IXNODEX
             }
 
             /// <summary>
+            /// The same with the class as a type argument, e.g.
+            /// CallStaticMethodWithReturn&lt;WeightValue, WeightValue&gt;("FromString", "12.5 g").
+            /// </summary>
+            public static RetValueType CallStaticMethodWithReturn<StaticClassType, RetValueType>(string methodName, params object[] paramList)
+            {
+                return CallStaticMethodWithReturn<RetValueType>(typeof(StaticClassType), methodName, paramList);
+            }
+
+            /// <summary>
+            /// Lists the readable properties of obj as "Name = value" lines, nested objects
+            /// indented one step further, down to maxDepth levels. Values of framework types
+            /// (strings, numbers, dates, lists…), enums and anything at the depth limit print
+            /// through ToString; a property that throws shows the exception type. indent (null for
+            /// none) prefixes the nested lines; includeNonPublic adds non-public properties. For
+            /// debug logging.
+            /// </summary>
+            public static string GetObjectAsString(object obj, int maxDepth, string indent, bool includeNonPublic)
+            {
+                if (obj == null)
+                    return "null";
+                var type = obj.GetType();
+                if (maxDepth <= 0 || type.IsPrimitive || type.IsEnum || (type.Namespace ?? "").StartsWith("System"))
+                    return obj.ToString();
+                indent = (indent ?? "") + "  ";
+                var flags = BindingFlags.Instance | BindingFlags.Public | (includeNonPublic ? BindingFlags.NonPublic : 0);
+                var sb = new StringBuilder(type.Name);
+                foreach (var prop in type.GetProperties(flags).Where(p => p.CanRead && p.GetIndexParameters().Length == 0))
+                {
+                    object val;
+                    try { val = prop.GetValue(obj, null); }
+                    catch (Exception ex) { val = "<" + ex.GetType().Name + ">"; }
+                    sb.AppendLine().Append(indent + prop.Name + " = " + GetObjectAsString(val, maxDepth - 1, indent, includeNonPublic));
+                }
+                return sb.ToString();
+            }
+
+            /// <summary>
             /// Finds public static methods, including those on base classes through
             /// FlattenHierarchy. An overloaded name throws AmbiguousMatchException, and a missing
             /// one throws with the method and type names.
@@ -1749,6 +1918,18 @@ namespace IXNODEX
         public static class Lists
         {
             /// <summary>
+            /// Makes lst hold the items of newLst: removes what newLst lacks, adds what lst lacks.
+            /// </summary>
+            public static void UpdateList<T>(ICollection<T> lst, IEnumerable<T> newLst)
+            {
+                var wanted = newLst.ToList();
+                foreach (var item in lst.Where(i => !wanted.Contains(i)).ToList())
+                    lst.Remove(item);
+                foreach (var item in wanted.Where(i => !lst.Contains(i)))
+                    lst.Add(item);
+            }
+
+            /// <summary>
             /// Calls ToString on each element; a null element or a null list throws.
             /// </summary>
             public static List<string> ConvertListToStringList<T>(List<T> list)
@@ -1869,7 +2050,7 @@ namespace IXNODEX
                 s = s.Trim();
                 // With a debugger attached, text of 13 characters with a colon at index 10 is cut
                 // to its first 10 characters before parsing.
-                if (Debugger.IsAttached)
+                if (System.Diagnostics.Debugger.IsAttached)
                 {
                     if (s.Length == 13 && s[10] == ':')
                         s = s.Substring(0, 10);
@@ -2087,6 +2268,41 @@ namespace IXNODEX
                 if ((a < 0 && b > 0) || (a > 0 && b < 0))
                     return false;
                 return Math.Abs((b - a) / a) < relPrecision;
+            }
+
+            /// <summary>
+            /// True when a lies within tolerance of target on either side. A deviation equal to the
+            /// tolerance up to PrecisionDefault counts as inside, so 1.1 against 1.0 with 0.1 is in
+            /// tolerance although 1.1 - 1.0 gives 0.10000000000000009.
+            /// </summary>
+            public static bool IsInTolerance(double a, double target, double tolerance)
+            {
+                double deviation = Math.Abs(a - target);
+                return deviation <= Math.Abs(tolerance) || ApproximateEquals(Math.Abs(tolerance), deviation);
+            }
+
+            /// <summary>
+            /// The four orderings with ApproximateEquals as equality: Smaller and Greater are
+            /// strict and false for approximately equal values, the Equals forms true for them.
+            /// </summary>
+            public static bool ApproximateSmaller(double a, double b, double relPrecision = PrecisionDefault)
+            {
+                return a < b && !ApproximateEquals(a, b, relPrecision);
+            }
+
+            public static bool ApproximateSmallerEquals(double a, double b, double relPrecision = PrecisionDefault)
+            {
+                return a < b || ApproximateEquals(a, b, relPrecision);
+            }
+
+            public static bool ApproximateGreater(double a, double b, double relPrecision = PrecisionDefault)
+            {
+                return a > b && !ApproximateEquals(a, b, relPrecision);
+            }
+
+            public static bool ApproximateGreaterEquals(double a, double b, double relPrecision = PrecisionDefault)
+            {
+                return a > b || ApproximateEquals(a, b, relPrecision);
             }
         }
 

@@ -8,9 +8,12 @@ using CommandLine.Text;
 
 namespace IXNODEX
 {
-  public abstract class IXNODEXCommandLineOptions : CommandLineOptionsBase
+  public abstract class IXNODEXCommandLineOptions
   {
-    [Option("h", "help", HelpText = "Shows a list of available commands.")]
+    [ParserState]
+    public IParserState LastPostParsingState { get; set; }
+
+    [Option('h', "help", HelpText = "Shows a list of available commands.")]
     public bool Help { get; set; }
 
     public bool HandleRemotely
@@ -26,7 +29,7 @@ namespace IXNODEX
     {
       // T needs a public parameterless constructor for Activator.
       var options = Activator.CreateInstance<T>();
-      ICommandLineParser parser = new CommandLineParser();
+      var parser = new Parser();
       if (!parser.ParseArguments(args, options))
       {
         Console.WriteLine(options.GetUsage());
@@ -52,7 +55,7 @@ namespace IXNODEX
       help.AddOptions(this);
       // LastPostParsingState is filled by the parser, so errors are shown only after a failed
       // parse.
-      if (LastPostParsingState.Errors.Count > 0)
+      if (LastPostParsingState?.Errors.Count > 0)
       {
         var errors = help.RenderParsingErrorsText(this, 2);
         if (!string.IsNullOrEmpty(errors))

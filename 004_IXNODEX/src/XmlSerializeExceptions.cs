@@ -18,6 +18,8 @@ using System.Xml.Serialization;
 /// </summary>
 namespace IXNODEX
 {
+    public class SerializationOpaqueAttribute : Attribute { }
+
     /// <summary>
     /// Overall IXNODEXException that can be inherited in all IXNODEX framework projects.
     /// </summary>

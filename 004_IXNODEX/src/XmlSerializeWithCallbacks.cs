@@ -20,7 +20,6 @@ using System.Xml.Serialization;
 namespace IXNODEX
 {
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
-    public class SerializationOpaqueAttribute : Attribute { }  
 
     public class XmlSerializerWithCallbacks : XmlSerializer
     {

@@ -7,7 +7,7 @@
  * fill those fields directly, marking them parsed. Equality, hashing, filtering, XML and the
  * similarity checks work either on the stored text or on the parsed parts.
  */
-using IXNODEX.Helper;
+using static IXNODEX.Helper;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

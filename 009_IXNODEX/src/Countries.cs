@@ -1,4 +1,4 @@
-using Helper;
+using static IXNODEX.Helper;
 
 namespace IXNODEX
 {

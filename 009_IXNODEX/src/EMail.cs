@@ -7,7 +7,7 @@ using System.Net;
 using System.IO;
 using System.Diagnostics;
 using System.Configuration;
-using IXNODEX.Helper;
+using static IXNODEX.Helper;
 using log4net;
 using System.Threading;
 using System.Net.Configuration;

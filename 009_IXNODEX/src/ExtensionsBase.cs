@@ -12,7 +12,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Xml.Serialization;
-using Helper;
+using static IXNODEX.Helper;
 using log4net;
 
 namespace IXNODEX

@@ -7,7 +7,6 @@
  * formatted text. ToDBString and FromDBString write and read a value and its uncertainty joined by
  * '~'.
  */
-using IXNODEX.Lib.Helper;
 using System;
 using System.Linq;
 

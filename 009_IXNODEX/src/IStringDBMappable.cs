@@ -1,4 +1,3 @@
-using DravoTo.Expression;
 
 namespace IXNODEX {
     public interface IStringDBMappable<T> {

@@ -1,4 +1,3 @@
-using DravoTo.Expression;
 using System;
 
 namespace IXNODEX {

@@ -32,12 +32,26 @@ namespace IXNODEX
 		DomainEventPriorities Priority { get; }
 	}
 
+	/// <summary>
+	/// An event that may be raised without a container: the dispatcher then takes the current one.
+	/// </summary>
+	public interface IDomainEventSessionSafe : IDomainEvent
+	{
+	}
+
 
 	public interface IDomainEventHandler<EventType> where EventType : IDomainEvent
 	{
 		DomainEventPriorities Priority { get; }
 		DomainEventHandlerFlags Flags { get; }
 		void Handle(EventType e);
+	}
+
+	/// <summary>
+	/// A handler that must not be called through a dispatch without a container specified.
+	/// </summary>
+	public interface IDomainEventHandlerSessionSafe
+	{
 	}
 
 	public interface IEventDispatcher

@@ -329,6 +329,16 @@ namespace IXNODEX
             return rd;
         }
 
+        public RawData TakeAll()
+        {
+            // The bytes are copied before Clear, so the result keeps them while this
+            // buffer empties and its timestamps reset; the result gets new timestamps.
+            var res = new RawData(_bytes);
+            res.Encoding = Encoding;
+            Clear();
+            return res;
+        }
+
         public int IndexOfFirst(params byte[] matches)
         {
             return IndexOfFirst(false, matches);

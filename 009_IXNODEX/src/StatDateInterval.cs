@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Helper;
+using static IXNODEX.Helper;
 using System.Xml.Serialization;
 
 namespace IXNODEX

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Helper;
+using static IXNODEX.Helper;
 using System.Xml.Serialization;
 
 namespace IXNODEX

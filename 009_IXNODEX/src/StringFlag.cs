@@ -10,7 +10,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Helper;
+using static IXNODEX.Helper;
 
 namespace IXNODEX
 {

@@ -15,7 +15,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 using IXNODEX;
-using Helper;
+using static IXNODEX.Helper;
 
 namespace IXNODEX
 {

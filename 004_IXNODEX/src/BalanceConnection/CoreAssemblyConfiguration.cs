@@ -4,7 +4,7 @@ namespace IXNODEX.BalanceConnection
     /// Configuration of the assembly (eg. selectable variants)
     /// </summary>
     /// <remarks/>
-    public static class CoreAssemblyConfiguration
+    public static class BCCoreAssemblyConfiguration
     {
         /// <summary>
         /// Returns true if C# converts using decimal dot, false = decimal comma (culture dependent!)

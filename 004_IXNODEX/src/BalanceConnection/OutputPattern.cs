@@ -17,6 +17,7 @@ using Irony.Parsing;
 using System.Xml.Serialization;
 using System.Configuration;
 using Irony.Interpreter;
+using IXNODEX.BalanceConnection.Remote;
 
 namespace IXNODEX.BalanceConnection
 {

@@ -1,4 +1,3 @@
-using IXNODEX.BalanceConnection.DataHandling;
 
 namespace IXNODEX.BalanceConnection.OutputPatterns
 {

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Irony.Ast;
 using Irony.Interpreter.Ast;
 using Irony.Parsing;
-using IXNODEX.BalanceConnection.DataHandling;
 using log4net;
 
 namespace IXNODEX.BalanceConnection.OutputPatterns

@@ -1,0 +1,6 @@
+namespace IXNODEX
+{
+    public class LengthValueConverter : UnitValueConverter<LengthValue, LengthUnit>
+    {
+    }
+}

@@ -1,0 +1,49 @@
+using IXNODEX;
+using IXNODEX.BalanceConnection;
+using IXNODEX.BalanceConnection.OutputPatterns;
+using Xunit;
+
+namespace IXNODEX.BalanceConnection.Tests
+{
+    /// <summary>
+    /// Output patterns applied to parsed data, as every output does.
+    /// </summary>
+    public class OutputPatternTests
+    {
+        static OutputPatternTests()
+        {
+            BCCoreAssemblyConfiguration.DecimalDot = true;
+            if (ObjectFactory.CurrentContainer == null)
+                ObjectFactory.InitGlobalContainer(false, new StructureMap.Container());
+            OutputPatternFunctionRepository.ResolveAvailableCommands();
+        }
+
+        [Fact]
+        public void VariableFunctionAndKey_AreAppliedToParsedData()
+        {
+            var pattern = new OutputPattern("W=<<<weight.value>>> <<<round(weight.value, 1)>>>{TAB}x", false);
+            Assert.Equal("W=1234.560 1234.6\tx", pattern.ApplyTo(ParsedData.SimpleSample, false));
+        }
+
+        [Fact]
+        public void IifAndStringFunctions_Evaluate()
+        {
+            var pattern = new OutputPattern("<<<iif(greater(weight.value, 1000), \"big\", \"small\")>>>|<<<replace(\"Hello World\", \"World\", \"Scale\")>>>", false);
+            Assert.Equal("big|Hello Scale", pattern.ApplyTo(ParsedData.SimpleSample, false));
+        }
+
+        [Fact]
+        public void SyntaxError_GivesTheTextBackInsteadOfThrowing()
+        {
+            var pattern = new OutputPattern("a<<<bad syntax(>>>b", false);
+            Assert.Equal("abad syntax(b", pattern.ApplyTo(ParsedData.SimpleSample, false));
+        }
+
+        [Fact]
+        public void DecimalPointToggle_SwapsTheSeparator()
+        {
+            var pattern = new OutputPattern("<<<weight.value>>>", true);
+            Assert.Equal("1234,560", pattern.ApplyTo(ParsedData.SimpleSample, false));
+        }
+    }
+}
