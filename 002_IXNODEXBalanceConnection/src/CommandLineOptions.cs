@@ -2,14 +2,14 @@ namespace IXNODEX.BalanceConnection
 {
     public class CommandLineOptions : IXNODEXCommandLineOptions
     {
-        [CommandLine.Option("m", "multi", HelpText = "Allows to start multiple instances of the software at once.")]
+        [CommandLine.Option('m', "multi", HelpText = "Allows to start multiple instances of the software at once.")]
         public bool MultiInstance { get; set; }
-        [CommandLine.Option("a", "auto", HelpText = "Indicates that the program was started automatically.")]
+        [CommandLine.Option('a', "auto", HelpText = "Indicates that the program was started automatically.")]
         public bool Auto { get; set; }
         public static CommandLineOptions ParseCommandLine(string[] args)
         {
             CommandLineOptions options = new CommandLineOptions();
-            CommandLine.ICommandLineParser parser = new CommandLine.CommandLineParser();
+            var parser = new CommandLine.Parser();
             if (!parser.ParseArguments(args, options))
             {
                 System.Console.WriteLine(options.GetUsage());

@@ -1,4 +1,5 @@
 using System;
+using IXNODEX.GUI;
 using System.Drawing;
 using System.Windows.Forms;
 using IXNODEX.BalanceConnection.GUI.Properties;

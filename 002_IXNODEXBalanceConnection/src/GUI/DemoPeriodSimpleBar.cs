@@ -50,7 +50,7 @@ namespace IXNODEX.BalanceConnection.GUI
 
         public void ResizeLabelFont()
         {
-            DemoDaysStatus.Text = BCCoreAssemblyConfiguration.DemoExpired ? Properties.Resources.DemoExpired : string.Format(Properties.Resources.DemoDaysLeftLabel, BCCoreConfiguration.Instance.DemoDaysLeft);
+            DemoDaysStatus.Text = BCCoreAssemblyConfiguration.DemoExpired ? IXNODEX.BalanceConnection.Properties.Resources.DemoExpired : string.Format(IXNODEX.BalanceConnection.Properties.Resources.DemoDaysLeftLabel, BCCoreConfiguration.Instance.DemoDaysLeft);
             DemoDaysStatus.Font = new Font(DemoDaysStatus.Font.FontFamily, 8.2f);
 
             // For a 24-pixel bar and a 16-pixel label, padding is (24 - 16) / 2 = 4; odd gaps

@@ -27,7 +27,7 @@ namespace IXNODEX.BalanceConnection.GUI
             | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
             this.bgPanel.BackColor = System.Drawing.Color.Transparent;
-            this.bgPanel.BackgroundImage = Properties.Resources.ThemeToggle;
+            this.bgPanel.BackgroundImage = IXNODEX.BalanceConnection.Properties.Resources.ThemeToggle;
             this.bgPanel.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.bgPanel.Controls.Add(this.lbDark);
             this.bgPanel.Controls.Add(this.lbLight);

@@ -80,14 +80,14 @@ namespace IXNODEX.BalanceConnection.GUI
                 isToggled = false;
                 lbLight.Font = new Font(fontName, fontsize, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
                 lbDark.Font = new Font(fontName, fontsize, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
-                bgPanel.BackgroundImage = Properties.Resources.ThemeToggle;
+                bgPanel.BackgroundImage = IXNODEX.BalanceConnection.Properties.Resources.ThemeToggle;
             }
             else
             {
                 isToggled = true;
                 lbDark.Font = new Font(fontName, fontsize, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
                 lbLight.Font = new Font(fontName, fontsize, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
-                bgPanel.BackgroundImage = Properties.Resources.DarkToggle;
+                bgPanel.BackgroundImage = IXNODEX.BalanceConnection.Properties.Resources.DarkToggle;
             }
             this.Invalidate();
         }

@@ -2,7 +2,7 @@
 
 namespace IXNODEX.BalanceConnection.GUI
 {
-    [global::System.ComponentModel.DesignerSerializerAttribute(typeof(LanguageChanger.LanguageChangerCodeDomSerializer), typeof(global::System.ComponentModel.Design.Serialization.CodeDomSerializer))]
+    [global::System.ComponentModel.Design.Serialization.DesignerSerializerAttribute(typeof(LanguageChanger.LanguageChangerCodeDomSerializer), typeof(global::System.ComponentModel.Design.Serialization.CodeDomSerializer))]
     public partial class LanguageChanger : global::System.ComponentModel.Component
     {
         private global::System.Collections.Generic.List<global::System.Windows.Forms.Form> forms;

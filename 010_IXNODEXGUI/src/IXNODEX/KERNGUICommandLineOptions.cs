@@ -15,7 +15,7 @@ namespace IXNODEX
         /// <summary>
         /// Process ID that is to be restarted, only set if a process is restarted via RestartApplication.
         /// </summary>
-        [Option("x", nameof(RestartPID), HelpText = "Restart of the application running")]
+        [Option('x', nameof(RestartPID), HelpText = "Restart of the application running")]
         public string RestartPID { get; set; }
 
         /// <summary>
