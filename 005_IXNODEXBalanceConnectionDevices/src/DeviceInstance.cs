@@ -5,7 +5,8 @@ using System.Xml;
 using System.Xml.Serialization;
 
 using IXNODEX;
-using IXNODEX.Helper;
+using static IXNODEX.Helper;
+using ParserDataTypes = IXNODEX.BalanceConnection;
 
 namespace IXNODEX.BalanceConnection.Devices
 {

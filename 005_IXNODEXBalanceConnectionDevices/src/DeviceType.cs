@@ -7,7 +7,7 @@ using System.Xml.Schema;
 using System.Drawing;
 using System.Linq;
 using IXNODEX;
-using IXNODEX.Helper;
+using static IXNODEX.Helper;
 
 
 namespace IXNODEX.BalanceConnection.Devices

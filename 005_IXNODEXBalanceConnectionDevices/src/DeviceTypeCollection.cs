@@ -13,7 +13,7 @@ using log4net;
 using System.Xml.Serialization;
 using System.Xml;
 using System.Xml.Schema;
-using IXNODEX.Helper;
+using static IXNODEX.Helper;
 using IXNODEX.BalanceConnection.Parser;
 
 namespace IXNODEX.BalanceConnection.Devices

@@ -1,4 +1,3 @@
-using IXNODEX.BalanceConnection.Core.Parser;
 
 
 namespace IXNODEX.BalanceConnection.Devices

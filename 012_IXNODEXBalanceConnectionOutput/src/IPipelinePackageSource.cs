@@ -6,5 +6,6 @@ namespace IXNODEX.BalanceConnection
     public interface IPipelinePackageSource
     {
         string Description { get; }
+        System.Text.Encoding Encoding { get; }
     }
 }

@@ -484,7 +484,7 @@ namespace IXNODEX.BalanceConnection
 		/// Created on first use and reused for every variable of this instance; _parserLock
 		/// serialises all access to it.
 		/// </summary>
-		private Parser _parser;
+		private Irony.Parsing.Parser _parser;
 		private object _parserLock = new object();
 
 		/// <summary>
@@ -532,7 +532,7 @@ namespace IXNODEX.BalanceConnection
 			lock (_parserLock)
 			{
 				if (_parser == null)
-					_parser = new Parser(grammar);
+					_parser = new Irony.Parsing.Parser(grammar);
 				try
 				{
 					var tree = _parser.Parse(variableString);

@@ -5,7 +5,6 @@
  * number without a converter. Weight matches become UnitValueVariableData in both sets.
  */
 using IXNODEX;
-using IXNODEX.EF;
 
 namespace IXNODEX.BalanceConnection.Parser { 
   public static class PatternCommons {

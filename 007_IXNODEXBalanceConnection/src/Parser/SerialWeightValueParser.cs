@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using log4net;
 
 using IXNODEX;
-using IXNODEX.Network;
 
 namespace IXNODEX.BalanceConnection.Parser
 {
@@ -203,10 +202,10 @@ namespace IXNODEX.BalanceConnection.Parser
 			if (s.IsNullOrWhitespace())
 				return null;
             string sourceModeLabels = "SJR ";
-            PackageSourceModes pkgSourceMode = PackageSourceModes.Default;
+            PackageSourceModes pkgSourceMode = PackageSourceModes.Normal;
 
             if (s.StartsWith(sourceModeLabels))
-                pkgSourceMode = PackageSourceModes.Serial;
+                pkgSourceMode = PackageSourceModes.Stream;
 
 			string pattern = @"(\s|:|=|\b|\.|,|^)(?<value>"
 				+ @"([+-]?\s*[0-9]+\.((\[[0-9]{1,3}\s*\]|\([0-9]{1,3}\s*\)|/[0-9]{1,3})" // xxx.xx(xx) or xxx.xx[xx] or xxx.xx/xx

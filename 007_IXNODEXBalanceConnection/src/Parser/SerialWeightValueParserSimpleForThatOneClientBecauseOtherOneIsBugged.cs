@@ -4,7 +4,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 
 using IXNODEX;
-using IXNODEX.Network;
 
 namespace IXNODEX.BalanceConnection.Parser
 {

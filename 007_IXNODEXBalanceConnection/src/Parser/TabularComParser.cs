@@ -9,8 +9,6 @@
 using System;
 using System.Text;
 using IXNODEX;
-using IXNODEX.EF;
-using IXNODEX.EH;
 using System.Linq;
 
 using log4net;
@@ -115,7 +113,7 @@ namespace IXNODEX.BalanceConnection.Parser {
         foreach (var pattern in _variablePatternRepository.VariablePatterns) {
           var value = pattern.TryParse(varText);
           if(value != null) {
-            g.AddVariable(varName, value);
+            g.AddVariable(varName, value, ParsedData.VariableSources.Parser);
             break;
           }
         }
