@@ -11,15 +11,8 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using IXNODEX.BalanceConnection.Core;
-using IXNODEX.BalanceConnection.Core.Reflection;
 using IXNODEX.BalanceConnection.Parser;
-using IXNODEX.BalanceConnection.Parser.Configuration;
-using IXNODEX.BalanceConnection.Parser.MessageConfig;
-using IXNODEX.BalanceConnection.Parser.ParseEntries;
-using IXNODEX.BalanceConnection.Parser.PointsStructs;
-using IXNODEX.BalanceConnection.Parser.ProvocativeOutputStructs;
 using IXNODEX.Com;
-using IXNODEX.Com.Windows;
 using log4net;
 
 namespace IXNODEX.BalanceConnection.Com {
@@ -346,7 +339,7 @@ namespace IXNODEX.BalanceConnection.Com {
                 if (result.IsSuccess) {
                     LogDebug("Send: success: " + data);
                 } else {
-                    _logger.Error(PortLogID + ": Send: failed: " + result.Errors.ToCommaSeparatedList(includeSpaceAfterDelimiter: false));
+                    _logger.Error(PortLogID + ": Send: failed: " + result.Errors.ToCommaSeparatedList());
                 }
 
                 OnDataSent(data);

@@ -3,7 +3,6 @@
  * instance with the parameterless constructor and calls Init with the given configuration. If the
  * type does not implement IBCComPort, the cast gives null and Init throws.
  */
-using IXNODEX.Com.Windows;
 using IXNODEX.Com;
 using IXNODEX.BalanceConnection.Core;
 using System;

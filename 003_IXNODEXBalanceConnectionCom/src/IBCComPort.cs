@@ -1,5 +1,4 @@
 using System;
-using IXNODEX.Com.Ports;
 
 
 namespace IXNODEX.BalanceConnection.Com

@@ -1,4 +1,3 @@
-using IXNODEX.Core;
 
 
 namespace IXNODEX.BalanceConnection.Com

@@ -209,7 +209,7 @@ namespace IXNODEX.BalanceConnection.Com
 
     public abstract class KCPReadCommandBase<AnswerType> : KCPCommandBase<AnswerType> where AnswerType : KCPCommandBase<AnswerType>.AnswerBase, IKCPCmdAnswer
     {
-        public KCPReadCommandBase(string shortCommand, bool answerStartsWithShortCommandName, string longCommand) : base(shortCommand, answerStartsWithShortCommandName, longCommand)
+        public KCPReadCommandBase(string shortCommand, bool answerStartsWithShortCommandName, string longCommand = null) : base(shortCommand, answerStartsWithShortCommandName, longCommand)
         {
         }
 
@@ -225,7 +225,7 @@ namespace IXNODEX.BalanceConnection.Com
         {
         }
 
-        public KCPCommandBaseWithAck(string shortCommand, bool answerStartsWithShortCommandName, string longCommand) : base(shortCommand, answerStartsWithShortCommandName, longCommand)
+        public KCPCommandBaseWithAck(string shortCommand, bool answerStartsWithShortCommandName, string longCommand = null) : base(shortCommand, answerStartsWithShortCommandName, longCommand)
         {
         }
 

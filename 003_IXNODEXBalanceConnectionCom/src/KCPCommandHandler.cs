@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using log4net;
-using IXNODEX.Plugins;
 using System.Threading;
 
 namespace IXNODEX.BalanceConnection.Com

@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.IO.Ports;
 using System.Text;
 using IXNODEX.BalanceConnection.Core;
-using IXNODEX.BalanceConnection.Core.Windows;
 using IXNODEX.Com;
 using log4net;
 

@@ -22,7 +22,7 @@ namespace IXNODEX.BalanceConnection.Com
 			// byte, and reads and writes time out after 5000 ms.
 			port.ReadBufferSize = 1048576;
 			port.WriteBufferSize = port.ReadBufferSize;
-			port.ReceivedBytesThreshold = 1;
+			try { port.ReceivedBytesThreshold = 1; } catch (NotImplementedException) { } // Mono has no threshold; the port polls anyway
 			port.ReadTimeout = 5000;
 			port.WriteTimeout = 5000;
 			return port;

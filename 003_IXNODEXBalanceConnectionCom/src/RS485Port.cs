@@ -2,8 +2,6 @@
  * Declares RS485 versions of the serial port and its configuration that add nothing of their own,
  * so all behaviour and settings come from the RS232 base types.
  */
-using Windows.Devices.Enumeration;
-using Windows.Devices.SerialCommunication;
 using IXNODEX.Com;
 
 namespace IXNODEX.BalanceConnection.Com

@@ -4,7 +4,7 @@ using System.IO.Ports;
 using System.Management;
 using log4net;
 using System.Linq;
-using Helper;
+using static IXNODEX.Helper;
 using System.Text.RegularExpressions;
 
 namespace IXNODEX.BalanceConnection.Com

@@ -28,5 +28,25 @@ namespace IXNODEX
         {
             return d.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
         }
+
+        /// <summary>
+        /// The date that sorts as text, e.g. 2026-12-18.
+        /// </summary>
+        public static string ToShortDateStringSortable(this DateTime d)
+        {
+            return d.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        public static DateTime StartOfDay(this DateTime d) => d.Date;
+
+        /// <summary>
+        /// The last second of the day, e.g. 2026-12-18 23:59:59.
+        /// </summary>
+        public static DateTime EndOfDay(this DateTime d) => d.Date.AddDays(1).AddSeconds(-1);
+
+        /// <summary>
+        /// The latest date not after d that falls on dayOfWeek (d itself when it does).
+        /// </summary>
+        public static DateTime GetPrevWeekDay(this DateTime d, DayOfWeek dayOfWeek) => d.AddDays(-(((int)d.DayOfWeek - (int)dayOfWeek + 7) % 7));
     }
 }

@@ -454,6 +454,28 @@ namespace IXNODEX
 
         public static class Numbers
         {
+            /// <summary>
+            /// The value held to the range from min to max: below min gives min, above max gives max.
+            /// </summary>
+            public static T LimitToRange<T>(T min, T max, T value) where T : IComparable<T>
+            {
+                return value.CompareTo(min) < 0 ? min : value.CompareTo(max) > 0 ? max : value;
+            }
+
+            /// <summary>
+            /// The number in the last non-empty line of text (lines split at newLineChar), e.g.
+            /// "  123\n 4567\n" gives 4567; with allowDecimals "-12.5 g" gives -12.5. Null when there is none.
+            /// </summary>
+            public static double? ExtractNumberDigitOfLastLineInString(string text, bool allowDecimals, char newLineChar)
+            {
+                var line = (text ?? "").Split(newLineChar).Select(l => l.Trim()).LastOrDefault(l => l.Length > 0);
+                if (line == null)
+                    return null;
+                var m = System.Text.RegularExpressions.Regex.Match(line, allowDecimals ? @"[-+]?\s*\d+([.,]\d+)?" : @"[-+]?\s*\d+");
+                if (!m.Success)
+                    return null;
+                return double.Parse(m.Value.Replace(" ", "").Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture);
+            }
 
             /// <summary>
             /// Formats value with "0" when it has no fractional part, or with the fixed-point
@@ -1007,10 +1029,83 @@ namespace IXNODEX
 
         #endregion
 
+        /// <summary>
+        /// Text filters as typed into a filter box.
+        /// </summary>
+        public static class Filters
+        {
+            /// <summary>
+            /// True when the filter is empty or every word of it (split at blanks) occurs in the
+            /// text, ignoring case. Example: "kg bal" matches "Balance 2 kg".
+            /// </summary>
+            public static bool FilterMatch(string text, string filter)
+            {
+                if (string.IsNullOrWhiteSpace(filter))
+                    return true;
+                text = text ?? "";
+                return filter.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)
+                    .All(word => text.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0);
+            }
+        }
+
+        /// <summary>
+        /// Logger names may end in a name suffix, put after NameSuffixSeparator (e.g.
+        /// "Coordinator#COM3"), to tell apart the loggers of several instances of a class.
+        /// </summary>
+        public static class Logger
+        {
+            public const string NameSuffixSeparator = "#";
+
+            /// <summary>
+            /// The end of the logger names that carry the suffix: "#suffix", or with a leading
+            /// "*" wildcard when withWildcard is set.
+            /// </summary>
+            public static string GetNameSuffixPattern(string suffix, bool withWildcard)
+            {
+                return (withWildcard ? "*" : "") + NameSuffixSeparator + suffix;
+            }
+
+            /// <summary>
+            /// The logger name without its name suffix; a name without one comes back as it is.
+            /// </summary>
+            public static string RemoveNameSuffix(string loggerName)
+            {
+                int idx = loggerName.IndexOf(NameSuffixSeparator, StringComparison.Ordinal);
+                return idx < 0 ? loggerName : loggerName.Substring(0, idx);
+            }
+        }
+
         #region Strings
 
         public static class Strings
         {
+
+            /// <summary>
+            /// The first line of text up to its '\n' (with the line end when withLineEnd), taken out
+            /// of text when removeFromText; null while text holds no complete line.
+            /// </summary>
+            public static string ExtractFirstLine(ref string text, bool withLineEnd, bool removeFromText)
+            {
+                var end = (text ?? "").IndexOf('\n');
+                if (end < 0)
+                    return null;
+                var line = withLineEnd ? text.Substring(0, end + 1) : text.Substring(0, end).TrimEnd('\r');
+                if (removeFromText)
+                    text = text.Substring(end + 1);
+                return line;
+            }
+
+            /// <summary>
+            /// The lines of text that start with prefix (without it when removePrefix); the other
+            /// lines are given back in remainingText.
+            /// </summary>
+            public static List<string> ExtractLinesWithPrefix(string text, string prefix, bool removePrefix, out string remainingText)
+            {
+                var lines = (text ?? "").Replace("\r\n", "\n").Split('\n');
+                var found = lines.Where(l => l.StartsWith(prefix, StringComparison.Ordinal)).Select(l => removePrefix ? l.Substring(prefix.Length) : l).ToList();
+                remainingText = string.Join(System.Environment.NewLine, lines.Where(l => !l.StartsWith(prefix, StringComparison.Ordinal)));
+                return found;
+            }
             /// <summary>
             /// Encodes text for HTML; with lineBreaksToBr, each line break becomes a br tag.
             /// </summary>
@@ -1948,6 +2043,10 @@ namespace IXNODEX
 
         public static class Dates
         {
+            public static DateTime Min(DateTime a, DateTime b) => a < b ? a : b;
+
+            public static DateTime Max(DateTime a, DateTime b) => a > b ? a : b;
+
             /// <summary>
             /// Formats the hours, minutes, seconds and milliseconds of the span and drops whole
             /// days. Example: 3723004 ms gives "01:02:03.004", while 90000000 ms (25 hours) gives

@@ -1,5 +1,5 @@
 using IXNODEX;
-using IXNODEX.BalanceConnection.Main.Theme;
+using IXNODEX.BalanceConnection.GUI.Theme;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -204,7 +204,7 @@ namespace IXNODEX.BalanceConnection
             this.tbInput.SelectionLength = tbInput.Text.Length;
             tbInput.Focus();
             TopMost = true;
-            InputThemer.ApplyTheme(this, Handle);
+            ThemeManager.ApplyTheme(this, Handle);
             BringToFront();
         }
 

@@ -94,6 +94,12 @@ namespace IXNODEX
         public int Ordering { get; }
 
         public abstract bool SimulateReceive(byte[] bytes);
+
+        public Result SimulateReceive(RawData data) => SimulateReceive(data.AsArray) ? Result.Success() : Result.Error();
+
+        public PortState Check() => IsOpened ? PortState.OK() : PortState.Error("Port closed.");
+
+        public void SetOpen(bool enabled) { if (enabled) Open(); else Close(false); }
         
         public abstract bool IsOpened { get; }
 

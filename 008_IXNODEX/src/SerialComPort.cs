@@ -15,7 +15,7 @@ using System.Linq;
 using System.Management;
 using System.Text;
 using System.Threading;
-using Helper;
+using static IXNODEX.Helper;
 using IXNODEX.Com;
 using log4net;
 

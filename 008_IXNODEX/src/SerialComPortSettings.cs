@@ -232,7 +232,7 @@ namespace IXNODEX
 		public static SerialComPortSettings GetDefaultIXNODEX(string presetPortString)
 		{
 			var settings = SerialComPortSettings.DefaultIXNODEX;
-			var ports = SerialComPort.GetPortsAvailable(onlySerialPorts: true);
+			var ports = SerialComPort.GetPortsAvailable();
 			//see if preset string exists
 			if (presetPortString != null && ports.Any(p => p.PortName.EqualsCaseInsensitive(presetPortString)))
 				settings.PortString = presetPortString;

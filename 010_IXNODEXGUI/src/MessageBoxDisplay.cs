@@ -13,6 +13,8 @@ namespace IXNODEX.GUI
 	using System.Drawing;
 	using System.Windows.Forms;
 	using log4net;
+	using IXNODEX.BalanceConnection;
+	using CoreResources = IXNODEX.BalanceConnection.GUI.MessageBoxResources;
 
 	public class MessageBoxDisplay : IUserInteraction, IMessageDisplay
 	{
@@ -86,7 +88,7 @@ namespace IXNODEX.GUI
 		/// </summary>
 		public T AskForStringSelection<T>(string title, IEnumerable<T> objs, Func<T, string> stringifier) where T : class
 		{
-			SimpleStringSelection items = SimpleStringSelection.FromObjectArray(objs, stringifier: stringifier);
+			SimpleStringSelection items = SimpleStringSelection.FromObjectArray(objs, allowCustom: false, stringifier: stringifier);
 			FormStringSelector form = new FormStringSelector(title);
 			form.DataSource = items;
 
@@ -219,7 +221,7 @@ namespace IXNODEX.GUI
 		{
 			_logger.Info(LoggerPrefix + msg);
 			if (_mostlyUnobtrusive)
-				ShowUnobtrusive(msg, MessageType.Success);
+				ShowUnobtrusive(msg, MessageType.Information);
 			else
 				MessageBox.Show(msg, CoreResources.MessageBoxInformation + " - " + Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}

@@ -43,7 +43,7 @@ namespace IXNODEX.ForceCal
 			get {
 				if (_availableProtocols == null) {
 					_availableProtocols = new List<ForceMeterProtocol>();
-					var protocolTypes = Helper.Reflection.GetIXNODEXTypesWithBaseClass(typeof (ForceMeterProtocol));
+					var protocolTypes = Helper.Reflection.GetIXNODEXTypesWithBaseClass(typeof (ForceMeterProtocol), true);
 					foreach (var protocolType in protocolTypes) {
 						var cal = (ForceMeterProtocol) Activator.CreateInstance(protocolType);
 						_availableProtocols.Add(cal);

@@ -110,13 +110,14 @@ namespace IXNODEX.GUI.TrayNotification
 		{
 			switch (messageType)
 			{
-				case MessageType.Things_Are_Fine:
+				case MessageType.Information:
 					return DefaultNotificationImages.OK;
-				case MessageType.Standard:
+				case MessageType.Debug:
 					return DefaultNotificationImages.Info;
-				case MessageType.Significant_Problem:
+				case MessageType.Warning:
 					return DefaultNotificationImages.NotGood;
-				case MessageType.Critical_Failure:
+				case MessageType.Error:
+				case MessageType.FatalError:
 					return DefaultNotificationImages.Bad;
 				default:
 					return DefaultNotificationImages.Info;

@@ -1,4 +1,3 @@
-using IXNODEX.BalanceConnection.Com.Helper;
 
 namespace IXNODEX.BalanceConnection.Com.KCP.Commands
 {

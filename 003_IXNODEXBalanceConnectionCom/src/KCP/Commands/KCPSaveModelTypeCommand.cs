@@ -1,4 +1,3 @@
-using IXNODEX.BalanceConnection.Com.Helper;
 using System.Collections.Generic;
 
 namespace IXNODEX.BalanceConnection.Com.KCP.Commands

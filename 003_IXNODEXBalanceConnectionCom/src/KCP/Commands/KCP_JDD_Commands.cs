@@ -1,5 +1,3 @@
-using IXNODEX.BalanceConnection.Com.Helper;
-using IXNODEX.Core;
 using System.Collections.Generic;
 
 namespace IXNODEX.BalanceConnection.Com.KCP.Commands

@@ -1,4 +1,3 @@
-using IXNODEX.BalanceConnection.Com.Helper;
 using IXNODEX.BalanceConnection.Com.KCP.Commands;
 using System.Collections.Generic;
 

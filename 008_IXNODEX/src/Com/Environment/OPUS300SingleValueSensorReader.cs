@@ -22,12 +22,12 @@ namespace IXNODEX.Com.Environment
             this._highValue = highValue;
         }
 
-        public double? GetCurrentValue(SensorType sensorType = SensorType.any)
+        public double? GetCurrentValue(SensorType sensorType = SensorType.Undefined)
         {
             return _opusReader.GetCurrentValue(_opusCANID, _channel, _lowValue, _highValue);
         }
 
-        public IList<SensorValue> GetValuesInDateInterval(DateInterval dateInterval, SensorType type = SensorType.any)
+        public IList<SensorValue> GetValuesInDateInterval(DateInterval dateInterval, SensorType type = SensorType.Undefined)
         {
             return _opusReader.GetValuesInDateInterval(_opusCANID, _channel, _lowValue, _highValue, dateInterval);
         }

@@ -1,4 +1,3 @@
-using IXNODEX.Helper;
 using log4net;
 using System;
 using System.Collections.Generic;
@@ -18,6 +17,14 @@ namespace IXNODEX.Com.Environment
         public OPUSOldBaseReader(SerialComPort comPort) : base(comPort)
         {
         }
+
+        public override double? GetTemperature() => throw new NotImplementedException();
+        public override double? GetRelHumidity() => throw new NotImplementedException();
+        public override double? GetPressure() => throw new NotImplementedException();
+        public override double? GetAbsHumidity() => throw new NotImplementedException();
+        public override double? GetDewPoint() => throw new NotImplementedException();
+        public override double? GetBatteryVoltage() => throw new NotImplementedException();
+        public override string GetDeviceSerial() => throw new NotImplementedException();
 
         private class RequestInformation
         {
@@ -231,7 +238,7 @@ namespace IXNODEX.Com.Environment
                 var data = _encoding.GetString(dataBytes);
 
                 var len = dataBytes.Length;
-                var dataString = dataBytes.BytesToString(true);
+                var dataString = Helper.Bytes.BytesToString(dataBytes, true);
 
 
                 var time = DateTime.Now;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-using IXNODEX.Helper;
 using log4net;
 using System.IO;
 
@@ -60,7 +59,7 @@ namespace IXNODEX.Com.Environment
 
         protected bool SendBytes(IList<byte> bytes)
         {
-            _logger.Debug("Sending bytes: " + bytes.BytesToString(true));
+            _logger.Debug("Sending bytes: " + Helper.Bytes.BytesToString(bytes, true));
             return _comPort.Send(bytes);
         }
 

@@ -13,12 +13,12 @@ namespace IXNODEX.Com.Environment
 			_sensorReader = sensorReader;
 		}
 
-        public double? GetCurrentValue(SensorType sensorType = SensorType.External)
+        public double? GetCurrentValue(SensorType sensorType = SensorType.Undefined)
         {
 			return _sensorReader.GetTemperature();
         }
 
-        public IList<SensorValue> GetValuesInDateInterval(DateInterval dateInterval, SensorType type = SensorType.External)
+        public IList<SensorValue> GetValuesInDateInterval(DateInterval dateInterval, SensorType type = SensorType.Undefined)
         {            
 			throw new NotImplementedException();
         }

@@ -15,7 +15,7 @@ namespace IXNODEX.Com.Environment
     using System.Reflection;
     using System.Text;
     using System.Threading;
-    using IXNODEX.Helper;
+    using static IXNODEX.Helper;
 
     public class TestoHuminatorController
     {

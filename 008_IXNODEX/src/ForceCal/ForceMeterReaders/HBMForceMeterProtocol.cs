@@ -2,8 +2,6 @@
  * Supplies only the protocol name for the API-based reader; ParseBuffer throws because that reader
  * gets its values through the vendor API and never hands raw bytes over for parsing.
  */
-using IXNODEX.Core.Diagnostic.FillCode;
-using IXNODEX.Core.Measurement;
 
 namespace IXNODEX.ForceCal.ForceMeterReaders
 {

@@ -4,10 +4,6 @@
  * each complete answer line into either a force in newtons or an mV/V value, depending on IsmVpV,
  * and returns null for any line it rejects.
  */
-using IXNODEX.Core.Diagnostic;
-using IXNODEX.Core.Extensions;
-using IXNODEX.Core.Measurement;
-using IXNODEX.Core.Units;
 using log4net;
 using System;
 using System.IO.Ports;

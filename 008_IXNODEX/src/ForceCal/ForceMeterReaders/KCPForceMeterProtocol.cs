@@ -2,8 +2,6 @@
  * Defines a serial protocol named KCP that uses the shared default serial settings and sends "SI"
  * to request a value.
  */
-using IXNODEX.Core.Diagnostic.FillCode;
-using IXNODEX.Core.Measurement;
 
 namespace IXNODEX.ForceCal.ForceMeterReaders
 {

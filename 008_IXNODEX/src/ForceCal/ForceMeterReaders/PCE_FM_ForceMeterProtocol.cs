@@ -1,13 +1,8 @@
 using log4net;
 using log4net.Core;
-using IXNODEX.Core.Extensions;
-using IXNODEX.Core.Helper;
-using IXNODEX.Core.Measurement;
 using System;
 using System.IO.Ports;
 using System.Windows.Forms;
-using IXNODEX.Core.Diagnostic;
-using IXNODEX.Core.Diagnostic.FillCode;
 
 namespace IXNODEX.ForceCal.ForceMeterReaders
 {

@@ -4,10 +4,6 @@
  * port. Received bytes are pushed into the base class as they arrive, so WaitForAnswer does not
  * poll.
  */
-using IXNODEX.Core.Diagnostic;
-using IXNODEX.Core.Diagnostic.FillCode;
-using IXNODEX.Core.Extensions;
-using IXNODEX.Core.Units;
 using log4net;
 
 namespace IXNODEX.ForceCal.ForceMeterReaders
@@ -42,11 +38,11 @@ namespace IXNODEX.ForceCal.ForceMeterReaders
             settings = settings.TypedClone();
             settings.PortString = serialComPortName;
 
-            _serialComPort = SerialComPort.Get(settings, autoRegister: true, autoFindNextUnoccupied: true);
+            _serialComPort = SerialComPort.Get(settings, recovering: false, ensureClosed: false);
             // The handler is attached before Open so that bytes arriving right after opening are
             // not lost.
             _serialComPort.DataReceived += _serialComPort_DataReceived;
-            _serialComPort.Open(silent: false);
+            _serialComPort.Open();
             EndInitialization();
         }
 
@@ -82,7 +78,7 @@ namespace IXNODEX.ForceCal.ForceMeterReaders
         {
             if (_serialComPort != null)
             {
-                _serialComPort.Close(silent: false);
+                _serialComPort.Close(false);
                 _serialComPort.Dispose();
             }
         }

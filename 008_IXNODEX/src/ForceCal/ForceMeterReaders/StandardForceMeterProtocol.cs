@@ -2,10 +2,6 @@
  * Generic serial protocol that uses the shared default port settings; its request command defaults
  * to "S" followed by carriage return and line feed.
  */
-using IXNODEX.Core.Diagnostic;
-using IXNODEX.Core.Diagnostic.FillCode;
-using IXNODEX.Core.Extensions;
-using IXNODEX.Core.Units;
 using log4net;
 using System.Text;
 
@@ -48,7 +44,7 @@ namespace IXNODEX.ForceCal.ForceMeterReaders
         public override ForceOrMVpVValue ParseBuffer(byte[] bytes, out int parsedBytes)
         {
             string s = System.Text.Encoding.ASCII.GetString(bytes);
-            s = s.EnsureCarriageReturn(ignoreNull: true).RemoveCarriageReturn();
+            s = s.EnsureCarriageReturn(emptyIfNull: true).RemoveCarriageReturn();
 
             throw new IXNODEXNotImplementedException();
         }

@@ -4,9 +4,6 @@
  * rather than through events. WaitForAnswer parses data as it arrives, while WaitForAnswerLine
  * lets derived classes read an unparsed answer line with a timeout.
  */
-using IXNODEX.Core.Diagnostic;
-using IXNODEX.Core.Extensions;
-using IXNODEX.Core.Units;
 using log4net;
 using System;
 using System.Net;

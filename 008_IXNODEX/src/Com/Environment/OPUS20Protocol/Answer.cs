@@ -140,7 +140,7 @@ namespace IXNODEX.Com.Environment.OPUS20Protocol
 			{
 				Status = (OpusStatus)payload[0];
 
-				if(Status != OpusStatus.RET_CMD_COMPLETED)
+				if(Status != OpusStatus.OK)
 				{
 					_logger.Warn("Status not OK: " + Status);
 					return ParserStatus.DeviceStatedError;

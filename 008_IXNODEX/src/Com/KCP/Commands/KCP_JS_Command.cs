@@ -1,11 +1,12 @@
 using System.Collections.Generic;
+using IXNODEX.BalanceConnection.Com;
 
 namespace IXNODEX.Com.KCP.Commands
 {
     public class KCP_JS_Command : KCPCommandBaseWithAck
     {
         public KCP_JS_Command()
-            : base("JS")
+            : base("JS", true)
         {
         }
 

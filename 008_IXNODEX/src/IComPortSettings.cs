@@ -1,0 +1,9 @@
+namespace IXNODEX
+{
+    /// <summary>
+    /// The settings of a port (SerialComPortSettings, IPComPortSettings).
+    /// </summary>
+    public interface IComPortSettings
+    {
+    }
+}
