@@ -18,8 +18,12 @@ namespace IXNODEX.BalanceConnection.Tests
     /// </summary>
     public class PortTests
     {
+        // IPPort applies its configuration on thread-pool tasks; other test classes running in
+        // parallel must not hold those tasks back.
+        static PortTests() { ThreadPool.SetMinThreads(64, 64); }
+
         /// <summary>Collects what a port raises in DataReceived, as ASCII text.</summary>
-        private static BlockingCollection<string> Received(IComPort port)
+        private static BlockingCollection<string> Received(Com.IComPort port)
         {
             var received = new BlockingCollection<string>();
             port.DataReceived += (p, buffer, data) => { received.Add(data.ToEncodedString()); return 0; };
@@ -141,7 +145,9 @@ namespace IXNODEX.BalanceConnection.Tests
                 using (var port = new IPPort())
                 {
                     port.Init(config);
-                    Thread.Sleep(500); // the port binds its socket on a worker task
+                    for (var i = 0; i < 100 && port.UdpClientOrListener == null; i++)
+                        Thread.Sleep(50); // the port binds its socket on a worker task
+                    Thread.Sleep(200);
                     var received = Received(port);
                     Assert.True(port.Open().IsOK, port.LatestState?.Message);
                     port.Check();
