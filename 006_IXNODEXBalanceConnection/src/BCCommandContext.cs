@@ -1,29 +1,12 @@
 using System;
 using System.Collections.Generic;
 using IXNODEX.BalanceConnection;
-using IXNODEX.BalanceConnection.Apps;
-using IXNODEX.BalanceConnection.Commands;
 using IXNODEX.BalanceConnection.Core;
-using IXNODEX.BalanceConnection.Debug;
 using IXNODEX.BalanceConnection.Devices;
-using IXNODEX.BalanceConnection.Examiners;
-using IXNODEX.BalanceConnection.Extensions;
-using IXNODEX.BalanceConnection.Generic;
-using IXNODEX.BalanceConnection.Hotkeys;
-using IXNODEX.BalanceConnection.IDCodes;
 using IXNODEX.BalanceConnection.Output;
-using IXNODEX.BalanceConnection.Package;
 using IXNODEX.BalanceConnection.Parser;
-using IXNODEX.BalanceConnection.PostProcessor;
-using IXNODEX.BalanceConnection.Protocols;
-using IXNODEX.BalanceConnection.Protocols.Generic;
-using IXNODEX.BalanceConnection.RawPort;
 using IXNODEX.BalanceConnection.Remote;
-using IXNODEX.BalanceConnection.Threading;
-using IXNODEX.BalanceConnection.Transport;
-using IXNODEX.BalanceConnection.Transport.Generic;
 using IXNODEX.BalanceConnection.Triggers;
-using IXNODEX.BalanceConnection.Utilities;
 
 namespace IXNODEX.BalanceConnection
 {

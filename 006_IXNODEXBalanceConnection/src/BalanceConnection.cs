@@ -1,10 +1,5 @@
 using IXNODEX;
-using IXNODEX.BalanceConnection.AdvancedSettings;
 using IXNODEX.BalanceConnection.Core;
-using IXNODEX.BalanceConnection.Dialogs;
-using IXNODEX.BalanceConnection.Dialogs.Pages;
-using IXNODEX.BalanceConnection.Package;
-using IXNODEX.BalanceConnection.Settings;
 using IXNODEX.BalanceConnection.Triggers;
 using log4net;
 using System;

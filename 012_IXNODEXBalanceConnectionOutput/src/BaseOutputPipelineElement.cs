@@ -159,7 +159,7 @@ namespace IXNODEX.BalanceConnection.Output {
             PropertyChanged?.Invoke(this, propertyName, oldValue, newValue);
         }
 
-        protected void SetProperty<T>(ref T backingStore, T value, string propertyName, Action<T, T> onChanged = null, Action<T, T> onChanging = null) {
+        protected void SetProperty<T>(ref T backingStore, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null, Action<T, T> onChanged = null, Action<T, T> onChanging = null) {
             if (EqualityComparer<T>.Default.Equals(backingStore, value))
                 return;
 

@@ -1,5 +1,4 @@
 using IXNODEX.BalanceConnection.Com;
-using IXNODEX.BalanceConnection.Output.UI;
 using IXNODEX.BalanceConnection.Core;
 
 namespace IXNODEX.BalanceConnection.Output

@@ -1,4 +1,3 @@
-using IXNODEX.BalanceConnection.Output.UI;
 using IXNODEX.BalanceConnection.OutputPatterns;
 
 namespace IXNODEX.BalanceConnection.Output

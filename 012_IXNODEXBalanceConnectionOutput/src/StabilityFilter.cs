@@ -160,7 +160,7 @@ namespace IXNODEX.BalanceConnection.Output {
                 }
 
                 string gemUnit;
-                var gem = tmpData.ParsedValueToFloat(out gemUnit);
+                var gem = ParsedVariableDataBase.ParsedValueToFloat(tmpData, out gemUnit);
 
                 _window.Enqueue(new DataEntry { DateTime = tmp.CreationDate, Value = gem });
 
@@ -197,7 +197,7 @@ namespace IXNODEX.BalanceConnection.Output {
 
                 var avgVariable = new UnitValueVariableData(averageValue.ToString(), gemUnit);
 
-                package.Data.GlobalGroup.AddVariable(AverageVariableName, avgVariable);
+                package.Data.GlobalGroup.AddVariable(AverageVariableName, avgVariable, ParsedData.VariableSources.Automatic);
 
                 if (StabilityTolerance) {
                     bool istStable = false;
@@ -212,7 +212,7 @@ namespace IXNODEX.BalanceConnection.Output {
                     }
 
                     var b = new StringVariableData(istStable ? "true" : "false");
-                    package.Data.GlobalGroup.AddVariable("Stable", b);
+                    package.Data.GlobalGroup.AddVariable("Stable", b, ParsedData.VariableSources.Automatic);
 
                     if (OnlyStableValues) {
                         if (!istStable) {

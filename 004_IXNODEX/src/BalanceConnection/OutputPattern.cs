@@ -202,6 +202,8 @@ namespace IXNODEX.BalanceConnection
 			DisableKeyPresses = false;
 		}
 
+		public OutputPattern(string patternString) : this(patternString, false) { }
+
 		public OutputPattern(string patternString, bool decimalPointToggle, bool disableKeyPress = false)
 		{
 			PatternString = patternString ?? "";
@@ -325,6 +327,8 @@ namespace IXNODEX.BalanceConnection
 		/// variable values are escaped, while literal text passes through unchanged in both modes;
 		/// otherwise keys become real characters.
 		/// </summary>
+		public string ApplyTo(ParsedData data) => ApplyTo(data, false);
+
 		public string ApplyTo(ParsedData data, bool forSendKeys)
 		{
 			var ret = new StringBuilder();
