@@ -1,6 +1,5 @@
 using IXNODEX.BalanceConnection.Com;
 using IXNODEX.BalanceConnection.Devices;
-using IXNODEX.BalanceConnection.Output.Commands;
 using System.Xml.Serialization;
 
 namespace IXNODEX.BalanceConnection.Output

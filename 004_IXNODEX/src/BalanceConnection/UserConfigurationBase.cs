@@ -21,7 +21,7 @@ namespace IXNODEX.BalanceConnection
             PropertyChanged?.Invoke(this, propertyName, oldValue, newValue);
         }
 
-        protected void SetProperty<T>(ref T backingStore, T value, string propertyName, System.Action<T, T> onChanged = null, System.Action<T, T> onChanging = null)
+        protected void SetProperty<T>(ref T backingStore, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null, System.Action<T, T> onChanged = null, System.Action<T, T> onChanging = null)
         {
             // Reassigning the same instance always counts as equal, so nothing is raised.
             if (System.Collections.Generic.EqualityComparer<T>.Default.Equals(backingStore, value))

@@ -1,4 +1,5 @@
 using IXNODEX.BalanceConnection.Devices;
+using IXNODEX.BalanceConnection.Output;
 using System;
 using System.Collections.Generic;
 

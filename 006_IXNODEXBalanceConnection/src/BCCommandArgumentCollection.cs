@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using System.Linq;
+using IXNODEX.BalanceConnection.Output;
+
+namespace IXNODEX.BalanceConnection
+{
+	/// <summary>
+	/// The arguments of a command instance, one for each parameter that has a value.
+	/// </summary>
+	public class BCCommandArgumentCollection : List<IBCCommandArgument>
+	{
+		public IBCCommandArgument Get(BCCommandParameter param)
+		{
+			return this.FirstOrDefault(a => a.Name == param.Name);
+		}
+	}
+}

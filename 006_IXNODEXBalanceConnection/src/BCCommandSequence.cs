@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using System.Linq;
+using IXNODEX.BalanceConnection.Output;
+
+namespace IXNODEX.BalanceConnection
+{
+	/// <summary>
+	/// Commands that a trigger or an output runs one after another; kept as XML by BCCommandStuffFactory.
+	/// </summary>
+	public class BCCommandSequence : IBCCommandSequence
+	{
+		public string Name { get; set; }
+		public List<BCCommandSequenceStep> Steps { get; set; } = new List<BCCommandSequenceStep>();
+
+		IEnumerable<IBCCommandSequenceStep> IBCCommandSequence.Steps => Steps;
+	}
+
+	/// <summary>
+	/// One step of a sequence: the name of the command to run and its arguments.
+	/// </summary>
+	public class BCCommandSequenceStep : IBCCommandSequenceStep
+	{
+		public int Index { get; set; }
+		public string CommandName { get; set; }
+		public List<BCCommandArgument> Arguments { get; set; } = new List<BCCommandArgument>();
+
+		public override string ToString()
+		{
+			return CommandName + "(" + Arguments.ToCommaSeparatedList(a => a.ToString(), false) + ")";
+		}
+	}
+}
