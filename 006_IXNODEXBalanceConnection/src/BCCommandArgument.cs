@@ -10,6 +10,13 @@ namespace IXNODEX.BalanceConnection
 		public string Name { get; set; }
 		public BCArgumentValue Value { get; set; }
 
+		/// <summary>
+		/// For the XML of command sequences.
+		/// </summary>
+		public BCCommandArgument()
+		{
+		}
+
 		public BCCommandArgument(string name, BCArgumentValue value)
 		{
 			Name = name;

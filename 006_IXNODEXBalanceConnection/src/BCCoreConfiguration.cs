@@ -204,7 +204,7 @@ namespace IXNODEX.BalanceConnection
             }
             catch (Exception ex)
             {
-                Helper.EventLogger.WriteEntry($"Could not start logging service (config: {configFilePath}):\n\n" + ex.FlatMessage());
+                Helper.EventLogger?.WriteEntry($"Could not start logging service (config: {configFilePath}):\n\n" + ex.FlatMessage());
                 Console.WriteLine($"Could not start logging service (config: {configFilePath}):\n\n" + ex.FlatMessage());
             }
         }

@@ -8,6 +8,7 @@ namespace IXNODEX.BalanceConnection.Tests
     /// <summary>
     /// Output patterns applied to parsed data, as every output does.
     /// </summary>
+    [Collection("Core")]
     public class OutputPatternTests
     {
         static OutputPatternTests()

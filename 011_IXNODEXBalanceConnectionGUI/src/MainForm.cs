@@ -1,0 +1,76 @@
+using System.Drawing;
+using System.Windows.Forms;
+using IXNODEX.BalanceConnection.GUI.Ports;
+using IXNODEX.BalanceConnection.GUI.Theme;
+
+namespace IXNODEX.BalanceConnection.GUI
+{
+    /// <summary>
+    /// The main window of the expert mode: the lists of the program's parts, the theme switch,
+    /// the language changer and, in the demo, the days left. Controls that a list wants to show
+    /// in a window of their own (WantToOpenWindowEvent) open in a FormUserControlHost.
+    /// </summary>
+    public class MainForm : BCForm
+    {
+        public static MainForm Instance { get; private set; }
+
+        private readonly UserInstanceConfiguration _configuration;
+        private readonly Coordinator _coordinator;
+
+        public LanguageChanger LanguageChanger { get; } = new LanguageChanger();
+
+        public MainForm(UserInstanceConfiguration configuration, Coordinator coordinator)
+        {
+            _configuration = configuration;
+            _coordinator = coordinator;
+            Instance = this;
+
+            Text = "IXNODEX Balance Connection";
+            Icon = Properties.Resources.KERNBC2024;
+            ClientSize = new Size(900, 600);
+
+            var lists = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 1 };
+            lists.Controls.Add(new PortsListControl(coordinator) { Dock = DockStyle.Fill });
+            Controls.Add(lists);
+
+            var themeSwitch = new ExpertToggleSwitch { Dock = DockStyle.Right };
+            themeSwitch.setToggleStatus(!configuration.Main.ExpertModeWithDarkTheme);
+            themeSwitch.SetEvent((s, e) =>
+            {
+                ThemeManager.ToggleTheme(Handle);
+                _configuration.Main.ExpertModeWithDarkTheme = ThemeManager.IsDarkMode;
+            });
+            var top = new Panel { Dock = DockStyle.Top, Height = themeSwitch.Height + 4 };
+            top.Controls.Add(themeSwitch);
+            Controls.Add(top);
+
+            if (BCCoreAssemblyConfiguration.IsDemo)
+                Controls.Add(new DemoPeriodSimpleBar(ThemeManager.IsDarkMode) { Dock = DockStyle.Bottom });
+
+            LanguageChanger.AddForm(this);
+        }
+
+        /// <summary>
+        /// Shows each control of the request in a window of its own.
+        /// </summary>
+        public void ShowWindowFor(WantToOpenWindowEvent request)
+        {
+            foreach (var userControl in request.UserControls)
+                new FormUserControlHost(null, userControl).Show(this);
+        }
+    }
+
+    /// <summary>
+    /// Hands WantToOpenWindowEvent on to the main window; found by the StructureMap registry.
+    /// </summary>
+    public class WantToOpenWindowEventHandler : IDomainEventHandler<WantToOpenWindowEvent>
+    {
+        public DomainEventPriorities Priority => DomainEventPriorities.Normal;
+        public DomainEventHandlerFlags Flags => DomainEventHandlerFlags.None;
+
+        public void Handle(WantToOpenWindowEvent e)
+        {
+            MainForm.Instance?.ShowWindowFor(e);
+        }
+    }
+}
