@@ -27,7 +27,7 @@ namespace IXNODEX.BalanceConnection
 		private readonly List<IOutputPipelineElement> _outputs = new List<IOutputPipelineElement>();
 		private readonly List<BCTriggerBase> _triggers = new List<BCTriggerBase>();
 
-		public event EventHandler InputPortsChanged;
+		public event Action InputPortsChanged;
 		public event EventHandler OutputsChanged;
 		public event EventHandler TriggersChanged;
 
@@ -89,7 +89,7 @@ namespace IXNODEX.BalanceConnection
 		public class KnownInputPort
 		{
 			public IBCComPort ComPort { get; set; }
-			public List<IInput> Inputs { get; } = new List<IInput>();
+			public List<IInput> Inputs { get; set; } = new List<IInput>();
 			public bool IsConfigured => Inputs.Count > 0;
 			public override string ToString() => ComPort.Description;
 		}
@@ -214,7 +214,7 @@ namespace IXNODEX.BalanceConnection
 			input.Parser.ParsedDataAvailable += Parser_ParsedDataAvailable;
 			_inputs.Add(input);
 			if (input.Enabled) input.Port.SetOpen(true);
-			if (raise) InputPortsChanged?.Invoke(this, EventArgs.Empty);
+			if (raise) InputPortsChanged?.Invoke();
 		}
 
 		public void RemoveInput(IInput iinput)
@@ -230,7 +230,24 @@ namespace IXNODEX.BalanceConnection
 			}
 			foreach (var sink in input.PackageSinks.ToList())
 				sink.RemoveSource(input);
-			InputPortsChanged?.Invoke(this, EventArgs.Empty);
+			InputPortsChanged?.Invoke();
+		}
+
+		/// <summary>
+		/// After the input settings were changed: gives the input a parser of the chosen type when it
+		/// has another one, and tells the ports list.
+		/// </summary>
+		public void UpdateInput(IInput iinput, Type parserType)
+		{
+			var input = (Input)iinput;
+			if (parserType != null && input.Parser?.GetType() != parserType)
+			{
+				input.Parser.ParsedDataAvailable -= Parser_ParsedDataAvailable;
+				input.Parser = CreateParser(parserType.FullName, input);
+				if (input.ParserBufferTime.HasValue) input.Parser.TimeBeforeParsing = input.ParserBufferTime.Value;
+				input.Parser.ParsedDataAvailable += Parser_ParsedDataAvailable;
+			}
+			InputPortsChanged?.Invoke();
 		}
 
 		public IComPortHaver GetByID(Guid id) => _inputs.FirstOrDefault(i => i.ID == id);

@@ -48,5 +48,16 @@ namespace IXNODEX.GUI
                 box.ScrollToCaret();
             }
         }
+
+        /// <summary>
+        /// Scrolls to the end of the text (the caret goes there).
+        /// </summary>
+        public static void ScrollToBottom(this RichTextBox box)
+        {
+            if (box.IsDisposed)
+                return;
+            box.SelectionStart = box.TextLength;
+            box.ScrollToCaret();
+        }
     }
 }

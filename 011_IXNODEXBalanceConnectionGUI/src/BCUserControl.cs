@@ -8,5 +8,17 @@ namespace IXNODEX.BalanceConnection.GUI
         public BCLicenseModes LicenseMode => BCCoreAssemblyConfiguration.LicenseMode;
 
         public bool IsDemo => BCCoreAssemblyConfiguration.IsDemo;
+
+        /// <summary>
+        /// Enables or disables each of the given controls and tool strip items.
+        /// </summary>
+        protected void EnableControls(bool enabled, params System.ComponentModel.Component[] items)
+        {
+            foreach (var item in items)
+            {
+                if (item is System.Windows.Forms.Control control) control.Enabled = enabled;
+                else if (item is System.Windows.Forms.ToolStripItem toolStripItem) toolStripItem.Enabled = enabled;
+            }
+        }
     }
 }

@@ -32,7 +32,7 @@ namespace IXNODEX.BalanceConnection.GUI
 
             var dropTargetManager = typeof(ToolStrip)
                 .GetField("dropTargetManager", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetProperty)
-                .GetValue(strip);
+                ?.GetValue(strip);
 
             if (dropTargetManager != null)
             {

@@ -186,7 +186,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			using (var dlg = new SaveFileDialog())
 			{
-				if (IsDemo || LicenseMode == BCLicenseModes.Professional)
+				if (IsDemo || LicenseMode == BCLicenseModes.Pro)
 				{
 					dlg.Filter = "Excel Files|*.xlsx|CSV Files|*.csv|Word Documents|*.docx|PDF Files|*.pdf";
 				}

@@ -94,61 +94,61 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 
 			#region Check License
 			// is app community + pro
-			DisableBcOfLicense(btAddOutputAppPlain, BCLicenseModes.Community);
-			DisableBcOfLicense(btAddOutputAppGlobal, BCLicenseModes.Community);
+			DisableBcOfLicense(btAddOutputAppPlain, BCLicenseModes.Standard);
+			DisableBcOfLicense(btAddOutputAppGlobal, BCLicenseModes.Standard);
 
 			// is excel community + pro
-			DisableBcOfLicense(btAddOutputExcel, BCLicenseModes.Community);
+			DisableBcOfLicense(btAddOutputExcel, BCLicenseModes.Standard);
 
 			// is file log community + pro
-			DisableBcOfLicense(btAddOutputFileLog, BCLicenseModes.Community);
+			DisableBcOfLicense(btAddOutputFileLog, BCLicenseModes.Standard);
 
 			// is method community + pro
-			DisableBcOfLicense(btAddOutputOnInput, BCLicenseModes.Community);
+			DisableBcOfLicense(btAddOutputOnInput, BCLicenseModes.Standard);
 
 			// is method pro
-			DisableBcOfLicense(btAddOutputOnPrinterRaw, BCLicenseModes.Professional);
+			DisableBcOfLicense(btAddOutputOnPrinterRaw, BCLicenseModes.Pro);
 
 			// is method community + pro
-			DisableBcOfLicense(btAddOutputOnPrinterRendered, BCLicenseModes.Community);
+			DisableBcOfLicense(btAddOutputOnPrinterRendered, BCLicenseModes.Standard);
 
 			// is GDT pro
-			DisableBcOfLicense(btAddOutputGDT, BCLicenseModes.Professional);
+			DisableBcOfLicense(btAddOutputGDT, BCLicenseModes.Pro);
 
 			// is HLpro, HL7 Port is in BETA, im"Developing"-Mode
-			DisableBcOfLicense(btAddOutputHL7, BCLicenseModes.Professional);
+			DisableBcOfLicense(btAddOutputHL7, BCLicenseModes.Pro);
 
 			// is ODBC NEU sqlpro
-			DisableBcOfLicense(btAddOutputSQL, BCLicenseModes.Professional);
+			DisableBcOfLicense(btAddOutputSQL, BCLicenseModes.Pro);
 
 			// is HTTPpro
-			DisableBcOfLicense(btAddOutputHttp, BCLicenseModes.Professional);
+			DisableBcOfLicense(btAddOutputHttp, BCLicenseModes.Pro);
 
 			// is Shellpro
-			DisableBcOfLicense(btAddOutputShell, BCLicenseModes.Professional);
+			DisableBcOfLicense(btAddOutputShell, BCLicenseModes.Pro);
 
 			// is OSD community + pro
-			DisableBcOfLicense(btAddOutputOSD, BCLicenseModes.Community);
+			DisableBcOfLicense(btAddOutputOSD, BCLicenseModes.Standard);
 
 			// is Chart Community +pro
-			DisableBcOfLicense(btAddOutputChart, BCLicenseModes.Community);
+			DisableBcOfLicense(btAddOutputChart, BCLicenseModes.Standard);
 
 			// is table Community +pro
-			DisableBcOfLicense(btAddOutputTable, BCLicenseModes.Community);
+			DisableBcOfLicense(btAddOutputTable, BCLicenseModes.Standard);
 
 			// is OSD-log community +pro
-			DisableBcOfLicense(btAddOutputOSDLog, BCLicenseModes.Community);
+			DisableBcOfLicense(btAddOutputOSDLog, BCLicenseModes.Standard);
 
 			// is HISTOGRAM pro
-			DisableBcOfLicense(btAddOutputHistogramm, BCLicenseModes.Professional);
+			DisableBcOfLicense(btAddOutputHistogramm, BCLicenseModes.Pro);
 
 			// is filter community
-			DisableBcOfLicense(btAddFilterAveraging, BCLicenseModes.Community);
-			DisableBcOfLicense(btAddFilterValue, BCLicenseModes.Community);
-			DisableBcOfLicense(btAddFilterStableValues, BCLicenseModes.Community);
-			DisableBcOfLicense(btAddFilterTabular, BCLicenseModes.Community);
-			DisableBcOfLicense(btAddFilterNth, BCLicenseModes.Community);
-			DisableBcOfLicense(btAddFilterEveryTMs, BCLicenseModes.Community);
+			DisableBcOfLicense(btAddFilterAveraging, BCLicenseModes.Standard);
+			DisableBcOfLicense(btAddFilterValue, BCLicenseModes.Standard);
+			DisableBcOfLicense(btAddFilterStableValues, BCLicenseModes.Standard);
+			DisableBcOfLicense(btAddFilterTabular, BCLicenseModes.Standard);
+			DisableBcOfLicense(btAddFilterNth, BCLicenseModes.Standard);
+			DisableBcOfLicense(btAddFilterEveryTMs, BCLicenseModes.Standard);
 
 			toolStripSeparator8.Visible = false;
 			btAddOutputGDT.Visible = false;
@@ -455,7 +455,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddOutputAppGlobal_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Community, true))
+			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
 			var port = new AppGlobalOutputPort();
 			AddOutputAndOpenProperties(port);
@@ -469,7 +469,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddOutputAppPlain_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Community, true))
+			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
 			var port = new AppPlainOutputPort();
 			AddOutputAndOpenProperties(port);
@@ -483,7 +483,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddOutputOSD_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Community, true))
+			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
 			var port = new OSDOutputPort(OSDTypes.Diagram);
 			AddOutputAndOpenProperties(port);
@@ -498,7 +498,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddOutputOSDLog_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Community, true))
+			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
 			var port = new OSDOutputPort(OSDTypes.OSDLog);
 			AddOutputAndOpenProperties(port);
@@ -514,7 +514,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddOutputChart_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Community, true))
+			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
 			var port = new OSDOutputPort(OSDTypes.Chart);
 			AddOutputAndOpenProperties(port);
@@ -529,7 +529,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddOutputHistogramm_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Professional, true))
+			if (!HasLicense(BCLicenseModes.Pro, true))
 				return;
 			var port = new OSDOutputPort(OSDTypes.Histogramm);
 			AddOutputAndOpenProperties(port);
@@ -542,7 +542,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event data.</param>
 		private void btAddOutputTable_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Community, true))
+			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
 			var port = new OSDOutputPort(OSDTypes.Table);
 			AddOutputAndOpenProperties(port);
@@ -556,7 +556,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddOutputFileLog_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Community, true))
+			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
 			var port = new FileOutputPort(FileRollingStrategy.IXNODEXDefault, OutputPattern.IXNODEXDefault);
 			AddOutputAndOpenProperties(port);
@@ -570,7 +570,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddOutputOnInput_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Community, true))
+			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
 			var port = new OutputOnInputPort(OutputPattern.IXNODEXDefault);
 			AddOutputAndOpenProperties(port);
@@ -584,7 +584,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddOutputOnPrinter_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Professional, true))
+			if (!HasLicense(BCLicenseModes.Pro, true))
 				return;
 			var port = new OutputOnPrinterPortRaw(OutputPattern.IXNODEXDefault);
 			AddOutputAndOpenProperties(port);
@@ -598,7 +598,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddOutputOnPrinterRendered_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Community, true))
+			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
 			var port = new OutputOnPrinterPortRendered();
 			AddOutputAndOpenProperties(port);
@@ -613,7 +613,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddOutputExcel_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Community, true))
+			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
 			var port = new ExcelOutputPort();
 			AddOutputAndOpenProperties(port);
@@ -627,7 +627,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddOutputSQL_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Professional, true))
+			if (!HasLicense(BCLicenseModes.Pro, true))
 				return;
 			var port = new ODBCOutputPort();
 			AddOutputAndOpenProperties(port);
@@ -641,7 +641,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddOutputShell_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Professional, true))
+			if (!HasLicense(BCLicenseModes.Pro, true))
 				return;
 			var port = new ShellExecuteOutputPort();
 			AddOutputAndOpenProperties(port);
@@ -655,7 +655,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddOutputHttp_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Professional, true))
+			if (!HasLicense(BCLicenseModes.Pro, true))
 				return;
 			var port = new HttpClientOutputPort();
 			AddOutputAndOpenProperties(port);
@@ -669,7 +669,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddOutputGDT_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Professional, true))
+			if (!HasLicense(BCLicenseModes.Pro, true))
 				return;
 			if (CustomMessageBox.Show(Properties.Resources.GDTHLWarning, Properties.Resources.Bestätigung, MessageBoxButtons.YesNo) != System.Windows.Forms.DialogResult.Yes)
 				return;
@@ -685,7 +685,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddOutputHL7_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Professional, true))
+			if (!HasLicense(BCLicenseModes.Pro, true))
 				return;
 
 			if (CustomMessageBox.Show(Properties.Resources.GDTHLWarning, Properties.Resources.Bestätigung, MessageBoxButtons.YesNo) != System.Windows.Forms.DialogResult.Yes)
@@ -856,7 +856,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddFilterTabular_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Community, true))
+			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
 			var port = new TimeSyncOutputFilter(2000);
 			AddOutputFilterAndOpenProperties(port);
@@ -870,7 +870,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddFilterNth_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Community, true))
+			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
 
 			var port = new OnlyNthFilter(10);
@@ -885,7 +885,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddFilterEveryTMs_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Community, true))
+			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
 			var port = new EveryTMsFilter(1000);
 			AddOutputFilterAndOpenProperties(port);
@@ -899,7 +899,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddFilterValue_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Community, true))
+			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
 			var port = new ValueFilter(true);
 			AddOutputFilterAndOpenProperties(port);
@@ -913,7 +913,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The event arguments.</param>
 		private void btAddFilterStableValues_Click(object sender, EventArgs e)
 		{
-			if (!HasLicense(BCLicenseModes.Community, true))
+			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
 			var port = new StabilityFilter();
 			AddOutputFilterAndOpenProperties(port);
@@ -1028,7 +1028,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 			if (this.LicenseMode < licenseModeRequired)
 			{
 				// create highlighted items for demo
-				if (BCCoreAssemblyConfiguration.DemoExpired || this.LicenseMode == BCLicenseModes.Community)
+				if (BCCoreAssemblyConfiguration.DemoExpired || this.LicenseMode == BCLicenseModes.Standard)
 				{
 					item.ForeColor = System.Drawing.Color.DarkSlateBlue;
 				}
@@ -1040,7 +1040,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 					};
 				}
 
-				if (licenseModeRequired == BCLicenseModes.Professional)
+				if (licenseModeRequired == BCLicenseModes.Pro)
 				{
 					item.Text += " (pro)";
 				}

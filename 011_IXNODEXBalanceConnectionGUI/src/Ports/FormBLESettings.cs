@@ -161,7 +161,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         private async Task InitializeBLEDeviceWatcher()
         {
             BluetoothAvailability bluetoothAvailabilityStatus = await BLEWatcher.CheckForBluetoothStatus();
-            if (bluetoothAvailabilityStatus == BluetoothAvailability.NotAvailable)
+            if (bluetoothAvailabilityStatus == BluetoothAvailability.NotFound)
             {
                 alertText.Text = Properties.Resources.BluetoothNotFound;
                 return;
@@ -296,7 +296,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
             progressLoader.Visible = true;
             if (_localPortConfiguration.AdvancedSettings && _localPortConfiguration.BLEID != null && _deviceWatcher != null)
             {
-                servicesList = await _deviceWatcher.GetAndCheckServiceCharsOfSelectedPorts(_localPortConfiguration, BLEValueTypes.None, false);
+                servicesList = (List<string>)await _deviceWatcher.GetAndCheckServiceCharsOfSelectedPorts(_localPortConfiguration, BLEValueTypes.Services, false);
             }
             foreach (string serv in servicesList)
             {
@@ -354,12 +354,12 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
                     // result removes the loading and no-characteristics placeholders.
                     foreach (BLEValueTypes bleValueType in Enum.GetValues(typeof(BLEValueTypes)))
                     {
-                        if(bleValueType!= BLEValueTypes.None && bleValueType!= BLEValueTypes.Indicate && _deviceWatcher != null)
+                        if(bleValueType!= BLEValueTypes.Services && bleValueType!= BLEValueTypes.NonAdvancedsettings && _deviceWatcher != null)
                         {
-                            List<string> charsList = await _deviceWatcher.GetAndCheckServiceCharsOfSelectedPorts(_localPortConfiguration, bleValueType, false);
+                            List<string> charsList = (List<string>)await _deviceWatcher.GetAndCheckServiceCharsOfSelectedPorts(_localPortConfiguration, bleValueType, false);
                             if(charsList.IsNullOrEmpty())
                             {
-                                if(bleValueType == BLEValueTypes.Notify)
+                                if(bleValueType == BLEValueTypes.ReadChars)
                                 {
                                     readCharComboBox.Items.Remove(Properties.Resources.LoadingChars);
                                     readCharComboBox.Items.Add(Properties.Resources.NoCharsAvailable);
@@ -374,13 +374,13 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
                             {
                                 foreach (String charUUId in charsList)
                                 {
-                                    if (bleValueType == BLEValueTypes.Notify && !readCharComboBox.Items.Contains(charUUId))
+                                    if (bleValueType == BLEValueTypes.ReadChars && !readCharComboBox.Items.Contains(charUUId))
                                     {
                                         readCharComboBox.Items.Remove(Properties.Resources.LoadingChars);
                                         readCharComboBox.Items.Remove(Properties.Resources.NoCharsAvailable);
                                         readCharComboBox.Items.Add(charUUId);
                                     }
-                                    if(bleValueType == BLEValueTypes.Write && !writeCharComboBox.Items.Contains(charUUId))
+                                    if(bleValueType == BLEValueTypes.WriteChars && !writeCharComboBox.Items.Contains(charUUId))
                                     {
                                         writeCharComboBox.Items.Remove(Properties.Resources.LoadingChars);
                                         writeCharComboBox.Items.Remove(Properties.Resources.NoCharsAvailable);
@@ -717,7 +717,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
                     // Blocks on the watcher's check with the final argument true and treats the
                     // dynamic result as a boolean, where false means the services cannot be
                     // connected.
-                    Task<dynamic> _readAndWriteTask = Task.Run(async () => await _deviceWatcher.GetAndCheckServiceCharsOfSelectedPorts(_localPortConfiguration, BLEValueTypes.Notify,true));
+                    Task<dynamic> _readAndWriteTask = Task.Run(async () => await _deviceWatcher.GetAndCheckServiceCharsOfSelectedPorts(_localPortConfiguration, BLEValueTypes.ReadChars,true));
                     _readAndWriteTask.Wait();
 
                     progressLoader.Visible = false;

@@ -9,12 +9,9 @@ using IXNODEX.BalanceConnection.Com;
 using IXNODEX.BalanceConnection.GUI.Theme;
 using IXNODEX.BalanceConnection.Output;
 using IXNODEX.BalanceConnection.Parser.Generator;
-using IXNODEX.BalanceConnection.Parser.Generator.Transformation;
-using IXNODEX.BalanceConnection.Parser.Generator.Transformation.Types;
-using IXNODEX.BalanceConnection.Parser.Generator.Type;
 using IXNODEX.BalanceConnection.Parser.Protocol;
-using IXNODEX.BalanceConnection.Plugins.VDG;
 using IXNODEX.BalanceConnection.Remote;
+using IXNODEX.GUI;
 using log4net;
 
 namespace IXNODEX.BalanceConnection.GUI.Ports
@@ -113,7 +110,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         private void _coordinator_InputsChanged()
         {
             // refresh on other thread to prevent deadlocks
-            this.BeginInvokeSafe(() => this.RefreshPortsList());
+            this.BeginInvokeIfRequired(c => c.RefreshPortsList());
         }
 
         public void RefreshPortsList()
@@ -255,7 +252,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
 
         private void btAddPortSimulator_Click(object sender, EventArgs e)
         {
-            var comPort = new SimulatorPort(null, null, RawData.DefaultEncoding);
+            var comPort = new SimulatorPort(new TextComProtocol.Interaction(), new TextGenerator(Parser.PatternCommons.GetProtocolVariablePatternRepository()), RawData.DefaultEncoding);
             CreatePortAndOpenProperties(comPort);
         }
 
@@ -285,7 +282,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         private void btAddPortTCPClient_Click(object sender, EventArgs e)
         {
             var ipPort = new IPPort();
-            ipPort.Configuration.PortType = IPPortTypes.TCPClient;
+            ipPort.Configuration.PortType = IPPortTypes.TCPConnecting;
             CreatePortAndOpenProperties(ipPort);
         }
 
@@ -293,14 +290,14 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         {
             var ipPort = new IPPort();
             ipPort.Configuration.LocalPort = 1844;
-            ipPort.Configuration.PortType = IPPortTypes.TCPServer;
+            ipPort.Configuration.PortType = IPPortTypes.TCPWaiting;
             CreatePortAndOpenProperties(ipPort);
         }
 
         private void btAddPortUDPClient_Click(object sender, EventArgs e)
         {
             var ipPort = new IPPort();
-            ipPort.Configuration.PortType = IPPortTypes.UDPClient;
+            ipPort.Configuration.PortType = IPPortTypes.UDPConnecting;
             CreatePortAndOpenProperties(ipPort);
         }
 
@@ -308,7 +305,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         {
             var ipPort = new IPPort();
             ipPort.Configuration.LocalPort = 1844;
-            ipPort.Configuration.PortType = IPPortTypes.UDPServer;
+            ipPort.Configuration.PortType = IPPortTypes.UDPWaiting;
             CreatePortAndOpenProperties(ipPort);
         }
 
@@ -639,7 +636,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
 
         private void ActivateControl(object sender, EventArgs e)
         {
-            _activaterTimer = this.ParentForm.ParentForm.TimerFormActivateEvent();
+            _activaterTimer = Helper.TimerFormActivateEvent(this.ParentForm.ParentForm);
         }
 
         private void CancelActivateControl(object sender, EventArgs e)

@@ -12,12 +12,14 @@ using System.Windows.Forms;
 using IXNODEX.BalanceConnection.Com;
 using IXNODEX.BalanceConnection.GUI.Theme;
 using IXNODEX.BalanceConnection.Output.Helpers;
-using IXNODEX.Helper;
+using static IXNODEX.Helper;
+using IXNODEX.GUI;
 using log4net;
 using WeifenLuo.WinFormsUI.Docking;
 
 namespace IXNODEX.BalanceConnection.GUI.TC
 {
+    using IComPort = IXNODEX.BalanceConnection.Com.IComPort;
     public class TerminalControl : IXNODEXUserControl
     {
         private static readonly ILog _logger = LogManager.GetLogger(typeof(TerminalControl));
@@ -294,7 +296,7 @@ namespace IXNODEX.BalanceConnection.GUI.TC
         {
             using (SaveFileDialog dlg = new SaveFileDialog { })
             {
-                if (BCCoreAssemblyConfiguration.LicenseMode == BCLicenseModes.Professional)
+                if (BCCoreAssemblyConfiguration.LicenseMode == BCLicenseModes.Pro)
                 {
                     dlg.Filter = "Text|*.txt|Word Documents|*.docx;*.doc|PDF Files|*.pdf|Excel Files|*.xlsx|CSV Files|*.csv";
                 }
@@ -460,7 +462,7 @@ namespace IXNODEX.BalanceConnection.GUI.TC
             _nextIsManual = false;
             if (chkStop.Checked)
             {
-                this.InvokeSafe(() =>
+                this.BeginInvokeIfRequired(c =>
                 {
                     AppendSentDataToDisplay(dataThing, true);
                 });
@@ -487,7 +489,7 @@ namespace IXNODEX.BalanceConnection.GUI.TC
                     lastThing = AddReceivedData(new RawData(pBytes));
                     if (chkStop.Checked)
                     {
-                        this.InvokeSafe(() =>
+                        this.BeginInvokeIfRequired(c =>
                         {
                             AppendReceivedDataToDisplay(lastThing, true);
                         });
