@@ -47,14 +47,15 @@ namespace IXNODEX.BalanceConnection
 
 		/// <summary>
 		/// The derived settings classes that the file may hold: port, parser and output settings,
-		/// protocols and triggers of every kind the program has.
+		/// protocols and triggers of every kind the program has. Found once, before the serializer
+		/// adds assemblies of its own.
 		/// </summary>
-		private static Type[] ExtraTypes()
-		{
-			return new[] { typeof(ComPortConfiguration), typeof(ParserConfiguration), typeof(OutputConfiguration), typeof(ComProtocol), typeof(BCTriggerBase) }
+		private static readonly Lazy<Type[]> _extraTypes = new Lazy<Type[]>(() =>
+			new[] { typeof(ComPortConfiguration), typeof(ParserConfiguration), typeof(OutputConfiguration), typeof(ComProtocol), typeof(BCTriggerBase) }
 				.SelectMany(t => Helper.Reflection.GetIXNODEXTypesWithBaseClass(t, true))
-				.Distinct().ToArray();
-		}
+				.Distinct().ToArray());
+
+		private static Type[] ExtraTypes() => _extraTypes.Value;
 
 		public void Save(string path = null)
 		{

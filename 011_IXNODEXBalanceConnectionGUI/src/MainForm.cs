@@ -33,6 +33,7 @@ namespace IXNODEX.BalanceConnection.GUI
             lists.Controls.Add(new PortsListControl(coordinator) { Dock = DockStyle.Fill });
             Controls.Add(lists);
 
+            ThemeManager.IsDarkMode = configuration.Main.ExpertModeWithDarkTheme;
             var themeSwitch = new ExpertToggleSwitch { Dock = DockStyle.Right };
             themeSwitch.setToggleStatus(!configuration.Main.ExpertModeWithDarkTheme);
             themeSwitch.SetEvent((s, e) =>
@@ -48,6 +49,12 @@ namespace IXNODEX.BalanceConnection.GUI
                 Controls.Add(new DemoPeriodSimpleBar(ThemeManager.IsDarkMode) { Dock = DockStyle.Bottom });
 
             LanguageChanger.AddForm(this);
+        }
+
+        protected override void OnLoad(System.EventArgs e)
+        {
+            base.OnLoad(e);
+            ThemeManager.ApplyTheme(this, Handle);
         }
 
         /// <summary>
