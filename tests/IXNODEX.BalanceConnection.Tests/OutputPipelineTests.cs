@@ -175,8 +175,19 @@ namespace IXNODEX.BalanceConnection.Tests
 
         private static string ReadWhenThere(string path, string expected)
         {
-            WaitFor(() => File.Exists(path) && File.ReadAllText(path) == expected);
-            return File.Exists(path) ? File.ReadAllText(path) : null;
+            WaitFor(() => File.Exists(path) && ReadShared(path) == expected);
+            return File.Exists(path) ? ReadShared(path) : null;
+        }
+
+        /// <summary>
+        /// Reads the file as a user would while the port may write to it: sharing writes, so the
+        /// port's append is not refused.
+        /// </summary>
+        internal static string ReadShared(string path)
+        {
+            using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (var reader = new StreamReader(stream))
+                return reader.ReadToEnd();
         }
 
         private static OutputPattern LinePattern => new OutputPattern("<<<weight.value>>>{ENTER}");

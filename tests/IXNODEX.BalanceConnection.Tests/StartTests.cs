@@ -152,7 +152,7 @@ namespace IXNODEX.BalanceConnection.Tests
                 {
                     try
                     {
-                        var text = File.ReadAllText(file);
+                        var text = OutputPipelineTests.ReadShared(file);
                         if (text.Length > 0) return text;
                     }
                     catch (IOException) { }
