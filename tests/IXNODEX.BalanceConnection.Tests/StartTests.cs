@@ -79,6 +79,22 @@ namespace IXNODEX.BalanceConnection.Tests
         }
 
         [Fact]
+        public void MainWindow_ShowsTheControlThatAListWantsToOpen()
+        {
+            var coordinator = new Coordinator(Program.LoadConfiguration(Path.Combine(_dir, "settings.xml")));
+            var input = coordinator.AddInput(NewDummyPort());
+            using (var mainForm = new GUI.MainForm(coordinator.InstanceConfiguration, coordinator))
+            {
+                mainForm.Show();
+                DomainEvent.Raise(new GUI.WantToOpenWindowEvent { UserControl = new GUI.Ports.FormInputStatistics(input) });
+                var host = System.Windows.Forms.Application.OpenForms.OfType<GUI.FormUserControlHost>().Single();
+                Assert.IsType<GUI.Ports.FormInputStatistics>(host.UserControl);
+                host.Close();
+            }
+            coordinator.RemoveInput(input);
+        }
+
+        [Fact]
         public void DemoDays_CountDownOnANewDay_AndAClockSetBackEndsTheDemo()
         {
             var core = BCCoreConfiguration.Instance;
