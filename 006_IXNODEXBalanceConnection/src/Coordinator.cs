@@ -29,7 +29,7 @@ namespace IXNODEX.BalanceConnection
 
 		public event Action InputPortsChanged;
 		public event EventHandler OutputsChanged;
-		public event EventHandler TriggersChanged;
+		public event Action TriggersChanged;
 
 		public UserInstanceConfiguration InstanceConfiguration { get; }
 
@@ -326,18 +326,18 @@ namespace IXNODEX.BalanceConnection
 		private void AddTrigger(BCTriggerBase trigger, bool raise)
 		{
 			trigger.CommandContext.Coordinator = this;
-			if (trigger.DeviceInstanceID.HasValue)
+			if (trigger.DeviceInstance == null && trigger.DeviceInstanceID.HasValue)
 				trigger.DeviceInstance = InstanceConfiguration.GetDeviceInstanceByID(trigger.DeviceInstanceID.Value);
 			trigger.Initialize();
 			_triggers.Add(trigger);
-			if (raise) TriggersChanged?.Invoke(this, EventArgs.Empty);
+			if (raise) TriggersChanged?.Invoke();
 		}
 
-		public void RemoveTrigger(BCTriggerBase trigger)
+		public void RemoveTrigger(IBCTrigger trigger)
 		{
 			trigger.Close();
-			_triggers.Remove(trigger);
-			TriggersChanged?.Invoke(this, EventArgs.Empty);
+			_triggers.Remove(trigger as BCTriggerBase);
+			TriggersChanged?.Invoke();
 		}
 
 		#endregion

@@ -10,6 +10,21 @@ namespace IXNODEX.BalanceConnection.GUI
         public bool IsDemo => BCCoreAssemblyConfiguration.IsDemo;
 
         /// <summary>
+        /// The settings may be changed: they are not locked for all users.
+        /// </summary>
+        protected bool SettingsUnlocked => !UserConfiguration.SettingsLockedGlobal;
+
+        /// <summary>
+        /// Runs the action on the control's thread, queued when called from another thread; nothing
+        /// runs on a disposed control.
+        /// </summary>
+        protected void BeginInvokeSafe(System.Action action)
+        {
+            if (IsDisposed || Disposing) return;
+            if (InvokeRequired) BeginInvoke(action); else action();
+        }
+
+        /// <summary>
         /// Enables or disables each of the given controls and tool strip items.
         /// </summary>
         protected void EnableControls(bool enabled, params System.ComponentModel.Component[] items)

@@ -31,6 +31,7 @@ namespace IXNODEX.BalanceConnection.GUI
 
             var lists = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 1 };
             lists.Controls.Add(new PortsListControl(coordinator) { Dock = DockStyle.Fill });
+            lists.Controls.Add(new Output.TriggersListControl(coordinator) { Dock = DockStyle.Fill });
             Controls.Add(lists);
 
             ThemeManager.IsDarkMode = configuration.Main.ExpertModeWithDarkTheme;

@@ -11,6 +11,7 @@ namespace IXNODEX.BalanceConnection.Tests
     /// <summary>
     /// Device types with their protocol written to XML and read back.
     /// </summary>
+    [Collection("Core")]
     public class DeviceTypeTests
     {
         [Fact]

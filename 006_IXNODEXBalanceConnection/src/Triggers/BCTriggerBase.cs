@@ -26,13 +26,22 @@ namespace IXNODEX.BalanceConnection.Triggers
 		public int OSDOrder { get; set; }
 		public virtual bool ForOSD => false;
 		public virtual bool RequiresDeviceInstance => DeviceOperation != null;
+		/// <summary>
+		/// It has something to run: a device operation with its device instance, or a command sequence.
+		/// </summary>
+		public virtual bool IsSetupCorrectly => DeviceOperation != null ? DeviceInstance != null : CommandSequence != null;
 
 		[XmlIgnore]
 		public IDeviceInstance DeviceInstance { get; set; }
 		/// <summary>
 		/// Kept in the settings instead of the device instance, which is looked up again on load.
 		/// </summary>
-		public Guid? DeviceInstanceID { get; set; }
+		public Guid? DeviceInstanceID
+		{
+			get => DeviceInstance?.ID ?? _deviceInstanceID;
+			set => _deviceInstanceID = value;
+		}
+		private Guid? _deviceInstanceID;
 		public DeviceOperation DeviceOperation { get; set; }
 		public List<DeviceOperationArgumentSpec> DeviceOperationArgumentSpecs { get; set; } = new List<DeviceOperationArgumentSpec>();
 
@@ -79,6 +88,16 @@ namespace IXNODEX.BalanceConnection.Triggers
 			{
 				_logger.Error("Trigger " + Name + " failed.", ex);
 			}
+		}
+
+		/// <summary>
+		/// Gives another trigger (of another kind) what this one runs and its common settings.
+		/// </summary>
+		protected void CopyTo(BCTriggerBase other)
+		{
+			other.ID = ID; other.Enabled = Enabled; other.ShortName = ShortName; other.Name = Name; other.OSDOrder = OSDOrder;
+			other.DeviceInstance = DeviceInstance; other.DeviceInstanceID = DeviceInstanceID; other.DeviceOperation = DeviceOperation;
+			other.DeviceOperationArgumentSpecs = DeviceOperationArgumentSpecs; other.CommandSequence = CommandSequence;
 		}
 
 		public override string ToString() => Name ?? Description;

@@ -73,7 +73,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
             base.OnLoad(e);
             foreach (var trigger in _coordinator.Triggers)
             {
-                ((BCCommandSequence)trigger.CommandSequence).Steps.RemoveAll(step => step.CommandName == "ExcelSetCell");
+                ((BCCommandSequence)trigger.CommandSequence)?.Steps.RemoveAll(step => step.CommandName == "ExcelSetCell");
             }
             RefreshTriggersList(null);
 
@@ -269,7 +269,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 
         private void OpenPropertiesForTrigger(BCTriggerBase trigger)
         {
-            FormTriggerProperties dialog = new FormTriggerProperties(_coordinator, trigger);
+            FormSettingsProperties dialog = new FormSettingsProperties(_coordinator, trigger);
             WantToOpenWindowEvent ev = new WantToOpenWindowEvent();
             ev.SourceControl = this;
             ev.UserControl = dialog;
