@@ -28,7 +28,7 @@ namespace IXNODEX.BalanceConnection
 		private readonly List<BCTriggerBase> _triggers = new List<BCTriggerBase>();
 
 		public event Action InputPortsChanged;
-		public event EventHandler OutputsChanged;
+		public event Action OutputsChanged;
 		public event Action TriggersChanged;
 
 		public UserInstanceConfiguration InstanceConfiguration { get; }
@@ -63,7 +63,7 @@ namespace IXNODEX.BalanceConnection
 				{
 					var output = (IOutputPipelineElement)Activator.CreateInstance(Type.GetType(cfg.OutputTypeName, true));
 					output.Init(cfg);
-					_outputs.Add(output);
+					_outputs.Add(MigrateOldKeyPressOutput(output, cfg));
 				}
 				catch (Exception ex) { _logger.Error("Could not create output " + cfg.OutputTypeName, ex); }
 			}
@@ -213,7 +213,7 @@ namespace IXNODEX.BalanceConnection
 			input.Port.DataSent += Port_DataSent;
 			input.Parser.ParsedDataAvailable += Parser_ParsedDataAvailable;
 			_inputs.Add(input);
-			if (input.Enabled) input.Port.SetOpen(true);
+			if (input.Enabled) { input.Port.SetOpen(true); input.Port.Check(); } // Check starts the port's polling thread, which reads
 			if (raise) InputPortsChanged?.Invoke();
 		}
 
@@ -272,6 +272,7 @@ namespace IXNODEX.BalanceConnection
 			input.DeviceInstance?.AppendDeviceVariablesToParsedData(data);
 			var package = new PipelinePackage(input, data);
 			input.Statistics.RecordPackage(package);
+			Main.Ports.PortDataManager.AddReading(input, data);
 			if (Paused) return;
 			foreach (var sink in input.PackageSinks)
 			{
@@ -300,12 +301,36 @@ namespace IXNODEX.BalanceConnection
 			return (IPipelinePackageSource)_inputs.FirstOrDefault(i => i.ID == id) ?? _outputs.FirstOrDefault(o => o.ID == id);
 		}
 
+		/// <summary>
+		/// An output of the old key-press kinds (AppGlobalOutputPort, AppPlainOutputPort) read from the
+		/// settings becomes a KeyPressSimOutputPort (012 OutputPortMigrator), with the old one's ID, links
+		/// and common settings, and for AppPlain its remembered window.
+		/// </summary>
+		private static IOutputPipelineElement MigrateOldKeyPressOutput(IOutputPipelineElement output, OutputConfiguration cfg)
+		{
+			var migrated = output is AppGlobalOutputPort global ? OutputPortMigrator.MigrateFromAppGlobal(global)
+				: output is AppPlainOutputPort plain ? OutputPortMigrator.MigrateFromAppPlain(plain) : null;
+			if (migrated == null) return output;
+			var newCfg = (KeyPressSimOutputPortConfiguration)migrated.GetConfiguration();
+			newCfg.ID = cfg.ID; newCfg.Enabled = cfg.Enabled; newCfg.UserDescription = cfg.UserDescription; newCfg.PlaySoundOnReceive = cfg.PlaySoundOnReceive;
+			newCfg.SourceIDs = cfg.SourceIDs; newCfg.SinkIDs = cfg.SinkIDs; newCfg.FilterSourceModes = cfg.FilterSourceModes;
+			if (cfg is AppPlainOutputPortConfiguration plainCfg)
+			{
+				newCfg.RememberedProcessName = plainCfg.RememberedProcessName;
+				newCfg.RememberedWindowClass = plainCfg.RememberedWindowClass;
+				newCfg.RememberedWindowTitle = plainCfg.RememberedWindowTitle;
+			}
+			migrated.Init(newCfg);
+			(output as IDisposable)?.Dispose();
+			return migrated;
+		}
+
 		public IOutputPipelineElement GetOutputByID(Guid id) => _outputs.FirstOrDefault(o => o.ID == id);
 
 		public void AddOutput(IOutputPipelineElement output)
 		{
 			_outputs.Add(output);
-			OutputsChanged?.Invoke(this, EventArgs.Empty);
+			OutputsChanged?.Invoke();
 		}
 
 		public void RemoveOutput(IOutputPipelineElement output)
@@ -314,7 +339,7 @@ namespace IXNODEX.BalanceConnection
 			output.RemoveFromAllSinks();
 			_outputs.Remove(output);
 			(output as IDisposable)?.Dispose();
-			OutputsChanged?.Invoke(this, EventArgs.Empty);
+			OutputsChanged?.Invoke();
 		}
 
 		#endregion

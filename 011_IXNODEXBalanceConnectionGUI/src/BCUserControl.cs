@@ -9,6 +9,8 @@ namespace IXNODEX.BalanceConnection.GUI
 
         public bool IsDemo => BCCoreAssemblyConfiguration.IsDemo;
 
+        public bool HasLicense(BCLicenseModes required, bool demoIncluded) => BCCoreAssemblyConfiguration.HasLicense(required, demoIncluded);
+
         /// <summary>
         /// The settings may be changed: they are not locked for all users.
         /// </summary>

@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
+using IXNODEX.BalanceConnection.GUI.Output;
 using IXNODEX.BalanceConnection.GUI.Ports;
 using IXNODEX.BalanceConnection.GUI.Theme;
 
@@ -31,6 +32,10 @@ namespace IXNODEX.BalanceConnection.GUI
 
             var lists = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 1 };
             lists.Controls.Add(new PortsListControl(coordinator) { Dock = DockStyle.Fill });
+            lists.ColumnCount = 2;
+            lists.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50));
+            lists.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50));
+            lists.Controls.Add(new OutputsListControl(coordinator) { Coordinator = coordinator, Dock = DockStyle.Fill }, 1, 0);
             lists.Controls.Add(new Output.TriggersListControl(coordinator) { Dock = DockStyle.Fill });
             Controls.Add(lists);
 

@@ -25,9 +25,9 @@ namespace IXNODEX.BalanceConnection.GUI
         {
             var state = new TreeViewOldState(treeView);
             foreach (var node in AllNodes(treeView.Nodes).Where(n => n.IsExpanded))
-                state._expandedPaths.Add(node.FullPath);
+                state._expandedPaths.Add(PathOf(node));
             state._selectedTag = treeView.SelectedNode?.Tag;
-            state._selectedPath = treeView.SelectedNode?.FullPath;
+            state._selectedPath = (treeView.SelectedNode == null ? null : PathOf(treeView.SelectedNode));
             return state;
         }
 
@@ -45,16 +45,21 @@ namespace IXNODEX.BalanceConnection.GUI
             var nodes = AllNodes(_treeView.Nodes).ToList();
             if (expansion)
             {
-                foreach (var node in nodes.Where(n => _expandedPaths.Contains(n.FullPath)))
+                foreach (var node in nodes.Where(n => _expandedPaths.Contains(PathOf(n))))
                     node.Expand();
             }
             if (selection && (_selectedTag != null || _selectedPath != null))
             {
                 var selected = nodes.FirstOrDefault(n => _selectedTag != null && Equals(n.Tag, _selectedTag))
-                    ?? nodes.FirstOrDefault(n => _selectedPath != null && n.FullPath == _selectedPath);
+                    ?? nodes.FirstOrDefault(n => _selectedPath != null && PathOf(n) == _selectedPath);
                 if (selected != null) _treeView.SelectedNode = selected;
             }
         }
+
+        /// <summary>
+        /// The node's path of texts; Mono's FullPath throws for a node whose tree view it has not looked up yet.
+        /// </summary>
+        private static string PathOf(TreeNode node) => node.Parent == null ? node.Text : PathOf(node.Parent) + "\\" + node.Text;
 
         private static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
         {

@@ -161,12 +161,12 @@ namespace IXNODEX.BalanceConnection.Output
             {
                 using (var fileStr = File.Open(filePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.Read))
                 {
-                    return Com.PortState.OK();
+                    return IXNODEX.Com.PortState.OK();
                 }
             }
             catch (UnauthorizedAccessException e)
             {
-                return Com.PortState.Error(e, BalanceConnection.Output.Properties.Resources.CannotOpenFile, filePath);
+                return IXNODEX.Com.PortState.Error(e, BalanceConnection.Output.Properties.Resources.CannotOpenFile, filePath);
             }
         }
 

@@ -12,12 +12,12 @@ namespace IXNODEX.BalanceConnection.Output
   {
     [DllImport("odbc32.dll")]
     static public extern int SQLDataSources(
-    int EnvHandle, int Direction, StringBuilder ServerName,
+    System.IntPtr EnvHandle, int Direction, StringBuilder ServerName,
     int ServerNameBufferLenIn, ref int ServerNameBufferLenOut,
     StringBuilder Driver, int DriverBufferLenIn, ref int DriverBufferLenOut);
 
     [DllImport("odbc32.dll")]
-    static public extern int SQLAllocEnv(ref int EnvHandle);
+    static public extern int SQLAllocEnv(ref System.IntPtr EnvHandle);
 
     /// <summary>
     /// List defined ODBC sources with API.
@@ -25,7 +25,7 @@ namespace IXNODEX.BalanceConnection.Output
     /// <returns>List of DSN=sourcename strings suitable for an ODBC connection string.</returns>
     static public List<string> ListODBCSourcesWithAPI()
     {
-      int hEnv = 0;  // handle of the environment
+      System.IntPtr hEnv = System.IntPtr.Zero;  // handle of the environment (pointer-sized: 64-bit under 64-bit ODBC)
       List<string> sources = new List<string>();
 
       if (SQLAllocEnv(ref hEnv) != -1)

@@ -133,12 +133,12 @@ namespace IXNODEX.BalanceConnection.Output
                     System.IO.FileAccess.Write, 
                     System.IO.FileShare.Read))
                 {
-                    return Com.PortState.OK();
+                    return IXNODEX.Com.PortState.OK();
                 }
             }
             catch (System.UnauthorizedAccessException e)
             {
-                return Com.PortState.Error(e, BalanceConnection.Output.Properties.Resources.CannotOpenFile, filePath);
+                return IXNODEX.Com.PortState.Error(e, BalanceConnection.Output.Properties.Resources.CannotOpenFile, filePath);
             }
         }
 

@@ -21,6 +21,15 @@ namespace IXNODEX.BalanceConnection.Output
     [XmlInclude(typeof(OnlyNthFilterConfiguration))]
     [XmlInclude(typeof(TimeSyncOutputFilterConfiguration))]
     [XmlInclude(typeof(OutputOnInputPortConfiguration))]
+    [XmlInclude(typeof(HttpClientOutputPortConfiguration))]
+    [XmlInclude(typeof(ODBCOutputPortConfiguration))]
+    [XmlInclude(typeof(ShellExecuteOutputPortConfiguration))]
+    [XmlInclude(typeof(HL7OutputPortConfiguration))]
+    [XmlInclude(typeof(GDTOutputPortConfiguration))]
+    [XmlInclude(typeof(OPCServerOutputPortConfiguration))]
+    [XmlInclude(typeof(AppGlobalOutputConfiguration))]
+    [XmlInclude(typeof(AppPlainOutputPortConfiguration))]
+    [XmlInclude(typeof(KeyPressSimOutputPortConfiguration))]
     public class OutputConfiguration
     {
         private Guid _id;

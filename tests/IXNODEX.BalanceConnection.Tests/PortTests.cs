@@ -8,13 +8,18 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using IXNODEX.BalanceConnection.Com;
+using IXNODEX.BalanceConnection.Parser;
+using IXNODEX.BalanceConnection.Parser.Generator;
+using IXNODEX.BalanceConnection.Parser.Protocol;
+using IXNODEX.StandIns;
 using Xunit;
 
 namespace IXNODEX.BalanceConnection.Tests
 {
     /// <summary>
     /// The 003 input ports carry bytes from their peer into DataReceived: RS-232 over a
-    /// pseudo-terminal pair (socat), IPPort as TCP client and over UDP, and the dummy port.
+    /// pseudo-terminal pair (socat), IPPort as TCP client, TCP server and over UDP, the simulator,
+    /// the dummy port, BLE through its WinRT stand-in; the balance stand-ins answer both port kinds.
     /// </summary>
     public class PortTests
     {
@@ -162,6 +167,57 @@ namespace IXNODEX.BalanceConnection.Tests
                     Assert.Equal("SIR\r\n", Encoding.ASCII.GetString(peer.Receive(ref from)));
                     port.Close();
                 }
+            }
+        }
+
+        [Fact]
+        public void IPPort_TcpServer_PassesOnTheBytesOfALoopbackClient()
+        {
+            var localPort = FreePort(SocketType.Stream, ProtocolType.Tcp);
+            var config = new IPPortConfiguration { PortType = IPPortTypes.TCPWaiting, LocalIPAddress = IPAddress.Loopback, LocalPort = localPort };
+            using (var port = new IPPort())
+            {
+                port.Init(config);
+                for (var i = 0; i < 100 && port.TcpListener == null; i++)
+                    Thread.Sleep(50); // the port makes its listener on a worker task
+                Thread.Sleep(200);
+                var received = Received(port);
+                Assert.True(port.Open().IsOK, port.LatestState?.Message);
+                port.Check();
+                using (var peer = new TcpClient())
+                {
+                    peer.Connect(IPAddress.Loopback, localPort);
+                    var weight = Encoding.ASCII.GetBytes("    12.50 g\r\n");
+                    peer.GetStream().Write(weight, 0, weight.Length);
+                    Assert.Equal("    12.50 g\r\n", Take(received, "\r\n"));
+                }
+                port.Close();
+            }
+        }
+
+        private class NoWait : IRandomWaiter { public void WaitRandom(int fromMs, int toMs) { } }
+
+        [Fact]
+        public void SimulatorPort_PassesTheGeneratedTextOfItsInteractionOn()
+        {
+            var print = new TextComProtocol.Interaction { Initiator = TextComProtocol.Initiators.DEVICE, Request = new TextComProtocol.Pattern("N {net:weight}\n") };
+            using (var port = new SimulatorPort(print, new TextGenerator(PatternCommons.GetProtocolVariablePatternRepository()), Encoding.ASCII) { RandomWaiter = new NoWait() })
+            {
+                var received = Received(port);
+                port.RunSync(1);
+                Assert.Matches(@"^N [+-] \d+\.\d{3} g\r\n$", string.Concat(received));
+            }
+        }
+
+        [Fact]
+        public void BLEPort_FindsNoDeviceThroughTheStandIn_AndReportsItsConnectionError()
+        {
+            using (var port = new BLEPort())
+            {
+                port.Init(new BLEPortConfiguration { BLEName = "Balance", BLEID = "123456789" });
+                Assert.False(port.Open().IsOK);
+                Assert.False(port.LatestState.IsOK);
+                Assert.Equal("ConnErr", port.LatestState.Message);
             }
         }
 

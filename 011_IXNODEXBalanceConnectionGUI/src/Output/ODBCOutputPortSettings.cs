@@ -1,4 +1,3 @@
-using IXNODEX.BalanceConnection.Main.Com;
 using IXNODEX.BalanceConnection.Output;
 using System;
 using System.ComponentModel;
@@ -121,7 +120,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
             cbDataSources.Items.Clear();
             try
             {
-                foreach (string str in ODBCHelpers.ListODBCSources())
+                foreach (string str in Environment.OSVersion.Platform == PlatformID.Unix ? ODBCHelpers.ListODBCSourcesWithAPI() : ODBCHelpers.ListODBCSources())
                 {
                     cbDataSources.Items.Add(str);
                 }

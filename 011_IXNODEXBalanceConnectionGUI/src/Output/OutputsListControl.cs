@@ -1,5 +1,4 @@
 using IXNODEX.BalanceConnection.Com;
-using IXNODEX.BalanceConnection.Commands.Excel;
 using IXNODEX.BalanceConnection.GUI.Theme;
 using IXNODEX.BalanceConnection.Output;
 using System;
@@ -485,8 +484,10 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
+#if HAS_OSDOutputPort
 			var port = new OSDOutputPort(OSDTypes.Diagram);
 			AddOutputAndOpenProperties(port);
+#endif
 		}
 
 
@@ -500,8 +501,10 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
+#if HAS_OSDOutputPort
 			var port = new OSDOutputPort(OSDTypes.OSDLog);
 			AddOutputAndOpenProperties(port);
+#endif
 		}
 
 
@@ -516,8 +519,10 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
+#if HAS_OSDOutputPort
 			var port = new OSDOutputPort(OSDTypes.Chart);
 			AddOutputAndOpenProperties(port);
+#endif
 		}
 
 
@@ -531,8 +536,10 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			if (!HasLicense(BCLicenseModes.Pro, true))
 				return;
+#if HAS_OSDOutputPort
 			var port = new OSDOutputPort(OSDTypes.Histogramm);
 			AddOutputAndOpenProperties(port);
+#endif
 		}
 
 		/// <summary>
@@ -544,8 +551,10 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
+#if HAS_OSDOutputPort
 			var port = new OSDOutputPort(OSDTypes.Table);
 			AddOutputAndOpenProperties(port);
+#endif
 		}
 
 		/// <summary>
@@ -586,8 +595,10 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			if (!HasLicense(BCLicenseModes.Pro, true))
 				return;
+#if HAS_OutputOnPrinterPort
 			var port = new OutputOnPrinterPortRaw(OutputPattern.IXNODEXDefault);
 			AddOutputAndOpenProperties(port);
+#endif
 		}
 
 		/// <summary>
@@ -600,8 +611,10 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
+#if HAS_OutputOnPrinterPort
 			var port = new OutputOnPrinterPortRendered();
 			AddOutputAndOpenProperties(port);
+#endif
 		}
 
 
@@ -615,8 +628,10 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
+#if HAS_ExcelOutputPort
 			var port = new ExcelOutputPort();
 			AddOutputAndOpenProperties(port);
+#endif
 		}
 
 		/// <summary>
@@ -933,18 +948,22 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 
 			bool keepClosed = false;
 			//If OSD - do not open properties, when a seconds filter is bevore it.
+#if HAS_OSDOutputPort
 			if (output is OSDOutputPort)
 				if (output.PackageSources.Any())
 					keepClosed = true;
+#endif
 
 			#region CreateExcelInstance
 			// Creating new Excelinstance for a new ExcelOutputPort
+#if HAS_ExcelOutputPort
 			if (output is ExcelOutputPort excelPort)
 			{
 				// Creating new Excelinstance to ExcelInstanceManager
 				ExcelInstance excelInstance = new ExcelInstance(output, output.ID.ToString());
 				ExcelInstanceManager.addInstance(excelInstance);
 			}
+#endif
 			#endregion CreateExcelInstance
 
 			if (!keepClosed)
@@ -1108,6 +1127,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			// Check if the passed object is an OSDOutputPort with relevant OSDChart type
 
+#if HAS_OSDOutputPort
 			if (sel is OSDOutputPort port && (port.Configuration.OSDType == OSDTypes.Chart || port.Configuration.OSDType == OSDTypes.Histogramm))
 			{
 				// Get a list of all outputs and check if any OSDChart output methods are enabled
@@ -1122,6 +1142,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 					_coordinator.IdOfCreatedOSDDiagrams.Add(port.ID.ToString());
 				}
 			}
+#endif
 		}
 
 		/// <summary>

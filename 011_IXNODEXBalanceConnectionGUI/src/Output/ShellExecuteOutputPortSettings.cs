@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using IXNODEX.BalanceConnection.Output;
-using IXNODEX.BalanceConnection.Output.Patterns;
-using IXNODEX.BalanceConnection.Remote.Messages;
 
 namespace IXNODEX.BalanceConnection.GUI.Output
 {

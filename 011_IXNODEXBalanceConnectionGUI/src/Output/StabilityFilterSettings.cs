@@ -60,8 +60,8 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 
             this.tbTimeWindow.Text = this.Filter.TimeWindow.TotalMilliseconds.ToString();
             this.tbOutlierCount.Text = this.Filter.OutlierCounter.ToString();
-            this.tbSwapThreshold.Text = this.Filter.SwapThresholdValue != null ? this.Filter.SwapThresholdValue.ValueInUnit() + this.Filter.SwapThresholdValue.Unit : null;
-            this.tbStabilityTolerance.Text = this.Filter.StabilityToleranceValue != null ? this.Filter.StabilityToleranceValue.ValueInUnit() + this.Filter.StabilityToleranceValue.Unit : null;
+            this.tbSwapThreshold.Text = this.Filter.SwapThresholdValue != null ? this.Filter.SwapThresholdValue.ValueInUnit().ToString() + this.Filter.SwapThresholdValue.Unit : null;
+            this.tbStabilityTolerance.Text = this.Filter.StabilityToleranceValue != null ? this.Filter.StabilityToleranceValue.ValueInUnit().ToString() + this.Filter.StabilityToleranceValue.Unit : null;
 
             this.cbOutlierDetection.Checked = this.Filter.OutlierDetection;
             this.tbOutlierCount.Enabled = this.Filter.OutlierDetection;

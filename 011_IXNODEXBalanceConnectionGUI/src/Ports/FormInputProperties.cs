@@ -140,6 +140,11 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
 
             if (_input is Coordinator.Input coordinatorInput)
                 coordinatorInput.ParserBufferTime = (int)nudTimeBeforeParsing.Value;
+            var configuration = _input.Port?.GetConfiguration();
+            if (_portSettings is RS232Settings rs232 && configuration is RS232PortConfiguration rs232Configuration)
+                rs232Configuration.RS232Settings.CopyFrom(rs232, true);
+            else if (_portSettings is IPPortConfiguration ip && configuration is IPPortConfiguration ipConfiguration)
+                ipConfiguration.CopyFrom(ip);
             var parserType = (cbParser.SelectedItem as ParserRepository.ParserDescription)?.Type;
             if (_coordinator != null) _coordinator.UpdateInput(_input, parserType);
             if (_input.Parser != null)
@@ -148,11 +153,6 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
                 _input.Parser.TimeBeforeForcedParsing = (int)nudTimeBeforeForcedParsing.Value;
             }
 
-            var configuration = _input.Port?.GetConfiguration();
-            if (_portSettings is RS232Settings rs232 && configuration is RS232PortConfiguration rs232Configuration)
-                rs232Configuration.RS232Settings.CopyFrom(rs232, true);
-            else if (_portSettings is IPPortConfiguration ip && configuration is IPPortConfiguration ipConfiguration)
-                ipConfiguration.CopyFrom(ip);
 
             (_childSettings as IChildControlActions)?.OnAccept();
         }

@@ -56,6 +56,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         private System.Windows.Forms.ToolStripMenuItem openConsoleToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem addInputToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem inputStatisticsToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem deviceDataToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem btAddPortBluetooth;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
         private System.Windows.Forms.ToolStripButton btLastReceived;
@@ -326,12 +327,14 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
                     deletePortToolStripMenuItem.Visible = !UserConfiguration.CentralizedSettingsLocked;
                     openConsoleToolStripMenuItem.Visible = false;
                     inputStatisticsToolStripMenuItem.Visible = true;
+                    deviceDataToolStripMenuItem.Visible = selectedInput.DeviceInstance != null;
                 }
                 else if (selectedKnownPort != null)
                 {
                     deAktivierenToolStripMenuItem.Visible = true;
                     openConsoleToolStripMenuItem.Visible = true;
                     inputStatisticsToolStripMenuItem.Visible = false;
+                    deviceDataToolStripMenuItem.Visible = false;
                     deletePortToolStripMenuItem.Visible = !UserConfiguration.CentralizedSettingsLocked && selectedKnownPort.IsConfigured && selectedKnownPort.Inputs.Count == 1;
                 }
                 contextMenuStrip1.Show(this.treeView, e.Location);
@@ -448,6 +451,16 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
             var input = GetSelectedThing() as IInput;
             if (input == null) return;
             OpenStatisticsForInput(input);
+        }
+
+        private void deviceDataToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            var input = GetSelectedThing() as IInput;
+            var deviceInstance = input?.DeviceInstance as Devices.DeviceInstance;
+            if (deviceInstance == null) return;
+            var view = new DeviceData.DeviceDataView();
+            view.Initialize(_coordinator.InstanceConfiguration.UserConfiguration, deviceInstance, false);
+            DomainEvent.Raise(new WantToOpenWindowEvent { SourceControl = this, TargetObject = input, UserControl = view });
         }
 
         private void btOpenConsole_Click(object sender, EventArgs e)
@@ -727,6 +740,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
             this.treeView = new System.Windows.Forms.TreeView();
             this.contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.inputStatisticsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.deviceDataToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.openConsoleToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator9 = new System.Windows.Forms.ToolStripSeparator();
             this.deAktivierenToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -946,6 +960,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
             // 
             this.contextMenuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.inputStatisticsToolStripMenuItem,
+            this.deviceDataToolStripMenuItem,
             this.openConsoleToolStripMenuItem,
             this.toolStripSeparator9,
             this.deAktivierenToolStripMenuItem,
@@ -961,6 +976,12 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
             this.inputStatisticsToolStripMenuItem.Name = "inputStatisticsToolStripMenuItem";
             resources.ApplyResources(this.inputStatisticsToolStripMenuItem, "inputStatisticsToolStripMenuItem");
             this.inputStatisticsToolStripMenuItem.Click += new System.EventHandler(this.inputStatisticsToolStripMenuItem_Click);
+            // 
+            // deviceDataToolStripMenuItem
+            // 
+            this.deviceDataToolStripMenuItem.Name = "deviceDataToolStripMenuItem";
+            resources.ApplyResources(this.deviceDataToolStripMenuItem, "deviceDataToolStripMenuItem");
+            this.deviceDataToolStripMenuItem.Click += new System.EventHandler(this.deviceDataToolStripMenuItem_Click);
             // 
             // openConsoleToolStripMenuItem
             // 
