@@ -8,8 +8,9 @@ namespace IXNODEX.BalanceConnection
 {
 	/// <summary>
 	/// Runs command sequences step by step: each step's command is looked up by name, instantiated
-	/// with the step's arguments and executed in the given context. A failed step that asks to abort
-	/// ends the sequence; a result with GotoIndex continues at that step.
+	/// with the step's arguments and executed in the given context. A failed step ends the sequence
+	/// (one that asks to abort also marks the context aborted); a result with GotoIndex continues at
+	/// that step.
 	/// </summary>
 	public class BCCommandExecutor : IBCCommandExecutor
 	{
@@ -30,7 +31,8 @@ namespace IXNODEX.BalanceConnection
 				if (!result.IsSuccessful)
 				{
 					_logger.Warn("Command failed: " + result.CommandDescription + ": " + result.Message);
-					if (result.Abort) break;
+					context.Aborted |= result.Abort;
+					break;
 				}
 				if (result.GotoIndex.HasValue)
 					i = result.GotoIndex.Value - 1;
