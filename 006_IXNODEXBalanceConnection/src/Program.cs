@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Threading;
@@ -49,17 +50,49 @@ namespace IXNODEX.BalanceConnection
                 SetLicenseState(core);
 
                 var configuration = LoadConfiguration(UserInstanceConfiguration.DefaultPath);
-                var coordinator = new Coordinator(configuration);
-                _logger.Info("Started" + (options.Auto ? " automatically" : ""));
+                _logger.Info("Started" + (options.Auto ? " automatically" : "") + (configuration.Main.LegacyMode ? " in the simple mode" : ""));
 
-                var mainForm = new MainForm(configuration, coordinator);
+                // The simple mode runs without the Coordinator: its window reads the one balance itself.
+                var coordinator = configuration.Main.LegacyMode ? null : new Coordinator(configuration);
+                Form mainForm = coordinator == null ? (Form)new LegacyForm(configuration) : new MainForm(configuration, coordinator);
                 CoreGUIConfiguration.MainForm = mainForm;
+                Output.OSDOutputPort.ControlRepository = GUI.OSDOutputControlRepository.Instance = new GUI.OSDOutputControlRepository(configuration, coordinator) { ControlToInvokeOn = mainForm };
                 Application.Run(mainForm);
 
                 configuration.Save();
                 core.DisposeRegistryKey();
             }
+            if (RestartRequested)
+                StartAgain(args);
             return 0;
+        }
+
+        /// <summary>Set when the window closes for a switch of mode: Main then starts the program again.</summary>
+        public static bool RestartRequested { get; set; }
+
+        /// <summary>
+        /// Asks whether to switch into the other mode (simple or expert); if so sets LegacyMode, which
+        /// needs a restart, and closes the window, after which Main saves and starts the program again.
+        /// </summary>
+        public static void SwitchModeAfterAsking(Form window, UserInstanceConfiguration configuration)
+        {
+            var question = configuration.Main.LegacyMode ? Properties.Resources.ActiveExpertModeQuestion : Properties.Resources.ActivateLegacyModeQuestion;
+            if (MessageBox.Show(window, question, window.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+                return;
+            configuration.Main.LegacyMode = !configuration.Main.LegacyMode;
+            RestartRequested = true;
+            window.Close();
+        }
+
+        /// <summary>Starts this program again with the same arguments (under Mono through the mono runtime).</summary>
+        private static void StartAgain(string[] args)
+        {
+            var exe = Application.ExecutablePath;
+            var arguments = string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\""));
+            if (Type.GetType("Mono.Runtime") != null)
+                Process.Start(new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName, "\"" + exe + "\" " + arguments) { UseShellExecute = false });
+            else
+                Process.Start(new ProcessStartInfo(exe, arguments) { UseShellExecute = false });
         }
 
         /// <summary>

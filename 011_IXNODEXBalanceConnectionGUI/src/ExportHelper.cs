@@ -12,11 +12,21 @@ using System.IO.Compression;
 using System.Linq;
 using System.Security;
 using System.Text;
+using System.Windows.Forms;
 
 namespace IXNODEX.BalanceConnection.Output.Helpers
 {
     public static class ExportHelper
     {
+        private static string[] GridLines(DataGridView grid) => new[] { string.Join("\t", grid.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText)) }
+            .Concat(grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => string.Join("\t", r.Cells.Cast<DataGridViewCell>().Select(c => c.Value)))).ToArray();
+
+        public static void ExportDataGridViewToExcel(DataGridView grid, string fileName) => ExportTextToExcel(GridLines(grid), fileName);
+
+        public static void EmbedExcelInPdf(DataGridView grid, string fileName) => ExportTextToPdf(GridLines(grid), fileName);
+
+        public static void EmbedExcelInWord(DataGridView grid, string fileName) => ExportTextToWord(string.Join("\n", GridLines(grid)), fileName);
+
         public static void ExportToCsv(string[] lines, string fileName)
         {
             File.WriteAllLines(fileName, lines.Select(l => "\"" + (l ?? "").Replace("\"", "\"\"") + "\""), Encoding.UTF8);

@@ -49,6 +49,9 @@ namespace IXNODEX.BalanceConnection.GUI
             });
             var top = new Panel { Dock = DockStyle.Top, Height = themeSwitch.Height + 4 };
             top.Controls.Add(themeSwitch);
+            var modeSwitch = new Button { Text = IXNODEX.BalanceConnection.Properties.Resources.SimpleMode, Dock = DockStyle.Left, AutoSize = true };
+            modeSwitch.Click += (s, e) => Program.SwitchModeAfterAsking(this, _configuration);
+            top.Controls.Add(modeSwitch);
             Controls.Add(top);
 
             if (BCCoreAssemblyConfiguration.IsDemo)

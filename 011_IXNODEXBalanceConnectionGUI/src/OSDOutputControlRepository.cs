@@ -122,12 +122,12 @@ namespace IXNODEX.BalanceConnection.GUI
         {
             switch (outputPort.Configuration.OSDType)
             {
-                case OSDTypes.LogList:
+                case OSDTypes.Label:
                     return CreateLabelOSDControl(InstanceConfiguration, outputPort);
-                case OSDTypes.TabularWindow:
+                case OSDTypes.Tabular:
                     return CreateTabularOSDControl(InstanceConfiguration, outputPort);
                 case OSDTypes.Chart:
-                case OSDTypes.XbarRChart:
+                case OSDTypes.Histogram:
                     return CreateChartOSDControl(InstanceConfiguration, outputPort);
                 case OSDTypes.Log:
                     return CreateLogOSDControl(InstanceConfiguration, outputPort);

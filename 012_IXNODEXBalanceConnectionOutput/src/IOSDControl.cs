@@ -1,5 +1,4 @@
 using IXNODEX.BalanceConnection.Com;
-using IXNODEX.BalanceConnection.Output.UI;
 using IXNODEX.Com;
 
 namespace IXNODEX.BalanceConnection.Output

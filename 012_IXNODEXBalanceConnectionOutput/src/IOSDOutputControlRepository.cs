@@ -1,4 +1,3 @@
-using IXNODEX.BalanceConnection.Output.UI;
 
 namespace IXNODEX.BalanceConnection.Output
 {

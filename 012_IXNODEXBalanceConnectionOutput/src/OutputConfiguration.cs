@@ -30,6 +30,10 @@ namespace IXNODEX.BalanceConnection.Output
     [XmlInclude(typeof(AppGlobalOutputConfiguration))]
     [XmlInclude(typeof(AppPlainOutputPortConfiguration))]
     [XmlInclude(typeof(KeyPressSimOutputPortConfiguration))]
+    [XmlInclude(typeof(OutputOnPrinterPortConfiguration))]
+    [XmlInclude(typeof(OutputOnPrinterPortRawConfiguration))]
+    [XmlInclude(typeof(OutputOnPrinterPortRenderedConfiguration))]
+    [XmlInclude(typeof(OSDOutputPortConfiguration))]
     public class OutputConfiguration
     {
         private Guid _id;

@@ -72,10 +72,10 @@ namespace IXNODEX.BalanceConnection.Output
             return Result.Success();
         }
 
-        protected override Com.PortState CheckInternal()
+        protected override IXNODEX.Com.PortState CheckInternal()
         {
-            if (_disposed) return Com.PortState.Error("Port disposed");
-            else return Com.PortState.OK();
+            if (_disposed) return IXNODEX.Com.PortState.Error("Port disposed");
+            else return IXNODEX.Com.PortState.OK();
         }
 
         protected override Result ProcessPackageInternalDefaultScenario(PipelinePackage package)

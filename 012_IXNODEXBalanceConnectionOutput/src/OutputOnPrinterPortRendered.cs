@@ -224,7 +224,25 @@ namespace IXNODEX.BalanceConnection.Output
       PrinterSettings printerSettings = new PrinterSettings();
       printerSettings.PrinterName = PrinterName;
       myPrintDocument.PrinterSettings = printerSettings;
-      myPrintDocument.PrintPage += (eventSender, e) =>
+      myPrintDocument.PrintPage += (eventSender, e) => DrawElements(e.Graphics, package);
+      try
+      {
+        myPrintDocument.Print();
+        return Result.Success();
+      }
+      catch (Exception e)
+      {
+        _logger.Error($"Exception occured while printing: {e}");
+        return Result.Error("Exception occured while printing.", e.FlatMessage());
+      }
+    }
+    //-----------------------------------------------------------------
+    /// <summary>
+    /// Draw the output elements for a package (the page of the print job).
+    /// </summary>
+    public void DrawElements(Graphics graphics, PipelinePackage package)
+    {
+      var e = new { Graphics = graphics };
       {
         foreach (PrintElementDefinition o in OutputElements)
         {
@@ -245,16 +263,16 @@ namespace IXNODEX.BalanceConnection.Output
                 case BarcodeTypes.Code128:
                   format = BarcodeFormat.CODE_128;
                   break;
-                case BarcodeTypes.TwoOfFiveInterleaved:
+                case BarcodeTypes.Code39:
                   format = BarcodeFormat.CODE_39;
                   break;
-                case BarcodeTypes.EAN13:
+                case BarcodeTypes.CodeEAN13:
                   format = BarcodeFormat.EAN_13;
                   break;
-                case BarcodeTypes.EAN8:
+                case BarcodeTypes.CodeEAN8:
                   format = BarcodeFormat.EAN_8;
                   break;
-                case BarcodeTypes.DataMatrix:
+                case BarcodeTypes.CodeQR:
                   format = BarcodeFormat.QR_CODE;
                   bIsOneD = true;
                   break;
@@ -295,16 +313,6 @@ namespace IXNODEX.BalanceConnection.Output
             e.Graphics.DrawString(dataOutput, new Font(o.FontName, 12 * o.ScaleFactor), new SolidBrush(o.FontColor), new PointF(o.PositionX, o.PositionY));
           }
         }
-      };
-      try
-      {
-        myPrintDocument.Print();
-        return Result.Success();
-      }
-      catch (Exception e)
-      {
-        _logger.Error($"Exception occured while printing: {e}");
-        return Result.Error("Exception occured while printing.", e.FlatMessage());
       }
     }
     //-----------------------------------------------------------------

@@ -13,8 +13,8 @@ namespace IXNODEX.BalanceConnection.Output
 
     public enum PrintOrientation
     {
-        Portriat,
-        Landscape
+        PORTRAIT,
+        LANDSCAPE
     }
 
     public enum PrintShapeTypes

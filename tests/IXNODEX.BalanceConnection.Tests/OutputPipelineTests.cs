@@ -15,6 +15,7 @@ namespace IXNODEX.BalanceConnection.Tests
     /// Packages through the output filters, the file output by its rolling strategies, and output
     /// configurations written to XML and read back.
     /// </summary>
+    [Collection("Core")]
     public class OutputPipelineTests : IDisposable
     {
         static OutputPipelineTests()

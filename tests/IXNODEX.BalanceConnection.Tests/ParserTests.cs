@@ -13,6 +13,7 @@ namespace IXNODEX.BalanceConnection.Tests
     /// The parsers on lines a balance sends, the protocol pattern → regex builder and the text
     /// generator of the simulator.
     /// </summary>
+    [Collection("Core")]
     public class ParserTests
     {
         static ParserTests()

@@ -16,6 +16,7 @@ public abstract class BaseQuerierOLD : IQuerierOLD
         {
             if (value && !_active)
             {
+                _active = true; // before MakeActive: a thread it starts reads Active at once
                 MakeActive();
             }
             else if (!value && _active)

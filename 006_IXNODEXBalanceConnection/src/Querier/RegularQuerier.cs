@@ -6,13 +6,13 @@ namespace IXNODEX.BalanceConnection.Querier
     public class RegularQuerier : BaseQuerierOLD
     {
         private Thread _thread;
-        public IComPort Port { get; private set; }
+        public Com.IComPort Port { get; private set; } // the 003 port (IXNODEX.IComPort is 008's)
         public RawData Command { get; private set; }
         public int IntervalMs { get; private set; }
 
         private Mutex _mutex;
 
-        public RegularQuerier(IComPort comPort, RawData command, int intervalMs)
+        public RegularQuerier(Com.IComPort comPort, RawData command, int intervalMs)
         {
             Port = comPort;
             

@@ -111,7 +111,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 
             // The parameterless constructor passes a null output, so the loading below is skipped
             // in design mode.
-            if (GUIHelper.IsDesignMode(this))
+            if (IXNODEX.GUI.GUIHelper.IsDesignMode(this))
                 return;
 
             // Printer Names

@@ -10,7 +10,6 @@
  */
 using IXNODEX.BalanceConnection.Barcode;
 using IXNODEX.BalanceConnection.Output;
-using IXNODEX.BalanceConnection.GUI.Barcode;
 using IXNODEX.BalanceConnection.GUI.Theme;
 using System;
 using System.Collections.Generic;

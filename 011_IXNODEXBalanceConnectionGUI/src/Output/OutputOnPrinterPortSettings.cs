@@ -76,7 +76,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 
             // Skipped in design mode, so the designer neither queries the installed printers nor
             // reads Output.
-            if (!IXNODEX.BalanceConnection.GUI.Helper.Reflection.IsDesignMode(this) == true)
+            if (!IXNODEX.GUI.GUIHelper.IsDesignMode(this) == true)
             {
                 IList<string> printers = PrinterHelper.PrinterNames;
                 cbPrinterName.Items.Clear();

@@ -484,10 +484,8 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
-#if HAS_OSDOutputPort
-			var port = new OSDOutputPort(OSDTypes.Diagram);
+			var port = new OSDOutputPort(OSDTypes.Label);
 			AddOutputAndOpenProperties(port);
-#endif
 		}
 
 
@@ -501,10 +499,8 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
-#if HAS_OSDOutputPort
-			var port = new OSDOutputPort(OSDTypes.OSDLog);
+			var port = new OSDOutputPort(OSDTypes.Log);
 			AddOutputAndOpenProperties(port);
-#endif
 		}
 
 
@@ -519,10 +515,8 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
-#if HAS_OSDOutputPort
 			var port = new OSDOutputPort(OSDTypes.Chart);
 			AddOutputAndOpenProperties(port);
-#endif
 		}
 
 
@@ -536,10 +530,8 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			if (!HasLicense(BCLicenseModes.Pro, true))
 				return;
-#if HAS_OSDOutputPort
-			var port = new OSDOutputPort(OSDTypes.Histogramm);
+			var port = new OSDOutputPort(OSDTypes.Histogram);
 			AddOutputAndOpenProperties(port);
-#endif
 		}
 
 		/// <summary>
@@ -551,10 +543,8 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
-#if HAS_OSDOutputPort
-			var port = new OSDOutputPort(OSDTypes.Table);
+			var port = new OSDOutputPort(OSDTypes.Tabular);
 			AddOutputAndOpenProperties(port);
-#endif
 		}
 
 		/// <summary>
@@ -595,10 +585,8 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			if (!HasLicense(BCLicenseModes.Pro, true))
 				return;
-#if HAS_OutputOnPrinterPort
 			var port = new OutputOnPrinterPortRaw(OutputPattern.IXNODEXDefault);
 			AddOutputAndOpenProperties(port);
-#endif
 		}
 
 		/// <summary>
@@ -611,10 +599,8 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
-#if HAS_OutputOnPrinterPort
 			var port = new OutputOnPrinterPortRendered();
 			AddOutputAndOpenProperties(port);
-#endif
 		}
 
 
@@ -948,11 +934,9 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 
 			bool keepClosed = false;
 			//If OSD - do not open properties, when a seconds filter is bevore it.
-#if HAS_OSDOutputPort
 			if (output is OSDOutputPort)
 				if (output.PackageSources.Any())
 					keepClosed = true;
-#endif
 
 			#region CreateExcelInstance
 			// Creating new Excelinstance for a new ExcelOutputPort
@@ -1127,14 +1111,13 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			// Check if the passed object is an OSDOutputPort with relevant OSDChart type
 
-#if HAS_OSDOutputPort
-			if (sel is OSDOutputPort port && (port.Configuration.OSDType == OSDTypes.Chart || port.Configuration.OSDType == OSDTypes.Histogramm))
+			if (sel is OSDOutputPort port && (port.Configuration.OSDType == OSDTypes.Chart || port.Configuration.OSDType == OSDTypes.Histogram))
 			{
 				// Get a list of all outputs and check if any OSDChart output methods are enabled
 				bool isAnyMethodEnabled = _coordinator.Outputs
 					.ToList()
 					.Any(op => op is OSDOutputPort osdPort && op.Enabled &&
-							   (osdPort.Configuration.OSDType == OSDTypes.Chart || osdPort.Configuration.OSDType == OSDTypes.Histogramm));
+							   (osdPort.Configuration.OSDType == OSDTypes.Chart || osdPort.Configuration.OSDType == OSDTypes.Histogram));
 
 				if (!isAnyMethodEnabled)
 				{
@@ -1142,7 +1125,6 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 					_coordinator.IdOfCreatedOSDDiagrams.Add(port.ID.ToString());
 				}
 			}
-#endif
 		}
 
 		/// <summary>

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using Newtonsoft.Json;
 using IXNODEX;
-using IXNODEX.BalanceConnection.Output.UI;
 
 namespace IXNODEX.BalanceConnection.Output.Helpers
 {

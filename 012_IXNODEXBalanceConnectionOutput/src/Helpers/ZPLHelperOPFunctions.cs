@@ -1,6 +1,4 @@
-using IXNODEX.BalanceConnection.Output.UI;
 using IXNODEX.BalanceConnection.OutputPatterns;
-using IXNODEX.Helper;
 using IXNODEX.Printing;
 using log4net;
 using System;
@@ -55,7 +53,7 @@ namespace IXNODEX.BalanceConnection.Output.Helpers
             if (name.IsNullOrWhitespace() || text.IsNullOrWhitespace())
                 return "";
             var fontFamily = argumentValues[2];
-            var fontSize = Numbers.TryString2Double(argumentValues[3]).GetValueOrDefault(12);
+            var fontSize = Helper.Numbers.TryString2Double(argumentValues[3]).GetValueOrDefault(12);
             fontSize = Math.Min(72, fontSize);
             var font = new Font(fontFamily, (float)fontSize);
 

@@ -17,7 +17,6 @@ using System.Windows.Forms;
 
 using IXNODEX.BalanceConnection.Barcode;
 using IXNODEX.BalanceConnection.Output;
-using IXNODEX.Helper;
 
 using log4net;
 
