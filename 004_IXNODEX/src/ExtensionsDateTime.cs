@@ -38,6 +38,18 @@ namespace IXNODEX
         }
 
         public static DateTime StartOfDay(this DateTime d) => d.Date;
+        /// <summary>ISO 8601 date and time ("2024-03-05T14:30:00"), read alike by every SQL Server language setting.</summary>
+        public static string ToSQLString(this DateTime d) => d.ToString("yyyy-MM-dd'T'HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+        /// <summary>The Sage period of the date: year * 1000 + month (March 2024 gives 2024003).</summary>
+        public static int ToSagePeriod(this DateTime d) => d.Year * 1000 + d.Month;
+        public static DateTime StartOfMonth(this DateTime d) => new DateTime(d.Year, d.Month, 1, 0, 0, 0, d.Kind);
+        public static DateTime WithTime(this DateTime d, TimeSpan time) => d.Date + time;
+        /// <summary>The first day on or after d that falls on the weekday.</summary>
+        public static DateTime GetNextWeekDay(this DateTime d, DayOfWeek weekday) => d.AddDays(((int)weekday - (int)d.DayOfWeek + 7) % 7);
+        /// <summary>The ISO 8601 week number (weeks start on Monday, week 1 holds the first Thursday).</summary>
+        public static int GetWeekNumber(this DateTime d) => System.Globalization.CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(d.DayOfWeek >= DayOfWeek.Monday && d.DayOfWeek <= DayOfWeek.Wednesday ? d.AddDays(3) : d, System.Globalization.CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
+        /// <summary>The German short weekday name ("Mo", "Di", ...), as the regularity texts are German.</summary>
+        public static string GetWeekDayShortString(this DayOfWeek d) => System.Globalization.CultureInfo.GetCultureInfo("de-DE").DateTimeFormat.AbbreviatedDayNames[(int)d];
 
         /// <summary>
         /// The last second of the day, e.g. 2026-12-18 23:59:59.

@@ -2243,6 +2243,14 @@ namespace IXNODEX
 
         public static class Files
         {
+            /// <summary>The name with each character a file name may not hold replaced by "_".</summary>
+            public static string EnsureValidDirectoryName(string name) => string.Concat(name.Select(c => System.IO.Path.GetInvalidFileNameChars().Contains(c) ? '_' : c));
+
+            public static void EnsureFolder(System.IO.DirectoryInfo folder) => System.IO.Directory.CreateDirectory(folder.FullName);
+
+            /// <summary>The path with the suffix before the extension: "a/report.pdf" and "_2" give "a/report_2.pdf".</summary>
+            public static System.IO.FileInfo GetFilePathWithSuffix(System.IO.FileInfo file, string suffix) =>
+                new System.IO.FileInfo(System.IO.Path.Combine(file.DirectoryName, System.IO.Path.GetFileNameWithoutExtension(file.Name) + suffix + file.Extension));
             /// <summary>
             /// Returns the first file name that does not exist - and appends an increasing counter if needed.
             /// </summary>

@@ -24,6 +24,18 @@ namespace IXNODEX.BalanceConnection
 		public string CommandName { get; set; }
 		public List<BCCommandArgument> Arguments { get; set; } = new List<BCCommandArgument>();
 
+		/// <summary>The text of the named argument; null when the step has none.</summary>
+		public string GetArgumentValue(string name) => Arguments.FirstOrDefault(a => a.Name == name)?.Value?.Text;
+
+		/// <summary>Sets the named argument's text, adding the argument when the step has none.</summary>
+		public void SetArgument(string name, string value)
+		{
+			var argument = Arguments.FirstOrDefault(a => a.Name == name);
+			if (argument == null)
+				Arguments.Add(argument = new BCCommandArgument(name, null));
+			argument.Value = new BCArgumentValue(value);
+		}
+
 		public override string ToString()
 		{
 			return CommandName + "(" + Arguments.ToCommaSeparatedList(a => a.ToString(), false) + ")";

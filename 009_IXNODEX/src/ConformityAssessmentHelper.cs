@@ -58,7 +58,7 @@ namespace IXNODEX
             // The acceptance limit shrinks by the uncertainty: tolerance 0.5, uncertainty 0.1 and
             // error -0.35 give 0.35 ≤ 0.4, a pass; error 0.45 fails although it lies within the
             // tolerance.
-            return Math.Abs(error).ApproximatelySmallerEqual(tolerance - uncertainty) ? ConformityAssessment.PassDecisionRuleActive : ConformityAssessment.FailDecisionRuleActive;
+            return Math.Abs(error).ApproximatelySmallerEqual(tolerance - uncertainty) ? ConformityAssessment.Passed : ConformityAssessment.Failed;
         }
         
         public static ConformityAssessment DoesPassWithU<T>(T error, T uncertainty, T tolerance) where T : IUnitValue

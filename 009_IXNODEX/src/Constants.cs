@@ -11,6 +11,9 @@ namespace IXNODEX
 {
     public static class Constants
     {
+        /// <summary>When this program run started.</summary>
+        public static readonly DateTime ApplicationStartDate = System.Diagnostics.Process.GetCurrentProcess().StartTime;
+
         /// <summary>
         /// Windows code page 1252 (Western European). Under Mono it comes from the I18N assemblies.
         /// </summary>

@@ -19,6 +19,8 @@ namespace IXNODEX
 {
 	public static class ExtensionsBase
 	{
+		public static bool ApproximateEquals(this double a, double b) => Helper.HelperDouble.ApproximateEquals(a, b);
+		public static string PrependZeros(this int number, int desiredLength) => Helper.Numbers.PrependZeros(number, desiredLength);
 
 		public static bool InRect(this Point p, Rectangle rc)
 		{

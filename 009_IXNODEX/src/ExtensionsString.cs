@@ -24,6 +24,8 @@ namespace IXNODEX
     /// </summary>
     public static class ExtensionsString
     {
+        /// <summary>"ManualInput" gives "Manual Input".</summary>
+        public static string SplitCamelCase(this string s) => s == null ? null : System.Text.RegularExpressions.Regex.Replace(s, "(?<=[a-z0-9])(?=[A-Z])", " ");
         /// <summary>
         /// Clamps the requested range to the string, so "hello".SubstringSafe(3) gives "lo",
         /// SubstringSafe(3, 99) also gives "lo", and a start at or past the end gives "" instead of

@@ -85,6 +85,38 @@ namespace ManagedWinapi.Windows
             }
         }
 
+        /// <summary>
+        /// The window at the screen point. Under X: the window xdotool finds under the pointer, when
+        /// the point is the pointer's (the one caller passes the mouse position); else none.
+        /// </summary>
+        public static SystemWindow FromPoint(int x, int y)
+        {
+            var values = (XTool.Run("xdotool", "getmouselocation", "--shell") ?? "")
+                .Split('\n').Select(l => l.Split('=')).Where(p => p.Length == 2)
+                .ToDictionary(p => p[0], p => long.TryParse(p[1], out var v) ? v : 0);
+            long Get(string k) => values.TryGetValue(k, out var v) ? v : 0;
+            return Get("X") == x && Get("Y") == y && Get("WINDOW") != 0 ? new SystemWindow(new IntPtr(Get("WINDOW"))) : null;
+        }
+
+        /// <summary>
+        /// The window that holds this one; null for a top-level window. Under X a top-level window is
+        /// one the window manager manages (it has WM_STATE), else the X parent (xwininfo) unless the root.
+        /// </summary>
+        public SystemWindow Parent
+        {
+            get
+            {
+                if ((XTool.Run("xprop", "-id", Id, "WM_STATE") ?? "").Contains("WM_STATE("))
+                    return null;
+                var line = (XTool.Run("xwininfo", "-children", "-id", Id) ?? "").Split('\n')
+                    .FirstOrDefault(l => l.Contains("Parent window id:"));
+                if (line == null || line.Contains("(the root window)"))
+                    return null;
+                var hex = line.Split(':')[1].Trim().Split(' ')[0];
+                return new SystemWindow(new IntPtr(Convert.ToInt64(hex, 16)));
+            }
+        }
+
         public override bool Equals(object obj) => obj is SystemWindow other && other.HWnd == HWnd;
 
         public override int GetHashCode() => HWnd.GetHashCode();

@@ -7,5 +7,13 @@ namespace IXNODEX.BalanceConnection.Remote
     {
         /// <summary>Whether the window of this handle still exists.</summary>
         public static bool IsWindowAlive(IntPtr hWnd) => new SystemWindow(hWnd).IsValid();
+
+        /// <summary>The top-level window that holds the window (the window itself when it is one).</summary>
+        public static SystemWindow ParentTop(SystemWindow window)
+        {
+            while (window.Parent != null)
+                window = window.Parent;
+            return window;
+        }
     }
 }

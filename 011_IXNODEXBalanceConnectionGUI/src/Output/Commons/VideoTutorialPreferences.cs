@@ -21,7 +21,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output.Commons
     public static class VideoTutorialPreferencesManager
     {
         private static Dictionary<string, VideoTutorialPreference> _prefs;
-        private static string PrefFile = Path.Combine(@"C:\IXNODEX BalanceConnection\", "VideoTutorialPreferences.json");
+        private static string PrefFile = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "IXNODEX", "BalanceConnection", "VideoTutorialPreferences.json");
 
         /// <summary>
         /// A missing file gives an empty dictionary. A file holding JSON null leaves _prefs null.
@@ -52,6 +52,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output.Commons
         {
             _prefs[outputName] = pref;
             var json = JsonConvert.SerializeObject(_prefs, Formatting.Indented);
+            Directory.CreateDirectory(Path.GetDirectoryName(PrefFile));
             File.WriteAllText(PrefFile, json);
         }
     }

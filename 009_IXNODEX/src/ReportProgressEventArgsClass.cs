@@ -1,0 +1,9 @@
+using System;
+
+namespace IXNODEX
+{
+    /// <summary>The argument of ReportProgressHandler.</summary>
+    public class ReportProgressEventArgs : EventArgs
+    {
+    }
+}
