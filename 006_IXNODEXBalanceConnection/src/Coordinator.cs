@@ -191,6 +191,10 @@ namespace IXNODEX.BalanceConnection
 		public static IComParser CreateParser(string parserTypeName, IPipelinePackageSource source)
 		{
 			var type = parserTypeName.IsNullOrWhitespace() ? typeof(SerialWeightValueParser) : Type.GetType(parserTypeName, true);
+			if (type == typeof(TextComParser) && (source as Input)?.DeviceInstance?.Protocol is TextComProtocol protocol)
+				return new TextComParser(source, protocol, PatternCommons.GetProtocolVariablePatternRepository()) { Source = source };
+			if (type == typeof(TabularComParser))
+				return new TabularComParser(source, PatternCommons.GetAutoVariablePatternRepository()) { Source = source };
 			var withSource = type.GetConstructor(new[] { typeof(IPipelinePackageSource) });
 			var parser = withSource != null
 				? (IComParser)withSource.Invoke(new object[] { source })
