@@ -535,8 +535,10 @@ namespace IXNODEX.BalanceConnection
 			var grammar = VariableGrammar.Instance;
 			lock (_parserLock)
 			{
+				// Building the parser's language data writes into the grammar, which all patterns
+				// share, so two patterns must not build theirs at the same time.
 				if (_parser == null)
-					_parser = new Irony.Parsing.Parser(grammar);
+					lock (grammar) _parser = new Irony.Parsing.Parser(grammar);
 				try
 				{
 					var tree = _parser.Parse(variableString);
