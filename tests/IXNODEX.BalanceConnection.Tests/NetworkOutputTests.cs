@@ -22,6 +22,7 @@ namespace IXNODEX.BalanceConnection.Tests
     /// machine (a local HTTP server, an SQLite database through unixODBC, an MLLP listener on
     /// 127.0.0.1, a temp folder, /bin/sh), with one error path each.
     /// </summary>
+    [Collection("Core")]
     public class NetworkOutputTests : IDisposable
     {
         static NetworkOutputTests()
