@@ -36,6 +36,12 @@ namespace IXNODEX.BalanceConnection.GUI
 
         private Coordinator _coordinator;
         private int? _selectedWeekDayIndex;
+        /// <summary>The trigger as it stands in the coordinator; OK replaces it by the active one.</summary>
+        private Triggers.IBCTrigger _trigger;
+        private readonly ComboBox cbDeviceInstance = new ComboBox { Name = "cbDeviceInstance", DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Fill };
+        private readonly ComboBox cbDeviceOperation = new ComboBox { Name = "cbDeviceOperation", DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Fill };
+        private readonly Button btOK = new Button { Name = "btOK", Text = "OK" };
+        private readonly Button btCancel = new Button { Name = "btCancel", Text = "Cancel" };
 
         /// <summary>
         /// Selected mode; it decides which branch ApplySettings takes and which instance
@@ -121,6 +127,62 @@ namespace IXNODEX.BalanceConnection.GUI
             // the item order of cbTriggerType. Setting the index raises SelectedIndexChanged,
             // which enables the matching group box.
             cbTriggerType.SelectedIndex = (int)triggerType;
+
+            // The device instance and operation the trigger runs (the lists of
+            // ExecuteDeviceOperationCommandSettings), and OK/Cancel below the settings.
+            _trigger = triggerData;
+            cbDeviceInstance.Items.AddRange(coordinator.InstanceConfiguration.DeviceInstances.Cast<object>().ToArray());
+            if (triggerData.DeviceInstance != null && !cbDeviceInstance.Items.Contains(triggerData.DeviceInstance))
+                cbDeviceInstance.Items.Add(triggerData.DeviceInstance);
+            cbDeviceInstance.SelectedItem = triggerData.DeviceInstance;
+            cbDeviceOperation.Items.AddRange(coordinator.InstanceConfiguration.UserConfiguration.DeviceOperations.OrderBy(op => op.ToString()).Cast<object>().ToArray());
+            var operation = cbDeviceOperation.Items.OfType<DeviceOperation>().FirstOrDefault(op => op.InternalName == triggerData.DeviceOperation?.InternalName);
+            if (operation == null && triggerData.DeviceOperation != null)
+                cbDeviceOperation.Items.Add(operation = triggerData.DeviceOperation);
+            cbDeviceOperation.SelectedItem = operation;
+
+            var layout = new TableLayoutPanel { Dock = DockStyle.Bottom, ColumnCount = 2, RowCount = 2, AutoSize = true, Padding = new Padding(6) };
+            layout.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
+            layout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
+            layout.Controls.Add(new Label { Text = "Device instance", AutoSize = true, Anchor = AnchorStyles.Left }, 0, 0);
+            layout.Controls.Add(cbDeviceInstance, 1, 0);
+            layout.Controls.Add(new Label { Text = "Device operation", AutoSize = true, Anchor = AnchorStyles.Left }, 0, 1);
+            layout.Controls.Add(cbDeviceOperation, 1, 1);
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
+            buttons.Controls.Add(btCancel);
+            buttons.Controls.Add(btOK);
+            Controls.Add(layout);
+            Controls.Add(buttons);
+            Height += 110;
+
+            btOK.Click += (s, e) => SaveFormAndClose();
+            btCancel.Click += (s, e) => OnDialogCanClose(DialogResult.Cancel);
+        }
+
+        /// <summary>
+        /// Writes the controls into the trigger (ApplySettings); its messages are shown.
+        /// </summary>
+        public override bool ValidateForm()
+        {
+            if (ApplySettings(_trigger, out string errorMessage)) return true;
+            if (errorMessage != null)
+                Theme.CustomMessageBox.Show(errorMessage, Properties.Resources.InvalidText, MessageBoxButtons.OK, MessageBoxIcon.None, false);
+            return false;
+        }
+
+        /// <summary>
+        /// Gives the active trigger the chosen device instance and operation and puts it into the
+        /// coordinator in place of the old one (also when the kind is the same: a timer restarts
+        /// with its new settings).
+        /// </summary>
+        public override void Commit()
+        {
+            var trigger = (Triggers.BCTriggerBase)GetActiveTrigger();
+            trigger.DeviceInstance = cbDeviceInstance.SelectedItem as Devices.IDeviceInstance;
+            trigger.DeviceOperation = cbDeviceOperation.SelectedItem as DeviceOperation;
+            _coordinator.RemoveTrigger(_trigger);
+            _coordinator.AddTrigger(trigger);
+            _trigger = trigger;
         }
 
         protected override void OnLoad(EventArgs e)

@@ -206,5 +206,69 @@ namespace IXNODEX.BalanceConnection.Tests
             Assert.Null(read.BackupHotKeySettings.BackupTimerSettings);
             Assert.Equal("Operation = T", read.CommandSequenceSerialized.Steps.Single().Arguments.Single().ToString());
         }
+
+        /// <summary>
+        /// The trigger editor as the triggers list opens it. Nested to share the setup; in the
+        /// "Core" collection, as it sets the domain event dispatcher that those tests set too.
+        /// </summary>
+        [Collection("Core")]
+        public class Editor
+        {
+            private class Capture : IEventDispatcher
+            {
+                public readonly List<IXNODEXUserControlDockable> Opened = new List<IXNODEXUserControlDockable>();
+                public bool AllowDispatchWithoutContainerSpecified => true;
+                public void DispatchDeferred() { }
+                public void Dispatch<EventType>(StructureMap.IContainer containerMaybe, EventType eventToDispatch, bool allowDeferral) where EventType : IDomainEvent
+                {
+                    if (eventToDispatch is WantToOpenWindowEvent e) Opened.AddRange(e.UserControls);
+                }
+            }
+
+            private static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true).Single();
+
+            [Fact]
+            public void TriggerEditor_FromTheList_DeviceAndOperationChosen_OK_LeavesATriggerSendingTheRequest()
+            {
+                var dispatcherBefore = DomainEvent.Dispatcher;
+                var windows = new Capture();
+                DomainEvent.Dispatcher = windows;
+                try
+                {
+                    using (var t = new TriggerTests())
+                    using (var form = new Form())
+                    {
+                        t._coordinator.InstanceConfiguration.DeviceInstances.Add(t._device);
+                        t._coordinator.InstanceConfiguration.UserConfiguration.DeviceOperations.Add(Print);
+                        var list = new TriggersListControl(t._coordinator) { Dock = DockStyle.Fill };
+                        form.Controls.Add(list);
+                        form.Show();
+                        Find<ToolStrip>(list, "toolStrip1").Items["btAddTrigger"].PerformClick();
+                        var editor = Assert.IsType<FormSettingsProperties>(windows.Opened.Single());
+                        var host = new FormUserControlHost(null, editor);
+                        host.Show();
+                        Application.DoEvents();
+
+                        // a timer instead of the new hotkey, on the device's operation
+                        Find<ComboBox>(editor, "cbTriggerType").SelectedIndex = (int)TriggerType.Timer;
+                        Find<MaskedTextBox>(editor, "tbTimerInterval").Text = "00:00:00.100";
+                        Find<ComboBox>(editor, "cbDeviceInstance").SelectedItem = t._device;
+                        Find<ComboBox>(editor, "cbDeviceOperation").SelectedItem = Print;
+                        Find<Button>(editor, "btOK").PerformClick();
+                        Assert.True(WaitFor(() => { Application.DoEvents(); return !host.Visible || host.IsDisposed; }));
+
+                        var timer = Assert.IsType<TimerTrigger>(t._coordinator.Triggers.Single());
+                        Assert.Same(t._device, timer.DeviceInstance);
+                        Assert.Equal(100, timer.IntervalMs);
+                        Assert.True(WaitFor(() => t.Sent >= 1));
+                        lock (t._sent) Assert.All(t._sent, s => Assert.Equal("P\r\n", s));
+                    }
+                }
+                finally
+                {
+                    DomainEvent.Dispatcher = dispatcherBefore;
+                }
+            }
+        }
     }
 }
