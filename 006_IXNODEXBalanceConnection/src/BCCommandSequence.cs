@@ -27,6 +27,12 @@ namespace IXNODEX.BalanceConnection
 		/// <summary>The text of the named argument; null when the step has none.</summary>
 		public string GetArgumentValue(string name) => Arguments.FirstOrDefault(a => a.Name == name)?.Value?.Text;
 
+		/// <summary>The named argument as an ID; Guid.Empty when the step has none.</summary>
+		public System.Guid GetArgumentValueAsGuid(string name) => System.Guid.TryParse(GetArgumentValue(name), out var id) ? id : System.Guid.Empty;
+
+		/// <summary>Sets the named argument to an ID; null clears its text.</summary>
+		public void SetArgument(string name, System.Guid? value) => SetArgument(name, value?.ToString());
+
 		/// <summary>Sets the named argument's text, adding the argument when the step has none.</summary>
 		public void SetArgument(string name, string value)
 		{

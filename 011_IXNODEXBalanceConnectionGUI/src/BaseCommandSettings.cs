@@ -11,5 +11,8 @@ namespace IXNODEX.BalanceConnection.GUI
         }
 
         public BCCommandSequenceStep Step { get; }
+
+        /// <summary>The settings whose device instances and operations the step may name.</summary>
+        public UserInstanceConfiguration InstanceConfiguration { get; set; }
     }
 }

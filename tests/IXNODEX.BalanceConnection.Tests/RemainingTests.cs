@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using IXNODEX;
+using IXNODEX.BalanceConnection.Devices;
 using IXNODEX.BalanceConnection.GUI;
 using IXNODEX.BalanceConnection.Remote;
 using Xunit;
@@ -11,7 +12,8 @@ namespace IXNODEX.BalanceConnection.Tests
     /// <summary>
     /// The rules of the remaining base-library classes that their jobs rest on: the next date of a
     /// regularity (its weekday search counts the start day), the date range of a SQL expression, and
-    /// the window an activate-window step keeps in its argument (its settings panel, under xvfb).
+    /// the window an activate-window step keeps in its argument and the device and operation of an
+    /// execute-device-operation step (their settings panels, under xvfb).
     /// </summary>
     public class RemainingTests
     {
@@ -48,6 +50,32 @@ namespace IXNODEX.BalanceConnection.Tests
                 form.Show();
                 Assert.Equal("Invoice", ((TextBox)form.Controls.Find("tbWindowText", true).Single()).Text);
                 Assert.Equal("", ((TextBox)form.Controls.Find("tbProcessName", true).Single()).Text);
+            }
+        }
+    
+        [Fact]
+        public void ExecuteDeviceOperationCommandSettings_PreselectsTheStepsDeviceAndOperationAndWritesAChoiceBack()
+        {
+            var configuration = new UserInstanceConfiguration();
+            var device = new DeviceInstance(new DeviceType("Test balance"));
+            configuration.DeviceInstances.Add(device);
+            var tare = new DeviceOperation("Tare") { Name = "Tare" };
+            var print = new DeviceOperation("Print") { Name = "Print" };
+            configuration.UserConfiguration.DeviceOperations.Add(tare);
+            configuration.UserConfiguration.DeviceOperations.Add(print);
+            var step = new BCCommandSequenceStep { CommandName = "ExecuteDeviceOperation" };
+            step.SetArgument("DeviceInstanceID", device.ID);
+            step.SetArgument("OperationInternalName", "Tare");
+            using (var form = new Form())
+            {
+                form.Controls.Add(new ExecuteDeviceOperationCommandSettings(step) { InstanceConfiguration = configuration });
+                form.Show();
+                var operations = (ComboBox)form.Controls.Find("cbDeviceOperations", true).Single();
+                Assert.Same(tare, operations.SelectedItem);
+                Assert.Same(device, ((ComboBox)form.Controls.Find("cbDeviceInstance", true).Single()).SelectedItem);
+                operations.SelectedItem = print;
+                Assert.Equal("Print", step.GetArgumentValue("OperationInternalName"));
+                Assert.Equal(device.ID, step.GetArgumentValueAsGuid("DeviceInstanceID"));
             }
         }
     }
