@@ -2494,5 +2494,42 @@ namespace IXNODEX
                 return Path.GetFileName(fileUri.LocalPath);
             }
         }
+
+        /// <summary>
+        /// Whether the machine has a network connection (an interface other than loopback is up).
+        /// </summary>
+        public static class InternetMonitor
+        {
+            public static bool IsInternetConnected => System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable();
+        }
+
+        /// <summary>
+        /// The 1-based row and column of a cell in A1 notation: "B12" gives (12, 2), "AA3" (3, 27);
+        /// a missing row or column part gives 0.
+        /// </summary>
+        public static (int Row, int Column) GetRowAndColumnIndex(string cell)
+        {
+            var m = Regex.Match(cell?.Trim() ?? "", "^([A-Za-z]*)([0-9]*)$");
+            int col = 0;
+            foreach (char ch in m.Groups[1].Value.ToUpperInvariant()) col = col * 26 + ch - 'A' + 1;
+            return (m.Groups[2].Length > 0 ? int.Parse(m.Groups[2].Value) : 0, col);
+        }
+
+        /// <summary>
+        /// A single cell ("B2") or a range within one column ("B2:B20").
+        /// </summary>
+        public static bool IsValidSingleCellOrColumnRange(string range) =>
+            range != null && Regex.IsMatch(range, @"^([A-Z]+)[1-9][0-9]*(:\1[1-9][0-9]*)?$");
+
+        /// <summary>
+        /// Takes a range as typed ("b2 : b20") to its form in capitals without blanks and tells whether
+        /// that is a single cell or a range within one column, and whether it had to be changed.
+        /// </summary>
+        public static bool TryCorrectAndValidateRange(string range, out string correctedRange, out bool corrected)
+        {
+            correctedRange = Regex.Replace(range ?? "", @"\s+", "").ToUpperInvariant();
+            corrected = correctedRange != range;
+            return IsValidSingleCellOrColumnRange(correctedRange);
+        }
     }
 }

@@ -17,6 +17,15 @@ namespace IXNODEX.BalanceConnection.GUI
         protected bool SettingsUnlocked => !UserConfiguration.SettingsLockedGlobal;
 
         /// <summary>
+        /// The messages of what is missing or wrong in an output's settings, null when all is well.
+        /// </summary>
+        public virtual string ValidateOutputForm(out string errorMessage)
+        {
+            errorMessage = null;
+            return null;
+        }
+
+        /// <summary>
         /// Runs the action on the control's thread, queued when called from another thread; nothing
         /// runs on a disposed control.
         /// </summary>

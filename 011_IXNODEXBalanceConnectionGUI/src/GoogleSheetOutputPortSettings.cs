@@ -1,5 +1,6 @@
 using IXNODEX.BalanceConnection.Com;
 using IXNODEX.BalanceConnection.GUI.Theme;
+using IXNODEX.BalanceConnection.GUI.Output;
 using IXNODEX.BalanceConnection.Output;
 using log4net;
 using System;
@@ -88,7 +89,7 @@ namespace IXNODEX.BalanceConnection.GUI
             {
                 // These two modes are never offered in the combo box, so a configuration stored
                 // with either falls through to the first entry below.
-                if (mode == ExcelOutputModes.FilterExistingTable || mode == ExcelOutputModes.Unset) continue;
+                if (mode == ExcelOutputModes.ActiveCell || mode == ExcelOutputModes.NotSet) continue;
 
                 var modeItem = new ExcelOutputModesDesc(mode);
                 cbExcelOutputMode.Items.Add(modeItem);
@@ -185,7 +186,7 @@ namespace IXNODEX.BalanceConnection.GUI
                 switch (currentOutputMode.Mode)
                 {
                     case ExcelOutputModes.Tabular:
-                    case ExcelOutputModes.FilterExistingTable:
+                    case ExcelOutputModes.ActiveCell:
                         // New tabular rows take the highest existing index plus one, so indices
                         // stay unique even after rows are deleted; with no indices yet, the row's
                         // own position is used, e.g. 0 for the first row.
@@ -317,7 +318,7 @@ namespace IXNODEX.BalanceConnection.GUI
             if (mandatoryFieldsBeingEmpty.Count > 0) errorMessages.Add("• " + string.Join(", ", mandatoryFieldsBeingEmpty) + " " + Properties.Resources.EmptyErr);
 
             // nur Zeile/Spalte wird akzeptiert
-            if (outputMode == ExcelOutputModes.Tabular || outputMode == ExcelOutputModes.CellRange)
+            if (outputMode == ExcelOutputModes.Tabular || outputMode == ExcelOutputModes.SplitTextIntoCells)
             {
                 string range = tbTargetCellRange.Text.Trim();
                 // Accepts a single cell address only, upper-case letters then digits, e.g. "B12";
@@ -327,7 +328,7 @@ namespace IXNODEX.BalanceConnection.GUI
             }
             // Column and cell lists are checked on the bound configuration, not on the grid, so a
             // grid edit only counts once committed to the bound list.
-            if ((outputMode == ExcelOutputModes.Tabular || outputMode == ExcelOutputModes.FilterExistingTable) && (Output.Configuration.TableColumns == null || Output.Configuration.TableColumns.Count == 0)) errorMessages.Add("• " + Properties.Resources.EmptyColumnErr);
+            if ((outputMode == ExcelOutputModes.Tabular || outputMode == ExcelOutputModes.ActiveCell) && (Output.Configuration.TableColumns == null || Output.Configuration.TableColumns.Count == 0)) errorMessages.Add("• " + Properties.Resources.EmptyColumnErr);
             if ((outputMode == ExcelOutputModes.FillCellRanges) && (Output.Configuration.CellSpecs == null || Output.Configuration.CellSpecs.Count == 0)) errorMessages.Add("• " + Properties.Resources.EmptyColumnErr);
             if (outputMode == ExcelOutputModes.FillCellRanges)
             {
@@ -425,7 +426,7 @@ namespace IXNODEX.BalanceConnection.GUI
                         toolStripContainer1.Visible = lbsOutputCells.Visible = true;
                         tbTargetCellRange.Enabled = true;
                         break;
-                    case ExcelOutputModes.FilterExistingTable:
+                    case ExcelOutputModes.ActiveCell:
                         FillGridFromConfiguration_Tabular(gSheetOutputPortConfiguration);
                         toolStripContainer1.Visible = lbsOutputCells.Visible = true;
                         tbTargetCellRange.Enabled = false;
@@ -438,11 +439,11 @@ namespace IXNODEX.BalanceConnection.GUI
                         toolStripContainer1.Visible = lbsOutputCells.Visible = true;
                         tbTargetCellRange.Enabled = false;
                         break;
-                    case ExcelOutputModes.CellRange:
+                    case ExcelOutputModes.SplitTextIntoCells:
                         toolStripContainer1.Visible = lbsOutputCells.Visible = false;
                         tbTargetCellRange.Enabled = true;
                         break;
-                    case ExcelOutputModes.Unset:
+                    case ExcelOutputModes.NotSet:
                         toolStripContainer1.Visible = lbsOutputCells.Visible = false;
                         tbTargetCellRange.Enabled = false;
                         break;

@@ -436,7 +436,7 @@ namespace IXNODEX.BalanceConnection.Output
                     // Only open the link if it's different from the last one
                     if (sheetId != _lastOpenedSheetId)
                     {
-                        Process.Start(new ProcessStartInfo
+                        System.Diagnostics.Process.Start(new ProcessStartInfo
                         {
                             FileName = baseUrl,
                             UseShellExecute = true // Open in the default browser
@@ -1465,7 +1465,7 @@ namespace IXNODEX.BalanceConnection.Output
         {
             if (Configuration.FileRollingStrategy == null)
                 return null;
-            return Configuration.FileRollingStrategy.TakeNewFilePath();
+            return Configuration.FileRollingStrategy.TakeNewFilePath(false);
         }
         private static async Task ApplyRateLimitAsync()
         {

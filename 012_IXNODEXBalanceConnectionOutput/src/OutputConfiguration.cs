@@ -34,6 +34,7 @@ namespace IXNODEX.BalanceConnection.Output
     [XmlInclude(typeof(OutputOnPrinterPortRawConfiguration))]
     [XmlInclude(typeof(OutputOnPrinterPortRenderedConfiguration))]
     [XmlInclude(typeof(OSDOutputPortConfiguration))]
+    [XmlInclude(typeof(GoogleSheetOutputPortConfiguration))]
     public class OutputConfiguration
     {
         private Guid _id;

@@ -52,6 +52,25 @@ namespace IXNODEX.BalanceConnection.Output
     //-----------------------------------------------------------------
     public float ScaleFactor { get => ScalePercent / 100f; }
     //-----------------------------------------------------------------
+    public PrintShapeConfiguration ShapeConfig { get; set; }
+    //-----------------------------------------------------------------
+    public PrintElementType ElementType { get => IsPicture ? PrintElementType.Image : IsBarcode ? PrintElementType.Barcode : ShapeConfig != null ? PrintElementType.Shape : PrintElementType.Text; }
+    //-----------------------------------------------------------------
+    public string ImagePath { get => OutputPattern?.PatternString; }
+    //-----------------------------------------------------------------
+    public Font Font { get => new Font(FontName, 12 * ScaleFactor); }
+    //-----------------------------------------------------------------
+    public (string Name, float Size, Color Color) TextFont { get => (FontName, 12 * ScaleFactor, FontColor); }
+    //-----------------------------------------------------------------
+    [XmlIgnore]
+    public PointF Position { get => new PointF(PositionX, PositionY); set { PositionX = (int)value.X; PositionY = (int)value.Y; } }
+    //-----------------------------------------------------------------
+    [XmlIgnore]
+    public SizeF Size { get; set; }
+    //-----------------------------------------------------------------
+    [XmlIgnore]
+    public bool Selected { get; set; }
+    //-----------------------------------------------------------------
     public PrintElementDefinition()
     {
       OutputPattern = new OutputPattern();
@@ -276,6 +295,13 @@ namespace IXNODEX.BalanceConnection.Output
                   format = BarcodeFormat.QR_CODE;
                   bIsOneD = true;
                   break;
+                case BarcodeTypes.DataMatrix:
+                  format = BarcodeFormat.DATA_MATRIX;
+                  bIsOneD = true;
+                  break;
+                case BarcodeTypes.PDF417:
+                  format = BarcodeFormat.PDF_417;
+                  break;
               }
 
               int height = (int)((o.BarcodeConfig.BarcodeHeightMm / 25.4f) * e.Graphics.DpiY);
@@ -306,6 +332,28 @@ namespace IXNODEX.BalanceConnection.Output
             {
               _logger.Error($"Error generating barcode for printing: {ex}");
               e.Graphics.DrawString("KBC - Barcode Error", new Font("Arial", 10), Brushes.Red, new PointF(o.PositionX, o.PositionY));
+            }
+          }
+          else if (o.ElementType == PrintElementType.Shape)
+          {
+            var s = o.ShapeConfig;
+            using (var pen = new Pen(s.ShapeColor, s.LineWidth))
+            {
+              switch (s.ShapeType)
+              {
+                case PrintShapeTypes.HorizontalLine:
+                  e.Graphics.DrawLine(pen, o.PositionX, o.PositionY, o.PositionX + s.Width, o.PositionY);
+                  break;
+                case PrintShapeTypes.VerticalLine:
+                  e.Graphics.DrawLine(pen, o.PositionX, o.PositionY, o.PositionX, o.PositionY + s.Height);
+                  break;
+                case PrintShapeTypes.Rectangle:
+                  e.Graphics.DrawRectangle(pen, o.PositionX, o.PositionY, s.Width, s.Height);
+                  break;
+                case PrintShapeTypes.Circle:
+                  e.Graphics.DrawEllipse(pen, o.PositionX, o.PositionY, s.Width, s.Height);
+                  break;
+              }
             }
           }
           else

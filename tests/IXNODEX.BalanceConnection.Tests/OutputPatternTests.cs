@@ -41,6 +41,20 @@ namespace IXNODEX.BalanceConnection.Tests
         }
 
         [Fact]
+        public void ZplFunctions_EscapeTextAndRenderItAsAGraphic()
+        {
+            var zpl = new OutputPattern("^XA<<<ZPLEscape(\"^FD~x\")>>>|<<<ZPLText(\"W\", weight.value, \"DejaVu Sans\", \"10\")>>>^XZ", false).ApplyTo(ParsedData.SimpleSample, false);
+            Assert.StartsWith("^XAFDx|~DGW,", zpl);
+            // ~DG name,total bytes,bytes per row, then one line of hex bytes per bitmap row
+            var parts = zpl.Substring(12).Replace("^XZ", "").Split(',');
+            int total = int.Parse(parts[0]), perRow = int.Parse(parts[1]);
+            var rows = parts[2].Split(new[] { "\r\n" }, System.StringSplitOptions.RemoveEmptyEntries);
+            Assert.Equal(total / perRow, rows.Length);
+            Assert.All(rows, r => Assert.Equal(perRow * 2, r.Length));
+            Assert.Contains(rows, r => r.Trim('0') != "");
+        }
+
+        [Fact]
         public void DecimalPointToggle_SwapsTheSeparator()
         {
             var pattern = new OutputPattern("<<<weight.value>>>", true);

@@ -92,6 +92,8 @@ namespace IXNODEX.BalanceConnection.Tests
             {
                 new PrintElementDefinition("<<<weight.value>>> g", 20, 20, 200, "DejaVu Sans", Color.Black),
                 new PrintElementDefinition("<<<weight.value>>>", 20, 200, 100, "DejaVu Sans", Color.Black) { BarcodeConfig = new BarcodeConfiguration(BarcodeTypes.Code128, 10) },
+                new PrintElementDefinition("<<<weight.value>>>", 400, 200, 100, "DejaVu Sans", Color.Black) { BarcodeConfig = new BarcodeConfiguration(BarcodeTypes.DataMatrix, 10) },
+                new PrintElementDefinition("", 400, 300, 100, "DejaVu Sans", Color.Black) { ShapeConfig = new PrintShapeConfiguration(PrintShapeTypes.Rectangle, 50, 100, 3, Color.Black) },
             };
             using (var bitmap = new Bitmap(600, 400))
             {
@@ -102,6 +104,9 @@ namespace IXNODEX.BalanceConnection.Tests
                 }
                 Assert.True(Inked(bitmap, new Rectangle(20, 20, 150, 40)), "text at 20,20");
                 Assert.True(Inked(bitmap, new Rectangle(20, 200, 150, 60)), "barcode at 20,200");
+                Assert.True(Inked(bitmap, new Rectangle(400, 200, 20, 20)), "data matrix at 400,200");
+                Assert.True(Inked(bitmap, new Rectangle(398, 320, 4, 4)) && Inked(bitmap, new Rectangle(498, 320, 4, 4)), "rectangle's sides at x 400 and 500");
+                Assert.False(Inked(bitmap, new Rectangle(405, 305, 90, 40)), "rectangle's inside");
                 Assert.False(Inked(bitmap, new Rectangle(0, 100, 600, 90)), "nothing between them");
                 Assert.False(Inked(bitmap, new Rectangle(400, 0, 200, 100)), "nothing right of the text");
             }

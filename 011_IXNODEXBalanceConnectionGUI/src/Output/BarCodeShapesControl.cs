@@ -76,15 +76,13 @@ namespace IXNODEX.BalanceConnection.GUI.Output
                 if (BarShapeData.ElementType == PrintElementType.Barcode)
                 {
                     cbComboType.Items.Clear();
-                    cbComboType.Items.Add(BarcodeTypes.EAN13);
+                    cbComboType.Items.Add(BarcodeTypes.CodeEAN13);
                     cbComboType.Items.Add(BarcodeTypes.Code128);
-                    cbComboType.Items.Add(BarcodeTypes.QRCode);
+                    cbComboType.Items.Add(BarcodeTypes.CodeQR);
                     cbComboType.Items.Add(BarcodeTypes.DataMatrix);
                     cbComboType.Items.Add(BarcodeTypes.PDF417);
-                    // Selects the item whose position equals the enum's numeric value in the list
-                    // just built. A value of 5 or more makes the setter throw, and the catch below
-                    // swallows it.
-                    cbComboType.SelectedIndex = (int)BarShapeData.BarcodeConfig.BarcodeType;
+                    // Selects the item of the stored type; a type not in the list selects nothing.
+                    cbComboType.SelectedItem = BarShapeData.BarcodeConfig.BarcodeType;
                     tbHeight.Text = BarShapeData.BarcodeConfig.BarcodeHeightMm.ToString();
                     // For either known type, exactly one of the two height labels ends up visible:
                     // the millimetre label for barcodes, the plain one for shapes.
@@ -95,10 +93,10 @@ namespace IXNODEX.BalanceConnection.GUI.Output
                 if (BarShapeData.ElementType == PrintElementType.Shape)
                 {
                     cbComboType.Items.Clear();
-                    cbComboType.Items.Add(PrintShapeTypes.Line);
-                    cbComboType.Items.Add(PrintShapeTypes.Square);
-                    cbComboType.Items.Add(PrintShapeTypes.Oval);
-                    cbComboType.Items.Add(PrintShapeTypes.RoundedRectangle);
+                    cbComboType.Items.Add(PrintShapeTypes.HorizontalLine);
+                    cbComboType.Items.Add(PrintShapeTypes.VerticalLine);
+                    cbComboType.Items.Add(PrintShapeTypes.Rectangle);
+                    cbComboType.Items.Add(PrintShapeTypes.Circle);
                     cbComboType.SelectedIndex = (int)BarShapeData.ShapeConfig.ShapeType;
                     tbHeight.Text = BarShapeData.ShapeConfig.Height.ToString();
                     tbWidth.Text = BarShapeData.ShapeConfig.Width.ToString();
@@ -190,10 +188,9 @@ namespace IXNODEX.BalanceConnection.GUI.Output
                     {
                         return Resources.Heightmm + " " + Resources.MorethanZeroError;
                     }
-                    // Uses the selected position as the enum value, the same order used when the
-                    // list was filled. The later int.Parse succeeds because TryParse already
+                    // Stores the selected type. The later int.Parse succeeds because TryParse already
                     // accepted the same text.
-                    BarShapeData.BarcodeConfig.BarcodeType = (BarcodeTypes)cbComboType.SelectedIndex;
+                    BarShapeData.BarcodeConfig.BarcodeType = (BarcodeTypes)cbComboType.SelectedItem;
                     BarShapeData.BarcodeConfig.BarcodeHeightMm = int.Parse(tbHeight.Text);
                 }
                 return "";
@@ -235,8 +232,8 @@ namespace IXNODEX.BalanceConnection.GUI.Output
         }
 
         /// <summary>
-        /// Writes the chosen shape type into the definition and toggles fields: Line hides height,
-        /// Square hides width, other shapes show both. It also fires when UpdateFields sets
+        /// Writes the chosen shape type into the definition and toggles fields: HorizontalLine hides height,
+        /// VerticalLine hides width, other shapes show both. It also fires when UpdateFields sets
         /// SelectedIndex, which corrects the width visibility set there. Barcode selections are not
         /// stored here; SaveCurrent reads them.
         /// </summary>
@@ -245,13 +242,13 @@ namespace IXNODEX.BalanceConnection.GUI.Output
             if (BarShapeData.ElementType == PrintElementType.Shape)
             {
                 BarShapeData.ShapeConfig.ShapeType = (PrintShapeTypes)cbComboType.SelectedItem;
-                lbHeight.Visible = (BarShapeData.ShapeConfig.ShapeType != PrintShapeTypes.Line);
+                lbHeight.Visible = (BarShapeData.ShapeConfig.ShapeType != PrintShapeTypes.HorizontalLine);
                 {
-                    lbWidth.Visible = (BarShapeData.ShapeConfig.ShapeType != PrintShapeTypes.Square);
+                    lbWidth.Visible = (BarShapeData.ShapeConfig.ShapeType != PrintShapeTypes.VerticalLine);
                 }
-                tbHeight.Visible = (BarShapeData.ShapeConfig.ShapeType != PrintShapeTypes.Line);
+                tbHeight.Visible = (BarShapeData.ShapeConfig.ShapeType != PrintShapeTypes.HorizontalLine);
                 {
-                    tbWidth.Visible = (BarShapeData.ShapeConfig.ShapeType != PrintShapeTypes.Square);
+                    tbWidth.Visible = (BarShapeData.ShapeConfig.ShapeType != PrintShapeTypes.VerticalLine);
                 }
             }
         }

@@ -115,6 +115,8 @@ namespace IXNODEX.BalanceConnection.GUI.Output
             if (output is OPCServerOutputPort opcServerOutputPort) return new OPCServerOutputPortSettings(coordinator?.InstanceConfiguration, opcServerOutputPort);
             if (output is OutputOnPrinterPortRaw printerRawPort) return new OutputOnPrinterPortRawSettings(coordinator?.InstanceConfiguration, printerRawPort);
             if (output is OutputOnPrinterPort printerPort) return new OutputOnPrinterPortSettings(coordinator?.InstanceConfiguration, printerPort);
+            if (output is OutputOnPrinterPortRendered printerRenderedPort) return new OutputOnPrinterPortRenderedSettings(coordinator?.InstanceConfiguration, printerRenderedPort);
+            if (output is GoogleSheetOutputPort googleSheetOutputPort) return new GoogleSheetOutputPortSettings(coordinator?.InstanceConfiguration, googleSheetOutputPort);
             return null;
         }
 

@@ -130,7 +130,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 
             // Output is null when the parameterless designer constructor is used, so printer
             // lookup, element loading and the timer run only at run time.
-            if (!GUIHelper.IsDesignMode(this))
+            if (!IXNODEX.GUI.GUIHelper.IsDesignMode(this))
             {
                 var names = PrinterHelper.PrinterNames;
                 cbPrinterName.Items.Clear();
@@ -306,21 +306,23 @@ namespace IXNODEX.BalanceConnection.GUI.Output
             pattern = pattern.Trim();
             switch (barcodeType)
             {
-                case (BarcodeTypes.EAN8):
+                case (BarcodeTypes.CodeEAN8):
                     // Exactly seven digits, one fewer than the eight of an EAN-8 symbol. For
                     // example, "1234567" passes and "12345678" fails.
                     return System.Text.RegularExpressions.Regex.IsMatch(pattern, @"^[0-9]{7}$");
-                case (BarcodeTypes.EAN13):
+                case (BarcodeTypes.CodeEAN13):
                     // Exactly twelve digits, one fewer than the thirteen of an EAN-13 symbol.
                     return System.Text.RegularExpressions.Regex.IsMatch(pattern, @"^[0-9]{12}$");
-                case (BarcodeTypes._128):
+                case (BarcodeTypes.Code128):
                     // Any non-empty run of 7-bit ASCII characters, codes 0 to 127, passes.
                     return System.Text.RegularExpressions.Regex.IsMatch(pattern, @"^[\x00-\x7F]+$");
-                case (BarcodeTypes._39):
+                case (BarcodeTypes.Code39):
                     // Letters, digits, space and the characters - . $ / + % are accepted. Because
                     // of IgnoreCase, lowercase letters also pass.
                     return System.Text.RegularExpressions.Regex.IsMatch(pattern, @"^[A-Z0-9 \-.\$/\+%]+$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                case (BarcodeTypes.QR):
+                case (BarcodeTypes.CodeQR):
+                case (BarcodeTypes.DataMatrix):
+                case (BarcodeTypes.PDF417):
                     // Only the length is checked, so up to 300 characters of any kind pass.
                     return pattern.Length <= 300;
             }
@@ -337,15 +339,15 @@ namespace IXNODEX.BalanceConnection.GUI.Output
             // case gets the fixed English text below.
             switch (type)
             {
-                case (BarcodeTypes.EAN8):
+                case (BarcodeTypes.CodeEAN8):
                     return Resources.BarcodeEAN8Error;
-                case (BarcodeTypes.EAN13):
+                case (BarcodeTypes.CodeEAN13):
                     return Resources.BarcodeEAN13Error;
-                case (BarcodeTypes._128):
+                case (BarcodeTypes.Code128):
                     return Resources.Barcode128Error;
-                case (BarcodeTypes._39):
+                case (BarcodeTypes.Code39):
                     return Resources.Barcode39Error;
-                case (BarcodeTypes.QR):
+                case (BarcodeTypes.CodeQR):
                     return Resources.BarcodeQRError;
             }
             return "Unknown barcode format requirements.";

@@ -6,6 +6,8 @@ namespace IXNODEX.BalanceConnection.Barcode
 		Code39,
 		CodeEAN13,
 		CodeEAN8,
-		CodeQR
+		CodeQR,
+		DataMatrix,
+		PDF417
 	}
 }

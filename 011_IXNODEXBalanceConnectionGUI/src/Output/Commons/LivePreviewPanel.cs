@@ -229,7 +229,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output.Commons
                 // origin gives panel pixels.
                 var px = offsetX + el.PositionX * scale;
                 var py = offsetY + el.PositionY * scale;
-                if (el.ElementType == PrintElementType.IMAGE)
+                if (el.ElementType == PrintElementType.Image)
                 {
                     // Image.FromFile throws OutOfMemoryException for files GDI+ cannot decode;
                     // such images are skipped and keep their previous Size.
@@ -250,12 +250,12 @@ namespace IXNODEX.BalanceConnection.GUI.Output.Commons
                     {
                     }
                 }
-                else if (el.ElementType == PrintElementType.BARCODE)
+                else if (el.ElementType == PrintElementType.Barcode)
                 {
                     if (el.BarcodeConfig.BarcodeHeightMm < 0 || valueText.IsNullOrWhitespace()) return;
                     // The data is validated against the chosen symbology first; invalid data shows
                     // a red message in place of the barcode.
-                    var passed = BarcodeHelper.BarcodeChecker(valueText, (BarcodeTypes)el.BarcodeConfig.BarcodeType);
+                    var passed = OutputOnPrinterPortRenderedSettings.BarcodeChecker(valueText, (BarcodeTypes)el.BarcodeConfig.BarcodeType);
                     if (passed)
                     {
                         var format = GetBarcodeGenerator((BarcodeTypes)el.BarcodeConfig.BarcodeType);
@@ -326,7 +326,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output.Commons
                         _logger.Error($"Invalid data for barcode: {valueText}");
                     }
                 }
-                else if(el.ElementType == PrintElementType.SHAPE && el.ShapeConfig?.ShapeType!=null)
+                else if(el.ElementType == PrintElementType.Shape && el.ShapeConfig?.ShapeType!=null)
                 {
                     // The pen width is multiplied by scale so strokes keep their proportion to the
                     // page in the preview.
@@ -339,12 +339,12 @@ namespace IXNODEX.BalanceConnection.GUI.Output.Commons
                     {
                         // A Line uses only Width and is drawn horizontally; its stored height is
                         // the line width, which keeps it clickable.
-                        case PrintShapeTypes.Line:
+                        case PrintShapeTypes.HorizontalLine:
                             g.DrawLine(pen, px, py, px + shapeWidth, py);
                             el.Size = new SizeF(el.ShapeConfig?.Width ?? 0, el.ShapeConfig.LineWidth);
                             break;
                         // SideModifier is the vertical counterpart and uses only Height.
-                        case PrintShapeTypes.SideModifier:
+                        case PrintShapeTypes.VerticalLine:
                             g.DrawLine(pen, px, py, px, py + shapeHeight);
                             el.Size = new SizeF(el.ShapeConfig.LineWidth, el.ShapeConfig?.Height ?? 0);
                             break;
@@ -401,15 +401,15 @@ namespace IXNODEX.BalanceConnection.GUI.Output.Commons
             switch (type)
             {
 
-                case BarcodeTypes.CODE_128:
+                case BarcodeTypes.Code128:
                     return BarcodeFormat.CODE_128;
-                case BarcodeTypes.CODE_39:
+                case BarcodeTypes.Code39:
                     return BarcodeFormat.CODE_39;
-                case BarcodeTypes.EAN_13:
+                case BarcodeTypes.CodeEAN13:
                     return BarcodeFormat.EAN_13;
-                case BarcodeTypes.EAN_8:
+                case BarcodeTypes.CodeEAN8:
                     return BarcodeFormat.EAN_8;
-                case BarcodeTypes.QR_CODE:
+                case BarcodeTypes.CodeQR:
                     return BarcodeFormat.QR_CODE;
                 default:
                     return null;
