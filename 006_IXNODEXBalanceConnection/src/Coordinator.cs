@@ -46,11 +46,14 @@ namespace IXNODEX.BalanceConnection
 		public IEnumerable<IOutputPipelineElement> Outputs => _outputs.ToList();
 		public IEnumerable<BCTriggerBase> Triggers => _triggers.ToList();
 
-		public Coordinator(UserInstanceConfiguration instanceConfiguration)
+		/// <param name="beforeOutputs">Runs before the outputs are made: the start sets there the OSD
+		/// window repository, which the OSD outputs need as they are made and which needs this Coordinator.</param>
+		public Coordinator(UserInstanceConfiguration instanceConfiguration, Action<Coordinator> beforeOutputs = null)
 		{
 			InstanceConfiguration = instanceConfiguration;
 			instanceConfiguration.Coordinator = this;
 			ComPortHaver.Repository = this;
+			beforeOutputs?.Invoke(this);
 
 			foreach (var cfg in instanceConfiguration.Inputs)
 			{

@@ -52,11 +52,16 @@ namespace IXNODEX.BalanceConnection
                 var configuration = LoadConfiguration(UserInstanceConfiguration.DefaultPath);
                 _logger.Info("Started" + (options.Auto ? " automatically" : "") + (configuration.Main.LegacyMode ? " in the simple mode" : ""));
 
+                // The OSD outputs fetch their windows as the Coordinator makes them, so the repository comes
+                // first; it makes the windows on this thread through a control of its own.
+                var guiThread = new Control();
+                guiThread.CreateControl();
+                Action<Coordinator> setOSDRepository = c => Output.OSDOutputPort.ControlRepository = GUI.OSDOutputControlRepository.Instance = new GUI.OSDOutputControlRepository(configuration, c) { ControlToInvokeOn = guiThread };
                 // The simple mode runs without the Coordinator: its window reads the one balance itself.
-                var coordinator = configuration.Main.LegacyMode ? null : new Coordinator(configuration);
+                var coordinator = configuration.Main.LegacyMode ? null : new Coordinator(configuration, setOSDRepository);
+                if (coordinator == null) setOSDRepository(null);
                 Form mainForm = coordinator == null ? (Form)new LegacyForm(configuration) : new MainForm(configuration, coordinator);
                 CoreGUIConfiguration.MainForm = mainForm;
-                Output.OSDOutputPort.ControlRepository = GUI.OSDOutputControlRepository.Instance = new GUI.OSDOutputControlRepository(configuration, coordinator) { ControlToInvokeOn = mainForm };
                 Application.Run(mainForm);
 
                 configuration.Save();

@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using IXNODEX.BalanceConnection.GUI.Output;
 using IXNODEX.BalanceConnection.GUI.Ports;
@@ -58,6 +59,11 @@ namespace IXNODEX.BalanceConnection.GUI
                 Controls.Add(new DemoPeriodSimpleBar(ThemeManager.IsDarkMode) { Dock = DockStyle.Bottom });
 
             LanguageChanger.AddForm(this);
+
+            // An OSD output whose window is not (or no longer) in the OSD container gets it at its next check.
+            var osdCheck = new Timer { Interval = 2000, Enabled = true };
+            osdCheck.Tick += (s, e) => { foreach (var osd in coordinator.Outputs.OfType<BalanceConnection.Output.OSDOutputPort>().Where(o => o.Enabled)) osd.Check(); };
+            Disposed += (s, e) => osdCheck.Dispose();
         }
 
         protected override void OnLoad(System.EventArgs e)

@@ -186,6 +186,8 @@ namespace IXNODEX.BalanceConnection.Tests
         {
             var table = ShowTwo<OSDTabularControl>(OSDTypes.Tabular);
             var grid = table.Controls.Find("dataGrid", true).OfType<DataGridView>().Single();
+            Assert.Equal(DockStyle.Fill, grid.Dock);
+            Assert.Equal("On-screen display - Table", table.OutputPort.Description);
             var data = (System.Data.DataTable)grid.DataSource;
             WaitFor(() => data.Rows.Count == 2);
             Assert.Equal(4, data.Columns.Count);

@@ -31,6 +31,9 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			InstanceConfiguration = instanceConfiguration;
 			OutputPort = outputPort;
+			// as the table window: closed but not by the program, the output pauses (the outputs list enables
+			// a new chart's output again after the OSD window's restart, OutputsListControl.RestoreOSDMethods)
+			HandleDestroyed += (s, e) => { if (OSDOutputControlRepository.Instance?.isAutoClose == false) OutputPort.Enabled = false; };
 		}
 
 		public void InitializeOSD() => Text = OutputPort.UserDescription ?? OutputPort.Description;
