@@ -18,17 +18,6 @@ namespace IXNODEX.BalanceConnection.Tests
     /// </summary>
     public class DeviceDataTests
     {
-        /// <summary>Pumps the message loop until the condition holds (at most 10 s).</summary>
-        private static bool PumpUntil(Func<bool> condition)
-        {
-            var end = DateTime.Now.AddSeconds(10);
-            while (!condition() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            return condition();
-        }
 
         private static int Readings(Guid id) => PortDataManager.LoadData(id).Sum(d => d.WeightDetailsGroup.Count);
 
@@ -47,7 +36,7 @@ namespace IXNODEX.BalanceConnection.Tests
                 input.DeviceInstance = device;
 
                 dummy.ReceiveData("    12.50 g\r\n", Encoding.ASCII);
-                Assert.True(PumpUntil(() => Readings(device.ID) == 1));
+                Assert.True(PortsGuiTests.PumpUntil(() => Readings(device.ID) == 1));
                 var data = Assert.Single(PortDataManager.LoadData(device.ID));
                 Assert.Equal(((IComPortHaver)input).ID.ToString(), data.PortId);
                 var reading = Assert.Single(data.WeightDetailsGroup);
@@ -66,7 +55,7 @@ namespace IXNODEX.BalanceConnection.Tests
                 Assert.Equal("EW 600", row.SubItems[6].Text); // the device instance's variable "model"
 
                 dummy.ReceiveData("    13.75 g\r\n", Encoding.ASCII);
-                Assert.True(PumpUntil(() => table.Items.Count == 2));
+                Assert.True(PortsGuiTests.PumpUntil(() => table.Items.Count == 2));
                 Assert.Contains(table.Items.Cast<ListViewItem>(), i => i.SubItems[2].Text.StartsWith("13.75"));
 
                 coordinator.RemoveInput(input);

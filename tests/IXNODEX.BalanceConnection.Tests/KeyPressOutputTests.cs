@@ -132,17 +132,6 @@ namespace IXNODEX.BalanceConnection.Tests
             }
         }
 
-        /// <summary>Pumps the message loop until the condition holds (at most 10 s).</summary>
-        private static bool PumpUntil(Func<bool> condition)
-        {
-            var end = DateTime.Now.AddSeconds(10);
-            while (!condition() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            return condition();
-        }
 
         private static bool XProp(IntPtr window, params string[] args)
         {
@@ -192,8 +181,8 @@ namespace IXNODEX.BalanceConnection.Tests
                         port.Init(cfg);
                         Assert.True(port.Check().IsOK);
                         port.Process(Weight("12.5"));
-                        Assert.True(PumpUntil(() => box.Text.Contains("12.5 g")), "typed: " + box.Text);
-                        Assert.True(PumpUntil(() => box.Lines.Length >= 2), "no line break: " + box.Text);
+                        Assert.True(PortsGuiTests.PumpUntil(() => box.Text.Contains("12.5 g")), "typed: " + box.Text);
+                        Assert.True(PortsGuiTests.PumpUntil(() => box.Lines.Length >= 2), "no line break: " + box.Text);
                     }
                 }
                 finally

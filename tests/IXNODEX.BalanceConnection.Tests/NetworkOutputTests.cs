@@ -382,16 +382,6 @@ namespace IXNODEX.BalanceConnection.Tests
 
         private static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true).Single();
 
-        private static bool PumpUntil(Func<bool> condition)
-        {
-            var end = DateTime.Now.AddSeconds(10);
-            while (!condition() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            return condition();
-        }
 
         /// <summary>Clicks the add button, checks the settings screen, fills it in and clicks OK.</summary>
         private T Add<T, TSettings>(OutputsListControl list, Coordinator coordinator, string button, IPipelinePackageSource input, Action<FormOutputProperties> fillIn) where T : IOutputPort
@@ -409,7 +399,7 @@ namespace IXNODEX.BalanceConnection.Tests
             sources.SetItemChecked(sources.Items.Cast<object>().ToList().FindIndex(i => i.ToString() == input.DescriptionWithUserDescription), true);
             fillIn(properties);
             Find<Button>(properties, "btOK").PerformClick();
-            Assert.True(PumpUntil(() => !host.Visible || host.IsDisposed));
+            Assert.True(PortsGuiTests.PumpUntil(() => !host.Visible || host.IsDisposed));
             return port;
         }
 
@@ -471,20 +461,20 @@ namespace IXNODEX.BalanceConnection.Tests
                     Assert.Same(input, Assert.Single(opc.PackageSources));
 
                     dummy.ReceiveData("    72.50 kg\r\n", Encoding.ASCII);
-                    Assert.True(PumpUntil(() => { lock (received) return received.Count > 0; }));
+                    Assert.True(PortsGuiTests.PumpUntil(() => { lock (received) return received.Count > 0; }));
                     lock (received)
                     {
                         Assert.Equal("POST", received[0].Method);
                         Assert.Equal("kg=72.50&id=1", received[0].Body);
                         Assert.Equal("lab", received[0].User);
                     }
-                    Assert.True(PumpUntil(() => File.Exists(shellFile) && File.ReadAllText(shellFile).EndsWith("\n")));
+                    Assert.True(PortsGuiTests.PumpUntil(() => File.Exists(shellFile) && File.ReadAllText(shellFile).EndsWith("\n")));
                     Assert.Equal("72.50\n", File.ReadAllText(shellFile));
                     using (var con = new OdbcConnection(connectionString))
                     {
                         con.Open();
                         string row = null;
-                        Assert.True(PumpUntil(() =>
+                        Assert.True(PortsGuiTests.PumpUntil(() =>
                         {
                             using (var cmd = new OdbcCommand("SELECT kg FROM gui_weights", con))
                                 row = cmd.ExecuteScalar() as string;
@@ -555,7 +545,7 @@ namespace IXNODEX.BalanceConnection.Tests
                 Assert.True(hl7Received.Wait(15000));
                 Assert.Contains("OBX|1|NM|188736^MDC_MASS_BODY_ACTUAL^MDC||72.5|", hl7Received.Result);
                 var gdtFile = Path.Combine(_dir, "TAPCIXNODEX.001");
-                Assert.True(PumpUntil(() => File.Exists(gdtFile) && new FileInfo(gdtFile).Length > 0));
+                Assert.True(PortsGuiTests.PumpUntil(() => File.Exists(gdtFile) && new FileInfo(gdtFile).Length > 0));
                 Thread.Sleep(100);
                 Assert.Contains("013362372.5\r\n", File.ReadAllText(gdtFile, Encoding.GetEncoding(28605)));
 

@@ -17,16 +17,6 @@ namespace IXNODEX.BalanceConnection.Tests
     [Collection("Core")]
     public class OsdKeyPressStartTests
     {
-        private static bool PumpUntil(Func<bool> condition)
-        {
-            var end = DateTime.Now.AddSeconds(10);
-            while (!condition() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            return condition();
-        }
 
         [Fact]
         public void OSDOutputsOfTheSettings_AreKeptAtTheStart_AndShownInTheContainer()
@@ -42,7 +32,7 @@ namespace IXNODEX.BalanceConnection.Tests
                 {
                     main.Show();
                     var container = OSDOutputControlRepository.Instance.OSDContainers.Single();
-                    Assert.True(PumpUntil(() => ControlExtensions.HasParent((Control)port.Control, container)));
+                    Assert.True(PortsGuiTests.PumpUntil(() => ControlExtensions.HasParent((Control)port.Control, container)));
                     OSDOutputControlRepository.Instance.CloseOSDContainer(true);
                 }
             }

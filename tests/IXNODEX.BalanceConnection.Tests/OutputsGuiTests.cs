@@ -66,16 +66,6 @@ namespace IXNODEX.BalanceConnection.Tests
             return ((ToolStripDropDownItem)toolStrip.Items[dropDown]).DropDownItems[name];
         }
 
-        private static bool PumpUntil(Func<bool> condition)
-        {
-            var end = DateTime.Now.AddSeconds(10);
-            while (!condition() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            return condition();
-        }
 
         /// <summary>Shows the properties as the main window does, lets the action fill them in, clicks OK.</summary>
         private static void FillInAndAccept(IXNODEXUserControlDockable properties, Action<IXNODEXUserControlDockable> fillIn)
@@ -85,7 +75,7 @@ namespace IXNODEX.BalanceConnection.Tests
             Application.DoEvents();
             fillIn(properties);
             Find<Button>(properties, "btOK").PerformClick();
-            Assert.True(PumpUntil(() => !host.Visible || host.IsDisposed));
+            Assert.True(PortsGuiTests.PumpUntil(() => !host.Visible || host.IsDisposed));
         }
 
         private static void CheckSource(IXNODEXUserControlDockable properties, IPipelinePackageSourceOrSink source)
@@ -147,7 +137,7 @@ namespace IXNODEX.BalanceConnection.Tests
                 Assert.Same(input, portNode.Nodes[0].Nodes[0].Tag);
 
                 dummy.ReceiveData("    12.50 g\r\n", Encoding.ASCII);
-                Assert.True(PumpUntil(() => File.Exists(file) && ReadShared(file).Length > 0));
+                Assert.True(PortsGuiTests.PumpUntil(() => File.Exists(file) && ReadShared(file).Length > 0));
                 Assert.Equal("12.50;", ReadShared(file));
                 Assert.NotEmpty(port.GetLatestPackages());
 

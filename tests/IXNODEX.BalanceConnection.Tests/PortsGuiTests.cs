@@ -21,7 +21,7 @@ namespace IXNODEX.BalanceConnection.Tests
         private static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true).Single();
 
         /// <summary>Pumps the message loop until the condition holds (at most 10 s).</summary>
-        private static bool PumpUntil(Func<bool> condition)
+        internal static bool PumpUntil(Func<bool> condition)
         {
             var end = DateTime.Now.AddSeconds(10);
             while (!condition() && DateTime.Now < end)
