@@ -2306,7 +2306,7 @@ namespace IXNODEX
                 {
                     // Dots and backslashes are trimmed from both ends before the name is compared
                     // with two fixed domain names through EqualsCaseInsensitive.
-                    var domainName = DomainName.Trim(new[] {'.', '\\'});
+                    var domainName = DomainName?.Trim(new[] {'.', '\\'});
                     return domainName.EqualsCaseInsensitive("CORP.EXAMPLE") || domainName.EqualsCaseInsensitive(
                         "CORP");
                 }

@@ -13,5 +13,11 @@ namespace IXNODEX.BalanceConnection
 		{
 			return this.FirstOrDefault(a => a.Name == param.Name);
 		}
+
+		/// <summary>The text of the argument of that name, or null.</summary>
+		public string GetString(string name)
+		{
+			return this.FirstOrDefault(a => a.Name == name)?.Value?.Text;
+		}
 	}
 }

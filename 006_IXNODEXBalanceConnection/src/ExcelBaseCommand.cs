@@ -1,5 +1,4 @@
 using IXNODEX.BalanceConnection;
-using IXNODEX.BalanceConnection.Commands.Excel;
 using IXNODEX.BalanceConnection.Output;
 using log4net;
 

@@ -1,4 +1,5 @@
 using IXNODEX.BalanceConnection.Com;
+using IXNODEX.BalanceConnection.GUI.Output;
 using IXNODEX.BalanceConnection.GUI.Theme;
 using IXNODEX.BalanceConnection.Output;
 using log4net;
@@ -248,7 +249,7 @@ namespace IXNODEX.BalanceConnection.GUI
 
                 switch (mode.Mode)
                 {
-                    case ExcelOutputModes.StartCellTabular:
+                    case ExcelOutputModes.Tabular:
 
                         FillGridFromConfiguration_Tabular(excelOutputPortConfiguration);
 
@@ -256,7 +257,7 @@ namespace IXNODEX.BalanceConnection.GUI
                         tbTargetCellRange.Enabled = true;
                         break;
 
-                    case ExcelOutputModes.EndCellTabular:
+                    case ExcelOutputModes.SplitTextIntoCells:
 
                         FillGridFromConfiguration_Tabular(excelOutputPortConfiguration);
 
@@ -273,13 +274,13 @@ namespace IXNODEX.BalanceConnection.GUI
                         tbTargetCellRange.Enabled = false;
                         break;
 
-                    case ExcelOutputModes.CurrentPosition:
+                    case ExcelOutputModes.ActiveCell:
 
                         toolStripContainer1.Visible = lbsOutputCells.Visible = false;
                         tbTargetCellRange.Enabled = true;
                         break;
 
-                    case ExcelOutputModes.Null:
+                    case ExcelOutputModes.NotSet:
                         toolStripContainer1.Visible = lbsOutputCells.Visible = false;
                         tbTargetCellRange.Enabled = false;
                         break;
@@ -396,8 +397,8 @@ namespace IXNODEX.BalanceConnection.GUI
                 var mode = GetCurrentlySelectedOutputMode();
                 switch (mode.Mode)
                 {
-                    case ExcelOutputModes.StartCellTabular:
-                    case ExcelOutputModes.EndCellTabular:
+                    case ExcelOutputModes.Tabular:
+                    case ExcelOutputModes.SplitTextIntoCells:
                         // Set the 'Index' column to the highest used index + 1
 
                         var usedIndices = gridTargets.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value)

@@ -339,7 +339,7 @@ namespace IXNODEX.BalanceConnection.Output
 
             int col;
             int row;
-            if (Configuration.TargetCellRange == null)
+            if (Configuration.TargetCellRange.IsNullOrWhitespace())
             {
                 col = 1;
                 row = 1;
@@ -751,7 +751,7 @@ namespace IXNODEX.BalanceConnection.Output
 
             try
             {
-                _excelApplication = (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                _excelApplication = new Microsoft.Office.Interop.Excel.Application();
                 _excelApplication.Visible = true;
                 _excelApplicationStartedByBC = true;
                 return _excelApplication;

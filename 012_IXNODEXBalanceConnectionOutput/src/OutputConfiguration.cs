@@ -35,6 +35,7 @@ namespace IXNODEX.BalanceConnection.Output
     [XmlInclude(typeof(OutputOnPrinterPortRenderedConfiguration))]
     [XmlInclude(typeof(OSDOutputPortConfiguration))]
     [XmlInclude(typeof(GoogleSheetOutputPortConfiguration))]
+    [XmlInclude(typeof(ExcelOutputPortConfiguration))]
     public class OutputConfiguration
     {
         private Guid _id;

@@ -112,6 +112,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
             if (output is HttpClientOutputPort httpClientOutputPort) return new HttpClientOutputPortSettings(coordinator?.InstanceConfiguration, httpClientOutputPort);
             if (output is ODBCOutputPort odbcOutputPort) return new ODBCOutputPortSettings(coordinator?.InstanceConfiguration, odbcOutputPort);
             if (output is ShellExecuteOutputPort shellExecuteOutputPort) return new ShellExecuteOutputPortSettings(coordinator?.InstanceConfiguration, shellExecuteOutputPort);
+            if (output is ExcelOutputPort excelOutputPort) return new ExcelOutputPortSettings(coordinator?.InstanceConfiguration, excelOutputPort);
             if (output is OPCServerOutputPort opcServerOutputPort) return new OPCServerOutputPortSettings(coordinator?.InstanceConfiguration, opcServerOutputPort);
             if (output is OutputOnPrinterPortRaw printerRawPort) return new OutputOnPrinterPortRawSettings(coordinator?.InstanceConfiguration, printerRawPort);
             if (output is OutputOnPrinterPort printerPort) return new OutputOnPrinterPortSettings(coordinator?.InstanceConfiguration, printerPort);

@@ -614,10 +614,8 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		{
 			if (!HasLicense(BCLicenseModes.Standard, true))
 				return;
-#if HAS_ExcelOutputPort
 			var port = new ExcelOutputPort();
 			AddOutputAndOpenProperties(port);
-#endif
 		}
 
 		/// <summary>
@@ -940,14 +938,12 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 
 			#region CreateExcelInstance
 			// Creating new Excelinstance for a new ExcelOutputPort
-#if HAS_ExcelOutputPort
 			if (output is ExcelOutputPort excelPort)
 			{
 				// Creating new Excelinstance to ExcelInstanceManager
 				ExcelInstance excelInstance = new ExcelInstance(output, output.ID.ToString());
 				ExcelInstanceManager.addInstance(excelInstance);
 			}
-#endif
 			#endregion CreateExcelInstance
 
 			if (!keepClosed)
