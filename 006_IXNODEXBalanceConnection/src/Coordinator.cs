@@ -262,7 +262,11 @@ namespace IXNODEX.BalanceConnection
 		private int Port_DataReceived(Com.IComPort port, byte[] dataBuffer, RawData newData)
 		{
 			foreach (var input in _inputs.Where(i => i.Port == port && i.Enabled))
+			{
+				// the raw data goes to the outputs as an unparsed package (outputs in raw mode take it), then to the parser
+				if (!Paused) HandToSinks(input, new PipelinePackage(input, newData));
 				input.Parser.AppendData(newData);
+			}
 			return newData.Length;
 		}
 
@@ -281,6 +285,11 @@ namespace IXNODEX.BalanceConnection
 			input.Statistics.RecordPackage(package);
 			Main.Ports.PortDataManager.AddReading(input, data);
 			if (Paused) return;
+			HandToSinks(input, package);
+		}
+
+		private static void HandToSinks(Input input, PipelinePackage package)
+		{
 			foreach (var sink in input.PackageSinks)
 			{
 				try { sink.Process(package); }

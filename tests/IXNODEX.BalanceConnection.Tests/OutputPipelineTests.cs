@@ -253,17 +253,24 @@ namespace IXNODEX.BalanceConnection.Tests
         }
 
         [Fact]
-        public void FileOutputPort_Raw_WritesTheBytesAsTheyCame()
+        public void FileOutputPort_Raw_WritesTheBytesOfTheInputAsTheyCame()
         {
             var path = Path.Combine(_dir, "raw.bin");
+            using (var dummy = new DummyInputPort())
             using (var port = new FileOutputPort(new NewOnReceiveFileRollingStrategy(path), null))
             {
                 Assert.False(port.FormattedOutput);
-                port.Process(new PipelinePackage(null, RawData.FromBytes(2, 65, 66, 3)));
+                var coordinator = new Coordinator(new UserInstanceConfiguration());
+                var input = coordinator.AddInput(dummy);
+                port.AddSource(input);
+                input.AddSink(port);
+                coordinator.AddOutput(port);
+                dummy.ReceiveData(RawData.FromBytes(2, 65, 66, 3));
                 port.Process(Weight("1"));
                 WaitFor(() => File.Exists(path) && File.ReadAllBytes(path).Length == 4);
                 Thread.Sleep(100);
                 Assert.Equal(new byte[] { 2, 65, 66, 3 }, File.ReadAllBytes(path));
+                coordinator.RemoveOutput(port);
             }
         }
 
