@@ -292,6 +292,7 @@ namespace IXNODEX.BalanceConnection
 		{
 			foreach (var sink in input.PackageSinks)
 			{
+				package.Dismiss = false; // one sink's filter must not stop the package for the next (as BaseOutputFilter hands on)
 				try { sink.Process(package); }
 				catch (Exception ex) { _logger.Error("Output failed on a package of " + input.Description, ex); }
 			}

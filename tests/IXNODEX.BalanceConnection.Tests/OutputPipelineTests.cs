@@ -275,6 +275,27 @@ namespace IXNODEX.BalanceConnection.Tests
         }
 
         [Fact]
+        public void Coordinator_AFilterThatDropsAPackage_DoesNotDropItForTheInputsNextFilter()
+        {
+            using (var dummy = new DummyInputPort())
+            {
+                var coordinator = new Coordinator(new UserInstanceConfiguration());
+                var input = coordinator.AddInput(dummy);
+                var everySecond = new OnlyNthFilter(2);
+                var passAll = new ValueFilter(false);
+                var collector = Behind(passAll);
+                foreach (var filter in new IOutputFilter[] { everySecond, passAll })
+                {
+                    filter.AddSource(input);
+                    input.AddSink(filter);
+                }
+                dummy.ReceiveData(new RawData("    12.50 g\r\n", System.Text.Encoding.ASCII));
+                WaitFor(() => collector.Received.ToList().Any(p => p.IsParsed));
+                Assert.Contains(collector.Received.ToList(), p => p.IsParsed);
+            }
+        }
+
+        [Fact]
         public void FilterChain_WritesOnlyWhatPassesToTheFile()
         {
             var path = Path.Combine(_dir, "chain.txt");
