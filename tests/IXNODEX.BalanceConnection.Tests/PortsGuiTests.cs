@@ -5,6 +5,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using IXNODEX.BalanceConnection.Com;
+using IXNODEX.BalanceConnection.Devices;
 using IXNODEX.BalanceConnection.GUI;
 using IXNODEX.BalanceConnection.GUI.Ports;
 using IXNODEX.BalanceConnection.GUI.Theme;
@@ -53,6 +54,28 @@ namespace IXNODEX.BalanceConnection.Tests
                 // ThemeManager's own code, with its DwmSetWindowAttribute call on the form's handle
                 ThemeManager.ApplyTheme(form, form.Handle);
                 Assert.Contains(tree.Nodes.Cast<TreeNode>(), n => n.Text == "Dummy Port");
+                coordinator.RemoveInput(input);
+            }
+        }
+
+        [Fact]
+        public void InputProperties_ADeviceTypeChosen_OKMakesADeviceInstanceOfIt()
+        {
+            var configuration = new UserInstanceConfiguration();
+            configuration.UserConfiguration.DeviceTypes.Add(new DeviceType("Test balance"));
+            var coordinator = new Coordinator(configuration);
+            using (var dummy = new DummyInputPort())
+            {
+                var input = coordinator.AddInput(dummy);
+                using (var properties = new FormInputProperties(coordinator, input))
+                {
+                    var devices = Find<ComboBox>(properties, "cbDeviceInstance");
+                    devices.SelectedItem = devices.Items.Cast<object>().Single(i => i.ToString() == "New: Test balance");
+                    properties.Commit();
+                }
+                var instance = Assert.Single(configuration.DeviceInstances);
+                Assert.Same(instance, input.DeviceInstance);
+                Assert.Equal("Test balance", instance.ToString());
                 coordinator.RemoveInput(input);
             }
         }

@@ -83,6 +83,9 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
             cbDeviceInstance.Items.Add(NoDeviceInstance);
             var instances = coordinator?.InstanceConfiguration?.DeviceInstances;
             if (instances != null) cbDeviceInstance.Items.AddRange(instances.Cast<object>().ToArray());
+            // the device types: OK makes a new device instance of the type chosen (no other screen makes one)
+            var types = coordinator?.InstanceConfiguration?.UserConfiguration?.DeviceTypes;
+            if (types != null) cbDeviceInstance.Items.AddRange(types.Cast<IDeviceType>().Select(t => (object)new NewDeviceInstanceItem(t)).ToArray());
             cbDeviceInstance.SelectedItem = input.DeviceInstance != null && cbDeviceInstance.Items.Contains(input.DeviceInstance)
                 ? (object)input.DeviceInstance : NoDeviceInstance;
 
@@ -137,6 +140,12 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
             _input.UserDescription = tbUserDescription.Text;
             _input.Enabled = chkEnabled.Checked;
             _input.DeviceInstance = cbDeviceInstance.SelectedItem as IDeviceInstance;
+            if (cbDeviceInstance.SelectedItem is NewDeviceInstanceItem newInstance)
+            {
+                var instance = new DeviceInstance(newInstance.DeviceType);
+                _coordinator.InstanceConfiguration.DeviceInstances.Add(instance);
+                _input.DeviceInstance = instance;
+            }
 
             if (_input is Coordinator.Input coordinatorInput)
                 coordinatorInput.ParserBufferTime = (int)nudTimeBeforeParsing.Value;
@@ -155,6 +164,16 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
 
 
             (_childSettings as IChildControlActions)?.OnAccept();
+        }
+
+        /// <summary>
+        /// A device type in the device choice.
+        /// </summary>
+        private class NewDeviceInstanceItem
+        {
+            public IDeviceType DeviceType { get; }
+            public NewDeviceInstanceItem(IDeviceType deviceType) { DeviceType = deviceType; }
+            public override string ToString() => "New: " + DeviceType;
         }
     }
 }
