@@ -12,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Google.Apis.Services;
@@ -219,15 +218,13 @@ namespace Google.Apis.Sheets.v4
             string cells = bang < 0 ? range : range.Substring(bang + 1);
             var sheet = bang < 0 ? stored.Meta.Sheets.FirstOrDefault()
                 : stored.Meta.Sheets.FirstOrDefault(s => s.Properties.Title == range.Substring(0, bang).Trim('\''));
-            var parts = (cells ?? "").Split(':').Select(p => Regex.Match(p.Trim(), "^([A-Za-z]*)([0-9]*)$")).ToList();
-            if (sheet == null || parts.Count > 2 || parts.Any(m => !m.Success || m.Length == 0))
+            var parts = (cells ?? "").Split(':').Select(p => IXNODEX.Helper.GetRowAndColumnIndex(p)).ToList();
+            if (sheet == null || parts.Count > 2 || parts.Any(c => c.Row == 0 && c.Column == 0))
                 throw Error(HttpStatusCode.BadRequest, "Unable to parse range: " + range);
-            int Col(Match m) => m.Groups[1].Value.ToUpperInvariant().Aggregate(0, (n, ch) => n * 26 + ch - 'A' + 1);
-            int Row(Match m) => m.Groups[2].Length == 0 ? 0 : int.Parse(m.Groups[2].Value);
-            Match a = parts[0], b = parts[parts.Count - 1];
+            var (a, b) = (parts[0], parts[parts.Count - 1]);
             int sheetId = sheet.Properties.SheetId ?? 0;
             if (!stored.Cells.TryGetValue(sheetId, out var sheetCells)) stored.Cells[sheetId] = sheetCells = new Dictionary<(int Row, int Col), object>();
-            return (sheetCells, Math.Max(Row(a), 1), Math.Max(Col(a), 1), Row(b) == 0 ? int.MaxValue : Row(b), Col(b) == 0 ? int.MaxValue : Col(b));
+            return (sheetCells, Math.Max(a.Row, 1), Math.Max(a.Column, 1), b.Row == 0 ? int.MaxValue : b.Row, b.Column == 0 ? int.MaxValue : b.Column);
         }
 
         private static ValueRange Read(Stored stored, string range)
