@@ -79,6 +79,8 @@ namespace IXNODEX.BalanceConnection
 					output.AddSource(source);
 					source.AddSink(output);
 				}
+				if (output is OutputOnInputPort onInput) onInput.Input = GetByID(onInput.InputID); // the output's target, saved by its ID
+				if (output is IOutputPort port && port.Enabled) port.Check(); // as AddInput checks an input: ports that open in Check (ODBC) open
 			}
 			foreach (var cfg in instanceConfiguration.Triggers.Where(t => t.Trigger != null))
 				AddTrigger(cfg.Trigger, false);
@@ -263,6 +265,7 @@ namespace IXNODEX.BalanceConnection
 		{
 			foreach (var input in _inputs.Where(i => i.Port == port && i.Enabled))
 			{
+				input.Statistics.BytesReceived += newData.Length;
 				// the raw data goes to the outputs as an unparsed package (outputs in raw mode take it), then to the parser
 				if (!Paused) HandToSinks(input, new PipelinePackage(input, newData));
 				input.Parser.AppendData(newData);

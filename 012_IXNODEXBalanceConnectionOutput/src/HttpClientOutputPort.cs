@@ -206,9 +206,11 @@ namespace IXNODEX.BalanceConnection.Output
             {
                 // GetResponse throws WebException for non-success status codes as well as for
                 // network failures, so an HTTP error status also ends in the catch below.
-                var response = (HttpWebResponse)request.GetResponse();
-                string responseText = new StreamReader(response.GetResponseStream()).ReadToEnd();
-                   
+                string responseText;
+                using (var response = (HttpWebResponse)request.GetResponse())
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                    responseText = reader.ReadToEnd();
+
                 _logger.Debug($"Received HTTP response: {responseText}");
                 return Result.Success(responseText);
             }

@@ -86,7 +86,8 @@ namespace IXNODEX.BalanceConnection.Tests
         internal class Received { public string Method, Url, Body, ContentType, User, Password; }
 
         /// <summary>
-        /// A local HTTP server on 127.0.0.1 that asks for Basic credentials and keeps each request.
+        /// A local HTTP server on 127.0.0.1 that asks for Basic credentials, keeps each request and
+        /// answers with a length, closing the connection as a plain server does.
         /// </summary>
         internal static HttpListener Serve(int port, List<Received> received)
         {
@@ -104,6 +105,8 @@ namespace IXNODEX.BalanceConnection.Tests
                     using (var r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = r.ReadToEnd();
                     lock (received) received.Add(new Received { Method = ctx.Request.HttpMethod, Url = ctx.Request.Url.PathAndQuery, Body = body, ContentType = ctx.Request.ContentType, User = id?.Name, Password = id?.Password });
                     var answer = Encoding.UTF8.GetBytes("stored");
+                    ctx.Response.ContentLength64 = answer.Length;
+                    ctx.Response.KeepAlive = false;
                     ctx.Response.OutputStream.Write(answer, 0, answer.Length);
                     ctx.Response.Close();
                 }
@@ -153,6 +156,34 @@ namespace IXNODEX.BalanceConnection.Tests
         }
 
         [Fact]
+        public void HttpClient_BehindAnInput_SendsARequestForEveryWeight()
+        {
+            var port = FreePort();
+            var received = new List<Received>();
+            var listener = Serve(port, received);
+            var coordinator = OutputPipelineTests.FromTheSettings(input => new HttpClientOutputPort(new OutputPattern($"http://127.0.0.1:{port}/scale"))
+            {
+                DataPattern = new OutputPattern("v=<<<weight.value>>>"), UserName = "lab", Password = "secret",
+            });
+            try
+            {
+                var dummy = (DummyInputPort)coordinator.Inputs.Single().Port;
+                foreach (var line in new[] { "    12.50 g\r\n", "    13.00 g\r\n", "    14.25 g\r\n" })
+                {
+                    dummy.ReceiveData(line, Encoding.ASCII);
+                    Thread.Sleep(300);
+                }
+                WaitFor(() => { lock (received) return received.Count == 3; });
+                lock (received) Assert.Equal(new[] { "/scale?v=12.50", "/scale?v=13.00", "/scale?v=14.25" }, received.Select(r => r.Url));
+            }
+            finally
+            {
+                coordinator.RemoveInput(coordinator.Inputs.Single());
+                listener.Close();
+            }
+        }
+
+        [Fact]
         public void HttpClient_ServerDown_GivesAnError()
         {
             using (var port = new Http { UrlPattern = new OutputPattern($"http://127.0.0.1:{FreePort()}/scale"), DataPattern = new OutputPattern("kg=<<<weight.value>>>") })
@@ -187,6 +218,22 @@ namespace IXNODEX.BalanceConnection.Tests
                     Assert.StartsWith("72.5", rows[0]);
                     Assert.EndsWith(" kg", rows[0]);
                 }
+            }
+        }
+
+        [Fact]
+        public void ODBC_FromTheSettings_OpensItsConnectionAndInsertsEachWeight()
+        {
+            using (var con = new OdbcConnection(OdbcConnectionString))
+            {
+                con.Open();
+                using (var cmd = new OdbcCommand("CREATE TABLE loaded (kg TEXT)", con)) cmd.ExecuteNonQuery();
+                var coordinator = OutputPipelineTests.FromTheSettings(input => new ODBCOutputPort(OdbcConnectionString, new OutputPattern("INSERT INTO loaded (kg) VALUES ('<<<weight.value>>>')")));
+                ((DummyInputPort)coordinator.Inputs.Single().Port).ReceiveData("    12.50 g\r\n", Encoding.ASCII);
+                object kg = null;
+                WaitFor(() => { using (var cmd = new OdbcCommand("SELECT kg FROM loaded", con)) return (kg = cmd.ExecuteScalar()) != null; });
+                Assert.Equal("12.50", kg);
+                coordinator.RemoveInput(coordinator.Inputs.Single());
             }
         }
 

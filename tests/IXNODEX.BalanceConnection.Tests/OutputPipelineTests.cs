@@ -337,6 +337,40 @@ namespace IXNODEX.BalanceConnection.Tests
             }
         }
 
+        /// <summary>
+        /// The Coordinator as the start makes it from the saved settings: one dummy input, and
+        /// behind it the output that makeOutput gives for that input.
+        /// </summary>
+        internal static Coordinator FromTheSettings(Func<IInput, IOutputPipelineElement> makeOutput)
+        {
+            var configuration = new UserInstanceConfiguration();
+            var first = new Coordinator(configuration);
+            var dummy = new DummyInputPort();
+            dummy.Init(new ComPortConfiguration());
+            var input = first.AddInput(dummy);
+            var output = makeOutput(input);
+            output.AddSource(input);
+            input.AddSink(output);
+            first.AddOutput(output);
+            first.StoreConfiguration();
+            first.RemoveOutput(output);
+            first.RemoveInput(input);
+            return new Coordinator(configuration);
+        }
+
+        [Fact]
+        public void Coordinator_OutputOnInputFromTheSettings_SendsOnItsTargetInput()
+        {
+            var loaded = FromTheSettings(input => new OutputOnInputPort(new OutputPattern("W=<<<weight.value>>>")) { Input = input });
+            var port = (DummyInputPort)loaded.Inputs.Single().Port;
+            var sent = new List<string>();
+            port.DataSent += (p, data, text) => { lock (sent) sent.Add(System.Text.Encoding.ASCII.GetString(data.AsArray)); };
+            port.ReceiveData(new RawData("    12.50 g\r\n", System.Text.Encoding.ASCII));
+            WaitFor(() => { lock (sent) return sent.Count > 0; });
+            lock (sent) Assert.Equal("W=12.50", sent.Single());
+            loaded.RemoveInput(loaded.Inputs.Single());
+        }
+
         [Fact]
         public void OutputConfiguration_IsWrittenToXmlAndReadBack()
         {

@@ -74,6 +74,7 @@ namespace IXNODEX.BalanceConnection.Tests
 
             Assert.Equal("12.50;", WaitForText(file));
             Assert.Equal(1, input.Statistics.PackagesReceived);
+            Assert.Equal(13, input.Statistics.BytesReceived);
             coordinator.RemoveInput(input);
             output.Dispose();
         }
