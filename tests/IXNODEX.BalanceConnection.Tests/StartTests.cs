@@ -108,6 +108,8 @@ namespace IXNODEX.BalanceConnection.Tests
             {
                 core.LastStartDateUTCUser = DateTime.UtcNow.AddMinutes(-1);
                 Assert.Equal(19, BCCoreConfiguration.CheckDemoDays());
+                using (var bar = new GUI.DemoPeriodSimpleBar(false))
+                    Assert.EndsWith(" 19", bar.Controls["DemoDaysStatus"].Text);
 
                 core.LastStartDateUTCUser = DateTime.UtcNow.AddDays(1);
                 Assert.Equal(0, BCCoreConfiguration.CheckDemoDays());
