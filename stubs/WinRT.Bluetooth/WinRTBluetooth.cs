@@ -2,8 +2,11 @@
 // .GenericAttributeProfile, Windows.Devices.Radios, Windows.Storage.Streams, Windows.Foundation)
 // and for the WinRT interop extensions of System.Runtime.WindowsRuntime.dll (IBuffer.ToArray,
 // AsTask), which .NET Framework 4.8 under Mono cannot load. Only the members 003 BLEPort and
-// BLEWatcher call. It finds no radios and no devices: the watcher never reports an advertisement
-// and FromBluetoothAddressAsync gives null, so the ports' own "not found"/"unreachable" paths run.
+// BLEWatcher call. Its one radio and one device are there only when the balance stand-in
+// (BleBalanceStandIn.cs) is set up: then the radio is on, the watcher reports the balance's
+// advertisement and FromBluetoothAddressAsync gives the balance, whose GATT calls go over its link.
+// Otherwise it finds no radios and no devices: the watcher never reports an advertisement and
+// FromBluetoothAddressAsync gives null, so the ports' own "not found"/"unreachable" paths run.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -89,8 +92,14 @@ namespace Windows.Devices.Radios
         public RadioState State { get; private set; }
         public string Name { get; private set; }
 
-        /// <summary>No radios here.</summary>
-        public static Task<IReadOnlyList<Radio>> GetRadiosAsync() => Task.FromResult<IReadOnlyList<Radio>>(new List<Radio>());
+        /// <summary>The Bluetooth radio (on) when the balance stand-in is set up, else no radios.</summary>
+        public static Task<IReadOnlyList<Radio>> GetRadiosAsync()
+        {
+            var radios = new List<Radio>();
+            if (Windows.Devices.Bluetooth.BleBalanceStandIn.IsThere)
+                radios.Add(new Radio { Kind = RadioKind.Bluetooth, State = RadioState.On, Name = "Bluetooth" });
+            return Task.FromResult<IReadOnlyList<Radio>>(radios);
+        }
     }
 }
 
@@ -102,17 +111,31 @@ namespace Windows.Devices.Bluetooth
 
     public class BluetoothLEDevice : IDisposable
     {
-        public string Name { get; private set; }
-        public ulong BluetoothAddress { get; private set; }
-        public BluetoothConnectionStatus ConnectionStatus { get; private set; }
+        private readonly BleBalanceStandIn _balance = new BleBalanceStandIn();
+        private readonly List<GattDeviceService> _services;
 
-        /// <summary>No device is ever found: gives null, as WinRT does for an unknown address.</summary>
-        public static Task<BluetoothLEDevice> FromBluetoothAddressAsync(ulong bluetoothAddress) => Task.FromResult<BluetoothLEDevice>(null);
+        private BluetoothLEDevice()
+        {
+            var notify = new GattCharacteristic(_balance, BleBalanceStandIn.NotifyUuid, GattCharacteristicProperties.Notify);
+            var write = new GattCharacteristic(_balance, BleBalanceStandIn.WriteUuid, GattCharacteristicProperties.Write | GattCharacteristicProperties.WriteWithoutResponse);
+            _services = new List<GattDeviceService> { new GattDeviceService(_balance, BleBalanceStandIn.ServiceUuid, notify, write) };
+        }
 
+        public string Name => BleBalanceStandIn.Name;
+        public ulong BluetoothAddress => BleBalanceStandIn.Address;
+        public BluetoothConnectionStatus ConnectionStatus => _balance.IsConnected ? BluetoothConnectionStatus.Connected : BluetoothConnectionStatus.Disconnected;
+
+        /// <summary>The balance stand-in for its address when it is set up; else null, as WinRT gives for an unknown address.</summary>
+        public static Task<BluetoothLEDevice> FromBluetoothAddressAsync(ulong bluetoothAddress)
+            => Task.FromResult(BleBalanceStandIn.IsThere && bluetoothAddress == BleBalanceStandIn.Address ? new BluetoothLEDevice() : null);
+
+        /// <summary>Connects the link; the balance's services, or Unreachable when its source cannot be reached.</summary>
         public Task<GattDeviceServicesResult> GetGattServicesAsync()
-            => Task.FromResult(new GattDeviceServicesResult(GattCommunicationStatus.Unreachable, new List<GattDeviceService>()));
+            => Task.FromResult(_balance.Connect()
+                ? new GattDeviceServicesResult(GattCommunicationStatus.Success, _services)
+                : new GattDeviceServicesResult(GattCommunicationStatus.Unreachable, new List<GattDeviceService>()));
 
-        public void Dispose() { }
+        public void Dispose() { _balance.Dispose(); }
     }
 }
 
@@ -162,21 +185,73 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
 
     public class GattDeviceService : IDisposable
     {
+        private readonly BleBalanceStandIn _balance;
+        private readonly List<GattCharacteristic> _characteristics;
+
+        internal GattDeviceService(BleBalanceStandIn balance, Guid uuid, params GattCharacteristic[] characteristics)
+        {
+            _balance = balance;
+            Uuid = uuid;
+            _characteristics = characteristics.ToList();
+        }
+
         public Guid Uuid { get; private set; }
+
         public Task<GattCharacteristicsResult> GetCharacteristicsAsync()
-            => Task.FromResult(new GattCharacteristicsResult(GattCommunicationStatus.Unreachable, new List<GattCharacteristic>()));
+            => Task.FromResult(_balance.Connect()
+                ? new GattCharacteristicsResult(GattCommunicationStatus.Success, _characteristics)
+                : new GattCharacteristicsResult(GattCommunicationStatus.Unreachable, new List<GattCharacteristic>()));
+
         public void Dispose() { }
     }
 
+    /// <summary>
+    /// A characteristic of the balance stand-in: a notifying one raises ValueChanged with what the
+    /// source sends once notifications are switched on; a writable one sends what is written to it.
+    /// </summary>
     public class GattCharacteristic
     {
+        private readonly BleBalanceStandIn _balance;
+        private GattClientCharacteristicConfigurationDescriptorValue _configuration;
+
+        internal GattCharacteristic(BleBalanceStandIn balance, Guid uuid, GattCharacteristicProperties properties)
+        {
+            _balance = balance;
+            Uuid = uuid;
+            CharacteristicProperties = properties;
+            if (properties.HasFlag(GattCharacteristicProperties.Notify))
+                balance.Notified += bytes =>
+                {
+                    if (_configuration == GattClientCharacteristicConfigurationDescriptorValue.Notify)
+                        ValueChanged?.Invoke(this, new GattValueChangedEventArgs(new Buffer(bytes)));
+                };
+        }
+
         public Guid Uuid { get; private set; }
         public GattCharacteristicProperties CharacteristicProperties { get; private set; }
         public event TypedEventHandler<GattCharacteristic, GattValueChangedEventArgs> ValueChanged;
-        public Task<GattCommunicationStatus> WriteValueAsync(IBuffer value) => Task.FromResult(GattCommunicationStatus.Unreachable);
-        public Task<GattReadResult> ReadValueAsync() => Task.FromResult(new GattReadResult(GattCommunicationStatus.Unreachable, null));
+
+        public Task<GattCommunicationStatus> WriteValueAsync(IBuffer value)
+        {
+            if (!CharacteristicProperties.HasFlag(GattCharacteristicProperties.Write) && !CharacteristicProperties.HasFlag(GattCharacteristicProperties.WriteWithoutResponse))
+                return Task.FromResult(GattCommunicationStatus.ProtocolError);
+            return Task.FromResult(_balance.Write(value.ToArrayInternal()) ? GattCommunicationStatus.Success : GattCommunicationStatus.Unreachable);
+        }
+
+        /// <summary>The balance's characteristics are not readable (it notifies).</summary>
+        public Task<GattReadResult> ReadValueAsync()
+            => Task.FromResult(new GattReadResult(_balance.Connect() ? GattCommunicationStatus.ProtocolError : GattCommunicationStatus.Unreachable, null));
+
         public Task<GattCommunicationStatus> WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue value)
-            => Task.FromResult(GattCommunicationStatus.Unreachable);
+        {
+            if (value == GattClientCharacteristicConfigurationDescriptorValue.Notify && !CharacteristicProperties.HasFlag(GattCharacteristicProperties.Notify)
+                || value == GattClientCharacteristicConfigurationDescriptorValue.Indicate && !CharacteristicProperties.HasFlag(GattCharacteristicProperties.Indicate))
+                return Task.FromResult(GattCommunicationStatus.ProtocolError);
+            if (!_balance.Connect())
+                return Task.FromResult(GattCommunicationStatus.Unreachable);
+            _configuration = value;
+            return Task.FromResult(GattCommunicationStatus.Success);
+        }
     }
 }
 
@@ -198,14 +273,38 @@ namespace Windows.Devices.Bluetooth.Advertisement
         public BluetoothLEAdvertisement Advertisement { get; set; }
     }
 
-    /// <summary>Scans nothing: Received is never raised.</summary>
+    /// <summary>
+    /// Once started, reports the balance stand-in's advertisement every second (on a thread-pool
+    /// thread) when it is set up; otherwise Received is never raised.
+    /// </summary>
     public class BluetoothLEAdvertisementWatcher
     {
+        private const int AdvertisingIntervalMs = 1000;
+        private System.Threading.Timer _scan;
+
         public BluetoothLEScanningMode ScanningMode { get; set; }
         public bool AllowExtendedAdvertisements { get; set; }
         public BluetoothLEAdvertisementWatcherStatus Status { get; private set; }
         public event TypedEventHandler<BluetoothLEAdvertisementWatcher, BluetoothLEAdvertisementReceivedEventArgs> Received;
-        public void Start() { Status = BluetoothLEAdvertisementWatcherStatus.Started; }
-        public void Stop() { Status = BluetoothLEAdvertisementWatcherStatus.Stopped; }
+
+        public void Start()
+        {
+            Status = BluetoothLEAdvertisementWatcherStatus.Started;
+            if (BleBalanceStandIn.IsThere && _scan == null)
+                _scan = new System.Threading.Timer(_ => Advertised(), null, AdvertisingIntervalMs, AdvertisingIntervalMs);
+        }
+
+        public void Stop()
+        {
+            Status = BluetoothLEAdvertisementWatcherStatus.Stopped;
+            _scan?.Dispose();
+            _scan = null;
+        }
+
+        private void Advertised()
+        {
+            if (Status == BluetoothLEAdvertisementWatcherStatus.Started && BleBalanceStandIn.IsThere)
+                Received?.Invoke(this, new BluetoothLEAdvertisementReceivedEventArgs { BluetoothAddress = BleBalanceStandIn.Address, Advertisement = new BluetoothLEAdvertisement { LocalName = BleBalanceStandIn.Name } });
+        }
     }
 }

@@ -174,7 +174,7 @@ namespace IXNODEX.BalanceConnection.Tests
             filter.Dispose();
         }
 
-        private static string ReadWhenThere(string path, string expected)
+        internal static string ReadWhenThere(string path, string expected)
         {
             WaitFor(() => File.Exists(path) && ReadShared(path) == expected);
             return File.Exists(path) ? ReadShared(path) : null;

@@ -19,7 +19,8 @@ namespace IXNODEX.BalanceConnection.Tests
     /// <summary>
     /// The 003 input ports carry bytes from their peer into DataReceived: RS-232 over a
     /// pseudo-terminal pair (socat), IPPort as TCP client, TCP server and over UDP, the simulator,
-    /// the dummy port, BLE through its WinRT stand-in; the balance stand-ins answer both port kinds.
+    /// the dummy port, BLE through its WinRT stand-in (no device, and its balance on a loopback
+    /// source); the balance stand-ins answer both port kinds.
     /// </summary>
     public class PortTests
     {
@@ -218,6 +219,54 @@ namespace IXNODEX.BalanceConnection.Tests
                 Assert.False(port.Open().IsOK);
                 Assert.False(port.LatestState.IsOK);
                 Assert.Equal("ConnErr", port.LatestState.Message);
+            }
+        }
+
+        [Fact]
+        public void BLEPort_ThroughTheCoordinator_ReadsTheBalanceTheWatcherFinds_AndWritesToItsSource()
+        {
+            var source = new TcpListener(IPAddress.Loopback, 0);
+            source.Start();
+            Environment.SetEnvironmentVariable("IXNODEX_BLE_BALANCE_PORT", ((IPEndPoint)source.LocalEndpoint).Port.ToString());
+            var file = Path.Combine(Path.GetTempPath(), "bc-ble-" + Guid.NewGuid().ToString("N") + ".txt");
+            try
+            {
+                Assert.Equal(BluetoothAvailability.On, BLEWatcher.CheckForBluetoothStatus().Result);
+                var found = new BlockingCollection<BLEPortConfiguration>();
+                using (new BLEWatcher(found.Add))
+                using (var port = new BLEPort())
+                using (var output = new Output.FileOutputPort(new Output.NewOnReceiveFileRollingStrategy(file), new OutputPattern("<<<weight.value>>>;")))
+                {
+                    Assert.True(found.TryTake(out var balance, TimeSpan.FromSeconds(10)));
+                    port.Init(balance);
+                    var coordinator = new Coordinator(new UserInstanceConfiguration());
+                    var input = coordinator.AddInput(port);
+                    output.AddSource(input);
+                    input.AddSink(output);
+                    Assert.True(port.LatestState.IsOK, port.LatestState.Message);
+                    using (var peer = source.AcceptTcpClient())
+                    {
+                        var lines = Encoding.ASCII.GetBytes("    12.50 g\r\n#?%& no weight\r\n    13.75 g\r\n");
+                        peer.GetStream().Write(lines, 0, lines.Length);
+                        Assert.Equal("12.50;13.75;", OutputPipelineTests.ReadWhenThere(file, "12.50;13.75;"));
+
+                        Assert.True(port.Send(new RawData("S\r\n", Encoding.ASCII)).IsSuccess);
+                        var written = new byte[64];
+                        var text = "";
+                        int n;
+                        peer.ReceiveTimeout = 10000;
+                        while (!text.EndsWith("\nS\r\n") && (n = peer.GetStream().Read(written, 0, written.Length)) > 0)
+                            text += Encoding.ASCII.GetString(written, 0, n);
+                        Assert.Equal("AS\r\nS\r\n", text); // the port's check on connecting, then the command
+                    }
+                    coordinator.RemoveInput(input);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("IXNODEX_BLE_BALANCE_PORT", null);
+                source.Stop();
+                File.Delete(file);
             }
         }
 

@@ -155,15 +155,16 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
             else if (_portSettings is IPPortConfiguration ip && configuration is IPPortConfiguration ipConfiguration)
                 ipConfiguration.CopyFrom(ip);
             var parserType = (cbParser.SelectedItem as ParserRepository.ParserDescription)?.Type;
+            // the Bluetooth LE settings are done (the ports list held the port back while they were
+            // open): they reach the port, which connects with them, before the ports list is told
+            (_input.Port as BLEPort)?.IsConfigurationHandling(false);
+            (_childSettings as IChildControlActions)?.OnAccept();
             if (_coordinator != null) _coordinator.UpdateInput(_input, parserType);
             if (_input.Parser != null)
             {
                 _input.Parser.TimeBeforeParsing = (int)nudTimeBeforeParsing.Value;
                 _input.Parser.TimeBeforeForcedParsing = (int)nudTimeBeforeForcedParsing.Value;
             }
-
-
-            (_childSettings as IChildControlActions)?.OnAccept();
         }
 
         /// <summary>
