@@ -12,6 +12,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using IXNODEX.BalanceConnection.Core;
+using IXNODEX.BalanceConnection.Parser;
 using IXNODEX.BalanceConnection.Parser.Generator;
 using IXNODEX.BalanceConnection.Parser.Protocol;
 using IXNODEX.Com;
@@ -35,6 +36,15 @@ namespace IXNODEX.BalanceConnection.Com
 		#endregion
 
 		#region Constructors / Initialization
+
+		/// <summary>
+		/// As ComPortFactory makes ports: one empty interaction (it generates nothing) until Simulate
+		/// gives it a protocol
+		/// </summary>
+		public SimulatorPort()
+			: this(new TextComProtocol.Interaction(), new TextGenerator(PatternCommons.GetProtocolVariablePatternRepository()), RawData.DefaultEncoding)
+		{
+		}
 
 		/// <summary>
 		/// Only one interaction
@@ -67,6 +77,11 @@ namespace IXNODEX.BalanceConnection.Com
 			RandomWaiter = new RandomWaiter();
 			Encoding = encoding;
 		}
+
+		/// <summary>
+		/// Simulates all interactions of a protocol from now on (the protocol of the input's device instance)
+		/// </summary>
+		public void Simulate(TextComProtocol comProtocol) => _interactions = comProtocol.Interactions.ToList();
 
 		#endregion
 
@@ -145,7 +160,7 @@ namespace IXNODEX.BalanceConnection.Com
 			// A counter of -1 means no iteration limit, so the thread keeps generating for as long
 			// as _shouldRun stays true.
 			_loopCounter = -1;
-			_thread = new Thread(() => Run());
+			_thread = new Thread(() => Run()) { IsBackground = true }; // the program ends without closing its ports
 			_thread.Start();
 			return PortState.OK();
 		}
@@ -209,8 +224,8 @@ namespace IXNODEX.BalanceConnection.Com
 		private RawData GenerateData()
 		{
 			// With an empty interaction list, Next(0) returns 0 and the indexing throws.
-			var i = _random.Next(_interactions.Count);
-			var interaction = _interactions[i];
+			var interactions = _interactions; // Simulate may replace the list meanwhile
+			var interaction = interactions[_random.Next(interactions.Count)];
 			return GenerateData(interaction);
 		}
 

@@ -177,7 +177,17 @@ namespace IXNODEX.BalanceConnection
 			input.Parser = CreateParser(cfg.ParserTypeName, input);
 			if (cfg.ParserConfiguration != null) input.Parser.Init(cfg.ParserConfiguration);
 			if (cfg.ParserBufferTime.HasValue) input.Parser.TimeBeforeParsing = cfg.ParserBufferTime.Value;
+			SimulateDevice(input);
 			return input;
+		}
+
+		/// <summary>
+		/// A simulator port simulates the protocol of its input's device instance.
+		/// </summary>
+		private static void SimulateDevice(Input input)
+		{
+			if (input.Port is SimulatorPort simulator && input.DeviceInstance?.Protocol is TextComProtocol protocol)
+				simulator.Simulate(protocol);
 		}
 
 		/// <summary>
@@ -254,6 +264,7 @@ namespace IXNODEX.BalanceConnection
 				if (input.ParserBufferTime.HasValue) input.Parser.TimeBeforeParsing = input.ParserBufferTime.Value;
 				input.Parser.ParsedDataAvailable += Parser_ParsedDataAvailable;
 			}
+			SimulateDevice(input);
 			InputPortsChanged?.Invoke();
 		}
 

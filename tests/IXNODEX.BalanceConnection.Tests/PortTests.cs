@@ -195,7 +195,7 @@ namespace IXNODEX.BalanceConnection.Tests
             }
         }
 
-        private class NoWait : IRandomWaiter { public void WaitRandom(int fromMs, int toMs) { } }
+        internal class NoWait : IRandomWaiter { public void WaitRandom(int fromMs, int toMs) { } }
 
         [Fact]
         public void SimulatorPort_PassesTheGeneratedTextOfItsInteractionOn()

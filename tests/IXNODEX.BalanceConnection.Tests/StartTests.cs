@@ -7,6 +7,7 @@ using System.Threading;
 using IXNODEX.BalanceConnection.Com;
 using IXNODEX.BalanceConnection.Devices;
 using IXNODEX.BalanceConnection.Output;
+using IXNODEX.BalanceConnection.Parser;
 using Xunit;
 
 namespace IXNODEX.BalanceConnection.Tests
@@ -76,6 +77,35 @@ namespace IXNODEX.BalanceConnection.Tests
             Assert.Equal(1, input.Statistics.PackagesReceived);
             coordinator.RemoveInput(input);
             output.Dispose();
+        }
+
+        [Fact]
+        public void Coordinator_ASimulatorInputComesBackAfterARestart_AndGeneratesTheProtocolOfItsDevice()
+        {
+            var path = Path.Combine(_dir, "settings.xml");
+            var protocol = ParserTests.WeighingProtocol();
+            ComProtocol.ClearEveryRegister();
+            ComProtocol.Register(protocol.Name, protocol);
+            var configuration = Program.LoadConfiguration(path);
+            var device = new DeviceInstance(new DeviceType("Counting balance") { Protocol = protocol });
+            configuration.DeviceInstances.Add(device);
+            var coordinator = new Coordinator(configuration);
+            var input = coordinator.AddInput(new SimulatorPort());
+            input.DeviceInstance = device;
+            input.Enabled = false; // not opened after the restart: the test runs the port without its random pauses
+            coordinator.UpdateInput(input, typeof(TextComParser));
+            configuration.Save(path);
+            coordinator.RemoveInput(input);
+
+            var loaded = Assert.Single(new Coordinator(Program.LoadConfiguration(path)).Inputs);
+            var simulator = Assert.IsType<SimulatorPort>(loaded.Port);
+            var nets = new List<string>();
+            loaded.Parser.ParsedDataAvailable += (source, parser, data) => { lock (nets) nets.Add(data.GlobalGroup.Variables["net"].ValueAsString); };
+            loaded.Enabled = true;
+            simulator.RandomWaiter = new PortTests.NoWait();
+            simulator.RunSync(2);
+            Assert.True(PortsGuiTests.PumpUntil(() => { lock (nets) return nets.Count == 2; }));
+            Assert.NotEqual(nets[0], nets[1]);
         }
 
         [Fact]

@@ -8,8 +8,6 @@ using System.Windows.Forms;
 using IXNODEX.BalanceConnection.Com;
 using IXNODEX.BalanceConnection.GUI.Theme;
 using IXNODEX.BalanceConnection.Output;
-using IXNODEX.BalanceConnection.Parser.Generator;
-using IXNODEX.BalanceConnection.Parser.Protocol;
 using IXNODEX.BalanceConnection.Remote;
 using IXNODEX.GUI;
 using log4net;
@@ -253,8 +251,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
 
         private void btAddPortSimulator_Click(object sender, EventArgs e)
         {
-            var comPort = new SimulatorPort(new TextComProtocol.Interaction(), new TextGenerator(Parser.PatternCommons.GetProtocolVariablePatternRepository()), RawData.DefaultEncoding);
-            CreatePortAndOpenProperties(comPort);
+            CreatePortAndOpenProperties(new SimulatorPort()); // the input's device instance gives it the protocol to simulate
         }
 
         private void btAddPortRS232_Click(object sender, EventArgs e)
