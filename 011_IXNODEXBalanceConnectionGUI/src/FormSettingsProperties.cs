@@ -160,11 +160,12 @@ namespace IXNODEX.BalanceConnection.GUI
         }
 
         /// <summary>
-        /// Writes the controls into the trigger (ApplySettings); its messages are shown.
+        /// Writes the controls into a copy of the trigger (ApplySettings), the one Commit puts in
+        /// its place, so a rejected OK and then Cancel leave the trigger as it was; its messages are shown.
         /// </summary>
         public override bool ValidateForm()
         {
-            if (ApplySettings(_trigger, out string errorMessage)) return true;
+            if (ApplySettings(((Triggers.BCTriggerBase)_trigger).Copy(), out string errorMessage)) return true;
             if (errorMessage != null)
                 Theme.CustomMessageBox.Show(errorMessage, Properties.Resources.InvalidText, MessageBoxButtons.OK, MessageBoxIcon.None, false);
             return false;
@@ -450,11 +451,11 @@ namespace IXNODEX.BalanceConnection.GUI
                         errorMessages.Add("• " + Properties.Resources.InvalidHotkeyAlert);
 
                     // Compares case-insensitively against the key of every hotkey trigger in the
-                    // coordinator, skipping the timer's own backup hotkey and any trigger without
-                    // a key.
+                    // coordinator, skipping the trigger edited, the timer's own backup hotkey and any
+                    // trigger without a key.
                     bool isDuplicate = _coordinator.Triggers
                         .OfType<Triggers.HotkeyTrigger>()
-                        .Any(h => h != TimerTrigger.BackupHotKeySettings &&
+                        .Any(h => h != TimerTrigger.BackupHotKeySettings && h != _trigger &&
                                   !string.IsNullOrEmpty(h.KeyDesc) &&
                                   h.KeyDesc.Equals(tbTimerHotkey.Text, StringComparison.OrdinalIgnoreCase));
 
@@ -511,11 +512,11 @@ namespace IXNODEX.BalanceConnection.GUI
                 }
                 else
                 {
-                    // Here the key is compared only with the keys of timer triggers, skipping this
-                    // hotkey's own backup timer values.
+                    // Here the key is compared only with the keys of timer triggers, skipping the
+                    // trigger edited and this hotkey's own backup timer values.
                     bool isDuplicate = _coordinator.Triggers
                         .OfType<Triggers.TimerTrigger>()
-                        .Any(t => t != HotkeyTrigger.BackupTimerSettings &&
+                        .Any(t => t != HotkeyTrigger.BackupTimerSettings && t != _trigger &&
                                   !string.IsNullOrEmpty(t.KeyDesc) &&
                                   t.KeyDesc.Equals(tbHotkey.Text, StringComparison.OrdinalIgnoreCase));
 

@@ -173,6 +173,36 @@ namespace IXNODEX.BalanceConnection.Tests
         }
 
         [Fact]
+        public void TriggerEditor_IntervalRejectedOnOK_ThenCancel_LeavesTheTriggerAsItWas()
+        {
+            var timer = Add(new TimerTrigger { IntervalMs = 2000 });
+            var editor = new FormSettingsProperties(_coordinator, timer);
+            var messages = 0;
+            using (var host = new FormUserControlHost(null, editor))
+            using (var closeMessage = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                closeMessage.Tick += (s, e) => { foreach (var box in Application.OpenForms.OfType<GUI.Theme.CustomMessageBox>().ToList()) { messages++; box.Close(); } };
+                closeMessage.Start();
+                host.Show();
+                ((MaskedTextBox)editor.Controls.Find("tbTimerInterval", true).Single()).Text = "00:00:00.000";
+                ((Button)editor.Controls.Find("btOK", true).Single()).PerformClick();
+                ((Button)editor.Controls.Find("btCancel", true).Single()).PerformClick();
+            }
+            Assert.Equal(1, messages);
+            Assert.Same(timer, _coordinator.Triggers.Single());
+            Assert.Equal(2000, timer.IntervalMs);
+        }
+
+        [Fact]
+        public void TimerTrigger_WithAnIntervalOf0_SendsNothing_WhileAnotherGoesOn()
+        {
+            Add(new TimerTrigger { IntervalMs = 0 });
+            Add(new TimerTrigger { IntervalMs = 100 });
+            Thread.Sleep(450);
+            Assert.InRange(Sent, 2, 5);
+        }
+
+        [Fact]
         public void Triggers_WrittenToXmlAndReadBack()
         {
             // As UserInstanceConfiguration writes them (the whole settings file is not used: reading

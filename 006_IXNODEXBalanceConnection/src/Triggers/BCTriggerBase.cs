@@ -100,6 +100,11 @@ namespace IXNODEX.BalanceConnection.Triggers
 			other.DeviceOperationArgumentSpecs = DeviceOperationArgumentSpecs; other.CommandSequence = CommandSequence;
 		}
 
+		/// <summary>
+		/// A shallow copy (lists and backup settings shared) for the trigger editor to write into.
+		/// </summary>
+		public BCTriggerBase Copy() => (BCTriggerBase)MemberwiseClone();
+
 		public override string ToString() => Name ?? Description;
 	}
 }

@@ -13,7 +13,8 @@ namespace IXNODEX.BalanceConnection.Triggers
 	/// included) on one of the Weekdays (none: every day). With a key (KeyDesc) the timer waits
 	/// for that key, and each press starts or stops it; without one it runs from the start. With
 	/// AutoStopTimerEnabled it stops by itself AutoStopTimeLimit ms after it was started. Its
-	/// hotkey values are kept in BackupHotKeySettings while the trigger is a timer.
+	/// hotkey values are kept in BackupHotKeySettings while the trigger is a timer. Like the triggers
+	/// list, it runs only when IsSetupCorrectly (an interval over 10 ms and something to run).
 	/// </summary>
 	public class TimerTrigger : BCTriggerBase
 	{
@@ -71,6 +72,7 @@ namespace IXNODEX.BalanceConnection.Triggers
 		public void Start()
 		{
 			Stop();
+			if (!IsSetupCorrectly) return;
 			_startedAt = DateTime.Now;
 			_timer = new System.Threading.Timer(Tick, null, Math.Max(IntervalMs, 1), Math.Max(IntervalMs, 1));
 		}
