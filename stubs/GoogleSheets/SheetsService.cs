@@ -2,18 +2,25 @@
  * Stand-in for SheetsService and SpreadsheetsResource of Google.Apis.Sheets.v4, the Google Sheets
  * client library, which is not served here, and for Google's Sheets servers behind it: only the
  * requests that 012 GoogleSheetOutputPort makes, written from its calls. Instead of sending them, the
- * requests work on spreadsheets kept in memory by this process (no network, no sign-in: the
- * initializer's credential is kept unused). Create gives a spreadsheet an id; values written to a
- * range in A1 notation ("Sheet1!B2:C9", without a sheet name the first sheet) are read back from it
- * as given (RAW), rows without trailing empty cells, no rows after the last filled one. An unknown
- * spreadsheet answers 404, a range naming no sheet of it 400, as GoogleApiException.
+ * requests work on the spreadsheets the server keeps: one .xlsx file per spreadsheet id,
+ * "<id>.xlsx", read and written with ClosedXML in the folder that the environment variable
+ * IXNODEX_GOOGLE_SHEETS_FOLDER names, else "GoogleSheets" beside the program's settings in the
+ * user's application-data folder (no network, no sign-in: the initializer's credential is kept
+ * unused). A spreadsheet's title is the workbook's title, else its id; its sheets are the
+ * workbook's, numbered from 0 in their order. Values written to a range in A1 notation
+ * ("Sheet1!B2:C9", without a sheet name the first sheet) are kept as given (RAW: a text stays a
+ * text) and read back as the cells show them, rows without trailing empty cells, no rows after the
+ * last filled one. An unknown spreadsheet answers 404, a range naming no sheet of it 400, as
+ * GoogleApiException.
  */
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
+using ClosedXML.Excel;
 using Google.Apis.Services;
 using Google.Apis.Sheets.v4.Data;
 
@@ -40,43 +47,18 @@ namespace Google.Apis.Sheets.v4
 
     public class SpreadsheetsResource
     {
-        /// <summary>The spreadsheets of the stand-in server by id, shared by all services of the process.</summary>
-        private static readonly Dictionary<string, Stored> Store = new Dictionary<string, Stored>();
+        /// <summary>Keeps one request at a time on the spreadsheet files of the process.</summary>
+        private static readonly object FilesLock = new object();
 
-        private class Stored
-        {
-            public Spreadsheet Meta;
-            public readonly Dictionary<int, Dictionary<(int Row, int Col), object>> Cells = new Dictionary<int, Dictionary<(int Row, int Col), object>>();
-        }
+        /// <summary>The folder of the spreadsheet files, "&lt;id&gt;.xlsx".</summary>
+        private static string Folder => Environment.GetEnvironmentVariable("IXNODEX_GOOGLE_SHEETS_FOLDER") is string folder && folder.Length > 0 ? folder
+            : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "IXNODEX", "BalanceConnection", "GoogleSheets");
 
         public ValuesResource Values { get; } = new ValuesResource();
-
-        public CreateRequest Create(Spreadsheet body) => new CreateRequest(body);
 
         public GetRequest Get(string spreadsheetId) => new GetRequest(spreadsheetId);
 
         public BatchUpdateRequest BatchUpdate(BatchUpdateSpreadsheetRequest body, string spreadsheetId) => new BatchUpdateRequest(body, spreadsheetId);
-
-        public class CreateRequest
-        {
-            private readonly Spreadsheet _body;
-            public CreateRequest(Spreadsheet body) { _body = body; }
-
-            public Spreadsheet Execute()
-            {
-                var sheets = (_body?.Sheets ?? new List<Sheet>()).Select(s => s.Properties ?? new SheetProperties()).ToList();
-                if (sheets.Count == 0) sheets.Add(new SheetProperties { Title = "Sheet1" });
-                var meta = new Spreadsheet
-                {
-                    SpreadsheetId = Guid.NewGuid().ToString("N"),
-                    Properties = new SpreadsheetProperties { Title = _body?.Properties?.Title ?? "Untitled spreadsheet" },
-                    Sheets = sheets.Select((p, i) => new Sheet { Properties = new SheetProperties { SheetId = p.SheetId ?? i, Title = p.Title ?? "Sheet" + (i + 1) } }).ToList<Sheet>()
-                };
-                var stored = new Stored { Meta = meta };
-                lock (Store) Store[meta.SpreadsheetId] = stored;
-                return Copy(stored);
-            }
-        }
 
         public class GetRequest
         {
@@ -85,7 +67,7 @@ namespace Google.Apis.Sheets.v4
 
             public Spreadsheet Execute()
             {
-                lock (Store) return Copy(Find(_id));
+                return Use(_id, false, book => Meta(_id, book));
             }
         }
 
@@ -97,27 +79,24 @@ namespace Google.Apis.Sheets.v4
 
             public BatchUpdateSpreadsheetResponse Execute()
             {
-                lock (Store)
+                return Use(_id, true, book =>
                 {
-                    var stored = Find(_id);
                     var replies = new List<Response>();
                     foreach (var request in _body.Requests)
                     {
                         var reply = new Response();
                         if (request.AddSheet != null)
                         {
-                            var sheets = stored.Meta.Sheets;
-                            string title = request.AddSheet.Properties?.Title ?? "Sheet" + (sheets.Count + 1);
-                            if (sheets.Any(s => s.Properties.Title == title))
+                            string title = request.AddSheet.Properties?.Title ?? "Sheet" + (book.Worksheets.Count + 1);
+                            if (book.Worksheets.Contains(title))
                                 throw Error(HttpStatusCode.BadRequest, "A sheet with the name \"" + title + "\" already exists.");
-                            var props = new SheetProperties { SheetId = sheets.Max(s => s.Properties.SheetId ?? 0) + 1, Title = title };
-                            sheets.Add(new Sheet { Properties = props });
-                            reply.AddSheet = new AddSheetResponse { Properties = new SheetProperties { SheetId = props.SheetId, Title = title } };
+                            var sheet = book.AddWorksheet(title);
+                            reply.AddSheet = new AddSheetResponse { Properties = new SheetProperties { SheetId = sheet.Position - 1, Title = title } };
                         }
                         replies.Add(reply);
                     }
                     return new BatchUpdateSpreadsheetResponse { SpreadsheetId = _id, Replies = replies };
-                }
+                });
             }
         }
 
@@ -138,7 +117,7 @@ namespace Google.Apis.Sheets.v4
 
                 public ValueRange Execute()
                 {
-                    lock (Store) return Read(Find(_id), _range);
+                    return Use(_id, false, book => Read(book, _range));
                 }
 
                 public Task<ValueRange> ExecuteAsync(CancellationToken cancellationToken) => Task.Run(() => Execute(), cancellationToken);
@@ -157,7 +136,7 @@ namespace Google.Apis.Sheets.v4
 
                 public void Execute()
                 {
-                    lock (Store) Write(Find(_id), _range, _body.Values);
+                    Use(_id, true, book => Write(book, _range, _body.Values));
                 }
             }
 
@@ -169,11 +148,7 @@ namespace Google.Apis.Sheets.v4
 
                 public void Execute()
                 {
-                    lock (Store)
-                    {
-                        var stored = Find(_id);
-                        foreach (var range in _body.Data) Write(stored, range.Range, range.Values);
-                    }
+                    Use(_id, true, book => { foreach (var range in _body.Data) Write(book, range.Range, range.Values); });
                 }
             }
 
@@ -186,51 +161,59 @@ namespace Google.Apis.Sheets.v4
 
                 public BatchGetValuesResponse Execute()
                 {
-                    lock (Store)
-                    {
-                        var stored = Find(_id);
-                        return new BatchGetValuesResponse { SpreadsheetId = _id, ValueRanges = (Ranges ?? new List<string>()).Select(r => Read(stored, r)).ToList() };
-                    }
+                    return Use(_id, false, book => new BatchGetValuesResponse { SpreadsheetId = _id, ValueRanges = (Ranges ?? new List<string>()).Select(r => Read(book, r)).ToList() });
                 }
             }
         }
 
-        private static Stored Find(string id)
+        /// <summary>Does a request's work on the spreadsheet file of that id, saved afterwards if it changes it.</summary>
+        private static T Use<T>(string id, bool save, Func<XLWorkbook, T> work)
         {
-            if (id != null && Store.TryGetValue(id, out var stored)) return stored;
-            throw Error(HttpStatusCode.NotFound, "Requested entity was not found.");
+            lock (FilesLock)
+            {
+                string path = string.IsNullOrEmpty(id) || id.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 ? null : Path.Combine(Folder, id + ".xlsx");
+                if (path == null || !File.Exists(path)) throw Error(HttpStatusCode.NotFound, "Requested entity was not found.");
+                using (var book = new XLWorkbook(path))
+                {
+                    var result = work(book);
+                    if (save) book.Save();
+                    return result;
+                }
+            }
         }
+
+        private static void Use(string id, bool save, Action<XLWorkbook> work) => Use(id, save, book => { work(book); return true; });
 
         private static GoogleApiException Error(HttpStatusCode status, string message) =>
             new GoogleApiException("sheets", message) { HttpStatusCode = status };
 
-        private static Spreadsheet Copy(Stored stored) => new Spreadsheet
+        private static Spreadsheet Meta(string id, XLWorkbook book) => new Spreadsheet
         {
-            SpreadsheetId = stored.Meta.SpreadsheetId,
-            Properties = new SpreadsheetProperties { Title = stored.Meta.Properties.Title },
-            Sheets = stored.Meta.Sheets.Select(s => new Sheet { Properties = new SheetProperties { SheetId = s.Properties.SheetId, Title = s.Properties.Title } }).ToList<Sheet>()
+            SpreadsheetId = id,
+            Properties = new SpreadsheetProperties { Title = string.IsNullOrEmpty(book.Properties.Title) ? id : book.Properties.Title },
+            Sheets = book.Worksheets.Select(s => new Sheet { Properties = new SheetProperties { SheetId = s.Position - 1, Title = s.Name } }).ToList<Sheet>()
         };
 
-        /// <summary>The sheet's cells and the 1-based bounds of a range in A1 notation.</summary>
-        private static (Dictionary<(int Row, int Col), object> Cells, int R1, int C1, int R2, int C2) Resolve(Stored stored, string range)
+        /// <summary>The sheet and the 1-based bounds of a range in A1 notation.</summary>
+        private static (IXLWorksheet Sheet, int R1, int C1, int R2, int C2) Resolve(XLWorkbook book, string range)
         {
             int bang = range?.LastIndexOf('!') ?? -1;
             string cells = bang < 0 ? range : range.Substring(bang + 1);
-            var sheet = bang < 0 ? stored.Meta.Sheets.FirstOrDefault()
-                : stored.Meta.Sheets.FirstOrDefault(s => s.Properties.Title == range.Substring(0, bang).Trim('\''));
+            var sheet = bang < 0 ? book.Worksheets.FirstOrDefault()
+                : book.Worksheets.FirstOrDefault(s => s.Name == range.Substring(0, bang).Trim('\''));
             var parts = (cells ?? "").Split(':').Select(p => IXNODEX.Helper.GetRowAndColumnIndex(p)).ToList();
             if (sheet == null || parts.Count > 2 || parts.Any(c => c.Row == 0 && c.Column == 0))
                 throw Error(HttpStatusCode.BadRequest, "Unable to parse range: " + range);
             var (a, b) = (parts[0], parts[parts.Count - 1]);
-            int sheetId = sheet.Properties.SheetId ?? 0;
-            if (!stored.Cells.TryGetValue(sheetId, out var sheetCells)) stored.Cells[sheetId] = sheetCells = new Dictionary<(int Row, int Col), object>();
-            return (sheetCells, Math.Max(a.Row, 1), Math.Max(a.Column, 1), b.Row == 0 ? int.MaxValue : b.Row, b.Column == 0 ? int.MaxValue : b.Column);
+            return (sheet, Math.Max(a.Row, 1), Math.Max(a.Column, 1), b.Row == 0 ? XLHelper.MaxRowNumber : b.Row, b.Column == 0 ? XLHelper.MaxColumnNumber : b.Column);
         }
 
-        private static ValueRange Read(Stored stored, string range)
+        private static ValueRange Read(XLWorkbook book, string range)
         {
-            var r = Resolve(stored, range);
-            var inRange = r.Cells.Where(c => c.Key.Row >= r.R1 && c.Key.Row <= r.R2 && c.Key.Col >= r.C1 && c.Key.Col <= r.C2).ToList();
+            var r = Resolve(book, range);
+            var inRange = r.Sheet.CellsUsed(c => c.Address.RowNumber >= r.R1 && c.Address.RowNumber <= r.R2 && c.Address.ColumnNumber >= r.C1 && c.Address.ColumnNumber <= r.C2)
+                .ToDictionary(c => (Row: c.Address.RowNumber, Col: c.Address.ColumnNumber), c => c.GetFormattedString())
+                .Where(c => c.Value.Length > 0).ToList();
             var result = new ValueRange { Range = range };
             if (inRange.Count == 0) return result;
             result.Values = Enumerable.Range(r.R1, inRange.Max(c => c.Key.Row) - r.R1 + 1).Select(row =>
@@ -238,21 +221,22 @@ namespace Google.Apis.Sheets.v4
                 var rowCells = inRange.Where(c => c.Key.Row == row).ToList();
                 int last = rowCells.Count == 0 ? r.C1 - 1 : rowCells.Max(c => c.Key.Col);
                 return (IList<object>)Enumerable.Range(r.C1, last - r.C1 + 1)
-                    .Select(col => r.Cells.TryGetValue((row, col), out var v) ? v : "").ToList();
+                    .Select(col => (object)(rowCells.FirstOrDefault(c => c.Key.Col == col).Value ?? "")).ToList();
             }).ToList();
             return result;
         }
 
-        private static void Write(Stored stored, string range, IList<IList<object>> values)
+        private static void Write(XLWorkbook book, string range, IList<IList<object>> values)
         {
-            var r = Resolve(stored, range);
+            var r = Resolve(book, range);
             for (int i = 0; i < (values?.Count ?? 0); i++)
                 for (int j = 0; j < (values[i]?.Count ?? 0); j++)
                 {
                     var v = values[i][j];
                     if (v == null) continue;
-                    if (v is string s && s.Length == 0) r.Cells.Remove((r.R1 + i, r.C1 + j));
-                    else r.Cells[(r.R1 + i, r.C1 + j)] = v;
+                    var cell = r.Sheet.Cell(r.R1 + i, r.C1 + j);
+                    if (v is string s && s.Length == 0) cell.Clear(XLClearOptions.Contents);
+                    else cell.SetValue(v);
                 }
         }
     }
