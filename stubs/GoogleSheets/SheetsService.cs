@@ -212,8 +212,8 @@ namespace Google.Apis.Sheets.v4
         {
             var r = Resolve(book, range);
             var inRange = r.Sheet.CellsUsed(c => c.Address.RowNumber >= r.R1 && c.Address.RowNumber <= r.R2 && c.Address.ColumnNumber >= r.C1 && c.Address.ColumnNumber <= r.C2)
-                .ToDictionary(c => (Row: c.Address.RowNumber, Col: c.Address.ColumnNumber), c => c.GetFormattedString())
-                .Where(c => c.Value.Length > 0).ToList();
+                .Select(c => (Key: (Row: c.Address.RowNumber, Col: c.Address.ColumnNumber), Value: c.GetFormattedString()))
+                .Where(c => c.Value.Length > 0).ToDictionary(c => c.Key, c => c.Value);
             var result = new ValueRange { Range = range };
             if (inRange.Count == 0) return result;
             result.Values = Enumerable.Range(r.R1, inRange.Max(c => c.Key.Row) - r.R1 + 1).Select(row =>
@@ -221,7 +221,7 @@ namespace Google.Apis.Sheets.v4
                 var rowCells = inRange.Where(c => c.Key.Row == row).ToList();
                 int last = rowCells.Count == 0 ? r.C1 - 1 : rowCells.Max(c => c.Key.Col);
                 return (IList<object>)Enumerable.Range(r.C1, last - r.C1 + 1)
-                    .Select(col => (object)(rowCells.FirstOrDefault(c => c.Key.Col == col).Value ?? "")).ToList();
+                    .Select(col => (object)(inRange.TryGetValue((row, col), out var v) ? v : "")).ToList();
             }).ToList();
             return result;
         }
