@@ -138,7 +138,10 @@ namespace IXNODEX.BalanceConnection
             var config = Path.Combine(System.Windows.Forms.Application.StartupPath, Reflection.IsInDebugMode ? "log4net.dev.xml" : "log4net.rel.xml");
             try
             {
-                log4net.Config.XmlConfigurator.Configure(new FileStream(config, FileMode.Open, FileAccess.Read));
+                using (var stream = new FileStream(config, FileMode.Open, FileAccess.Read))
+                {
+                    log4net.Config.XmlConfigurator.Configure(stream);
+                }
 				log4net.ThreadContext.Properties["EventID"] = 5;
             }
             catch (Exception ex)
