@@ -155,6 +155,14 @@ namespace IXNODEX.BalanceConnection.GUI
             chkTransferFormatted.BackColor = groupBoxText.BackColor;
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null) {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
         private void InitializeComponent()
         {
             components = new System.ComponentModel.Container();
