@@ -116,6 +116,8 @@ namespace IXNODEX.BalanceConnection.GUI
 
         private void richTextBox1_MouseWheel(object sender, MouseEventArgs e)
         {
+            HandledMouseEventArgs handledArgs = e as HandledMouseEventArgs;
+            if (handledArgs != null) handledArgs.Handled = true;
             // ModifierKeys is read when the event fires. Each wheel event scrolls one line
             // whatever the size of Delta, and a Delta of 0 does nothing.
             if (ModifierKeys.HasFlag(Keys.Shift))
