@@ -181,7 +181,7 @@ namespace IXNODEX.BalanceConnection.GUI
                 ApplyCultureToForm(forms[i]);
             }
 
-            ApplicationCultureChanged.Invoke(cultureInfo);
+            ApplicationCultureChanged?.Invoke(cultureInfo);
         }
 
         private void ApplyCultureToForm(Form form)
@@ -194,7 +194,11 @@ namespace IXNODEX.BalanceConnection.GUI
             components.Add(new ChangeInfo("$this", form, form.GetType()));
             for (int i = 0; i < fields.Length; i++)
             {
-                components.Add(new ChangeInfo(fields[i].Name, fields[i].GetValue(form), fields[i].FieldType));
+                object fieldValue = fields[i].GetValue(form);
+                if (fieldValue != null)
+                {
+                    components.Add(new ChangeInfo(fields[i].Name, fieldValue, fields[i].FieldType));
+                }
             }
             components.TrimExcess();
 
