@@ -231,6 +231,7 @@ namespace IXNODEX.BalanceConnection.Com
 
                         if (needReconnect)
                         {
+                            _bleDevice?.Dispose();
                             _bleDevice = await BluetoothLEDevice.FromBluetoothAddressAsync(UInt64.Parse(Configuration.BLEID));
                         }
 
@@ -246,6 +247,7 @@ namespace IXNODEX.BalanceConnection.Com
                                 {
                                     foreach (var item in services)
                                     {
+                                        if (_isConnected) break;
                                         var service = (GattDeviceService)item;
                                         var serviceUUID = service.Uuid;
                                         if (ConnectableServices.Any(serviceId => service.Uuid.ToString().Contains(serviceId)))
@@ -284,6 +286,7 @@ namespace IXNODEX.BalanceConnection.Com
                                 {
                                     foreach (var item in services)
                                     {
+                                        if (_isConnected) break;
                                         var service = (GattDeviceService)item;
                                         var serviceUUID = service.Uuid;
                                         if (Configuration.AdvancedSettings ? service.Uuid.ToString() == Configuration.ServiceUUID : !Configuration.NonConnectableServices.Any(serviceId => service.Uuid.ToString().Contains(serviceId)))
@@ -386,6 +389,7 @@ namespace IXNODEX.BalanceConnection.Com
                 var status = await characteristic.WriteValueAsync(writer.DetachBuffer());
                 _logger.Debug($"BLE port{Description}Write operation succeed? {_isConnected.ToString()}");
                 _isConnected = status == GattCommunicationStatus.Success;
+                writer.Dispose();
                 writer = null;
                 command = null;
             }
@@ -427,7 +431,7 @@ namespace IXNODEX.BalanceConnection.Com
                 _characteristicResult = null;
                 _connectionService.Dispose();
                 _connectionService = null;
-                _bleDevice.Dispose();
+                _bleDevice?.Dispose();
                 _bleDevice = null;
                 _isConnected = false;
                 _logger.Debug($"BLE port { Description }: Disconnected");
