@@ -91,6 +91,7 @@ namespace IXNODEX.BalanceConnection.Com
         public async Task<object> GetAndCheckServiceCharsOfSelectedPorts(BLEPortConfiguration blePortConfig, BLEValueTypes bleValueType = BLEValueTypes.Services, bool checkConnection = false)
         {
             _isWriteOperationSucceed = false;
+            _isResponseReceived = false;
             List<string> characteristics = new List<string>();
             await _mySemaphoreSlim.WaitAsync();
             try
@@ -103,6 +104,7 @@ namespace IXNODEX.BalanceConnection.Com
                         _isConnected = false; // check for isConnected in watcher mode so we clear it here
                     }
 
+                    _bluetoothLeDevice?.Dispose();
                     _bluetoothLeDevice = await BluetoothLEDevice.FromBluetoothAddressAsync(ulong.Parse(blePortConfig.BLEID));
                 }
 
@@ -163,6 +165,7 @@ namespace IXNODEX.BalanceConnection.Com
             }
             catch (Exception e)
             {
+                _logger.Error("GetAndCheckServiceCharsOfSelectedPorts: " + e.FlatMessage());
                 return await CheckFunctionTypeAndReturnData(checkConnection, characteristics, true);
             }
             finally
