@@ -196,7 +196,8 @@ namespace IXNODEX.BalanceConnection.Com {
             return EqualsPort(port);
         }
         public override int GetHashCode() {
-            return base.GetHashCode();
+            // Equality is decided by EqualsPort, so every port shares one hash code.
+            return 0;
         }
 
         public ComPortConfiguration GetConfiguration() {
@@ -260,12 +261,12 @@ namespace IXNODEX.BalanceConnection.Com {
 
                     if (result.IsSuccess)
                         LatestState = PortState.Error("Closed");
-                    else Check();
+                    else LatestState = PortState.Error("Close failed: {0}", result.Errors.ToCommaSeparatedList());
 
                     LogDebug("Close success: " + LatestState);
                     return result;
                 } catch (Exception e) {
-                    Check();
+                    LatestState = PortState.Error(e, "Unknown error when closing port {0}", this);
 
                     LogDebug("CloseError: " + LatestState);
                     return Result.ErrorFormat(e, "Unknown error when closing port {0}", this);
@@ -392,7 +393,11 @@ namespace IXNODEX.BalanceConnection.Com {
         private void MainThread() {
             long tick = 0;
             while (!_disposed && _mainThread.ThreadState != System.Threading.ThreadState.AbortRequested) {
-                InternalTick(tick);
+                try {
+                    InternalTick(tick);
+                } catch (Exception e) {
+                    _logger.Error(PortLogID + ": Tick failed: " + e.Message);
+                }
                 Thread.Sleep(ShouldBeOpen ? TickCountMilliseconds : 100);
                 tick++;
             }
