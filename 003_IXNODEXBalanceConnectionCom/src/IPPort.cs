@@ -1,7 +1,7 @@
 /*
  * Drives a network link to a balance in one of four modes chosen by the configuration: a listening
  * TCP server, a TCP client, or a UDP socket that waits or connects. Each new or changed
- * configuration closes every socket and builds only the one the mode needs, on a worker task and
+ * configuration closes every socket and builds only the one the mode needs, on the calling thread and
  * under the shared general lock. Open, Check and Send then work on that socket, and the TCP client
  * reconnects whenever one of them finds it down. The periodic tick accepts server clients and
  * pulls any waiting bytes, passing each chunk to OnDataReceived. Socket replacement and the tick's
@@ -52,8 +52,8 @@ namespace IXNODEX.BalanceConnection.Com
 		private void HandleSettingsChanged()
 		{
 			// The state is captured before the rebuild is queued, so OnStateChanged compares
-			// against the state from before the change; the rebuild itself runs on a worker task
-			// and may still be in progress when the notification is raised.
+			// against the state from before the change; the rebuild itself has finished when the
+			// notification is raised.
 			var previousState = LatestState;
 			TryApplyConfiguration();
 			OnStateChanged( previousState );
@@ -99,8 +99,8 @@ namespace IXNODEX.BalanceConnection.Com
 
 		public IPPort()
 		{
-			// Assigning through the property subscribes to settings changes and queues a first
-			// apply for the default configuration.
+			// Assigning through the property subscribes to settings changes and applies the
+			// default configuration.
 			Configuration = new IPPortConfiguration();
 			ConnectTimeout = TimeSpan.FromSeconds( 3 );
 		} private static readonly log4net.ILog _logger = log4net.LogManager.GetLogger( typeof( IPPort ) );
@@ -155,8 +155,8 @@ namespace IXNODEX.BalanceConnection.Com
 		protected override void InitInternal( ComPortConfiguration configuration )
 		{
 			// Anything other than an IPPortConfiguration is rejected. The property assignment
-			// already queues one apply and this call queues another; the two run one after the
-			// other because ApplyConfiguration holds the general lock.
+			// already applies it once and this call applies it again, each under the general
+			// lock and finished before Open can run.
 			var cast = configuration as IPPortConfiguration;
 			if( cast == null )
 				throw new Exception( "No or invalid configuration given!" );
@@ -164,9 +164,25 @@ namespace IXNODEX.BalanceConnection.Com
 			TryApplyConfiguration();
 		}
 
+		/// <summary>Closes and forgets all accepted clients.</summary>
+		private void CloseConnectedClients()
+		{
+			lock( _generalLock )
+			{
+				if( _connectedClients == null )
+					return;
+				foreach( var client in _connectedClients )
+					client.Close();
+				_connectedClients.Clear();
+			}
+		}
+
 		/// <summary>Resets all underlying objects.</summary>
 		private void ResetAll()
 		{
+			// Close accepted clients.
+			CloseConnectedClients();
+
 			// Stop listener.
 			if( TcpListener != null )
 			{
@@ -196,9 +212,9 @@ namespace IXNODEX.BalanceConnection.Com
 		{
 			try
 			{
-				// Running the rebuild on a thread-pool task lets the settings handler return
-				// without waiting for sockets to be closed and created.
-				Task.Run( () => ApplyConfiguration() );
+				// The rebuild runs on the calling thread, so sockets are ready and any error is
+				// caught before the settings handler returns.
+				ApplyConfiguration();
 			}
 			catch( Exception ex )
 			{
@@ -446,6 +462,7 @@ namespace IXNODEX.BalanceConnection.Com
 			case IPPortTypes.TCPWaiting:
 				if( TcpListener != null )
 					TcpListener.Stop();
+				CloseConnectedClients();
 				return Result.Success();
 
 			// Terminate the connection.
@@ -487,7 +504,8 @@ namespace IXNODEX.BalanceConnection.Com
 			case IPPortTypes.TCPConnecting:
 				// This is the same blocking reconnect as in OpenInternal, so each check of a
 				// dropped link tries to connect again.
-				Task.Run( () => TryTCPConnectIfNotYetAsync() ).Wait();
+				lock( _generalLock )
+					Task.Run( () => TryTCPConnectIfNotYetAsync() ).Wait();
 				if( TcpClient == null )
 					return PortState.Error( "Not configured." );
 
@@ -543,7 +561,8 @@ namespace IXNODEX.BalanceConnection.Com
 			// Sending over TCP.
 			case IPPortTypes.TCPConnecting:
 				// Each send first reconnects if needed, and can block for up to ConnectTimeout.
-				Task.Run( () => TryTCPConnectIfNotYetAsync() ).Wait();
+				lock( _generalLock )
+					Task.Run( () => TryTCPConnectIfNotYetAsync() ).Wait();
 				if( TcpClient == null )
 					return Result.Error( "Not configured." );
 				if( ! TcpClient.Connected )
@@ -593,9 +612,8 @@ namespace IXNODEX.BalanceConnection.Com
 		{
 			if( _connectedClients == null )
 				return Result.Error( "No client connected." );
-			// The list is locked so no other caller using this lock can change it while it is
-			// iterated.
-			lock( _connectedClients )
+			// The general lock keeps the tick from changing the list while it is iterated.
+			lock( _generalLock )
 			{
 				if( ! _connectedClients.SafeAny() )
 					return Result.Error( "No client connected." );
@@ -695,6 +713,7 @@ namespace IXNODEX.BalanceConnection.Com
 					// raised after the lock is left.
 					while( UdpClientOrListener.Available > 0 )
 					{
+						data = null;
 						lock( _generalLock )
 						{
 							// The endpoint is a required ref argument; Receive replaces it with
@@ -755,10 +774,18 @@ namespace IXNODEX.BalanceConnection.Com
 				return;
 			// Only sockets with data waiting are read, each into a fresh 8192-byte buffer. A
 			// Receive that throws ends reading for this tick; InternalTick logs the error.
-			foreach( var client in _connectedClients )
+			foreach( var client in _connectedClients.ToArray() )
 			{
 				if( client.Available == 0 )
+				{
+					// Readable with nothing waiting means the peer has closed the connection.
+					if( client.Poll( 0, SelectMode.SelectRead ) && client.Available == 0 )
+					{
+						_connectedClients.Remove( client );
+						client.Close();
+					}
 					continue;
+				}
 				var buf = new byte[ 8192 ];
 				var read = client.Receive( buf );
 				if( read > 0 )
