@@ -3,8 +3,8 @@
  * to the base class's data-received path in randomly sized chunks with random pauses. OpenInternal
  * starts the loop on a new thread with no iteration limit, while RunSync runs a given number of
  * messages on the caller's thread. Both share _shouldRun and _loopCounter, which decide when Run
- * stops. Configuration, sending, closing and checking are accepted without any effect on the
- * generated traffic.
+ * stops. Closing or disposing stops the loop; configuration, sending and checking are accepted
+ * without any effect on the generated traffic.
  */
 using System;
 using System.Collections.Generic;
@@ -27,7 +27,7 @@ namespace IXNODEX.BalanceConnection.Com
 		public Encoding Encoding { get; set; }
 
 		private Thread _thread;
-		private bool _shouldRun;
+		private volatile bool _shouldRun;
 		private int _loopCounter; // > 0 Only run <loopCounter> iterations
 
 		private TextGenerator _generator;
@@ -123,6 +123,7 @@ namespace IXNODEX.BalanceConnection.Com
 				if (disposing)
 				{
 					// free managed resources
+					_shouldRun = false;
 				}
 				// free unmanaged resources
 				_disposed = true;
@@ -167,6 +168,7 @@ namespace IXNODEX.BalanceConnection.Com
 
 		protected override Result CloseInternal()
 		{
+			_shouldRun = false;
 			return Result.Success();
 		}
 
