@@ -8,7 +8,7 @@ namespace IXNODEX.BalanceConnection
         VeryHigh,
         High,
         Normal,
-        VeryLow,
-        Low
+        Low,
+        VeryLow
     }
 }
