@@ -524,7 +524,7 @@ namespace IXNODEX.BalanceConnection
         /// </summary>
         public static IEnumerable<IEnumerable<T>> CartesianProduct<T>(this IEnumerable<IEnumerable<T>> sequences) {
             sequences = sequences.NotNull().ToList();
-            if (sequences.Count() < 2) return sequences;
+            if (sequences.Count() < 1) return sequences;
 
             IEnumerable<IEnumerable<T>> emptyProduct = new[] { Enumerable.Empty<T>() };
             return sequences.Aggregate(emptyProduct, (accumulator, sequence) =>
@@ -630,7 +630,7 @@ namespace IXNODEX.BalanceConnection
             if (objects == null) return "";
 
             IEnumerable<string> strings;
-            if (objects is IEnumerable<string>) {
+            if (stringifier == null && objects is IEnumerable<string>) {
                 strings = (IEnumerable<string>)objects;
             } else {
                 if (stringifier == null) stringifier = DefaultStringifier;
@@ -816,7 +816,7 @@ namespace IXNODEX.BalanceConnection
             int count = 0;
 
             foreach (T o in toRemove.ToListIfNotYet()) {
-                list.Remove(o); count++;
+                if (list.Remove(o)) count++;
             }
 
             return count;
@@ -1118,7 +1118,7 @@ namespace IXNODEX.BalanceConnection
             foreach (char ii in input) {
                 char i = (caseInsensitive ? Char.ToUpper(ii) : ii);
                 int n = from.IndexOf(i);
-                if (n < 0) result.Append(i);
+                if (n < 0) result.Append(ii);
                 else {
                     if (n >= to.Length) n = to.Length - 1;
                     result.Append(to[n]);
