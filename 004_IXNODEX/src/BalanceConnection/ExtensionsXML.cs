@@ -74,7 +74,7 @@ namespace IXNODEX.BalanceConnection
 
         public static void Serialize(this XmlWriter writer, string name, object obj)
         {
-            XmlSerializer serializer = new XmlSerializer(obj.GetType());
+            XmlSerializer serializer = new XmlSerializer(obj.GetType(), new XmlRootAttribute(name));
             serializer.Serialize(writer, obj);
         }
 
