@@ -100,9 +100,10 @@ namespace IXNODEX.BalanceConnection
 
         private int CalculateBinIndex(double val)
         {
-            // The cast truncates toward zero, so a value less than one width below Min gets index
-            // 0, not a negative index.
-            return (int)((val - Min) / CurrentBinSize);
+            // Flooring gives a value below Min a negative index, so it triggers a rebucket; a
+            // width at or below epsilon means a single bin covering Min to Max.
+            if ( CurrentBinSize <= double.Epsilon ) return ( val >= Min && val <= Max ) ? 0 : -1;
+            return (int)Math.Floor((val - Min) / CurrentBinSize);
         }
 
         public double GetBinMin(int binIndex)
