@@ -716,6 +716,8 @@ namespace IXNODEX.BalanceConnection
 		{
 			var parts = Parts;
 			var ret = new EasyRepresentation();
+			ret.DecimalPointToggle = DecimalPointToggle;
+			ret.DisableKeyPresses = DisableKeyPresses;
 
 			var variableParts = parts.Where(p => p.Type == Part.Types.Variable).ToArray();
 			if (variableParts.Length == 0)
