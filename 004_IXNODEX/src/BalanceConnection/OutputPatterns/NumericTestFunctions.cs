@@ -26,10 +26,12 @@ namespace IXNODEX.BalanceConnection.OutputPatterns
                 var isDate = pd0.Value.Date == pd0.Value;
                 var add = ParseAddUnit(param2, pn1);
                 var sum = pd0.Value + add.Multiply(BFactor);
-                if (isDate)
+                if (isDate && sum.Date == sum)
                     return sum.ToShortDateString();
-                else
+                else if (!isDate && sum.Date == pd0.Value.Date)
                     return sum.ToShortTimeString();
+                else
+                    return sum.ToShortDateString() + " " + sum.ToShortTimeString();
             }
             else
             {
