@@ -195,7 +195,7 @@ namespace IXNODEX.BalanceConnection.OutputPatterns
                 variable = data.GlobalGroup.GetMostLikelyVariable(VariableNameNode.VariableName);
                 if (variable != null)
                 {
-                    var globalResult = variable.Value.GetPartAsString(VariableNameNode.VariableName, context.DecimalPointToggle);
+                    var globalResult = variable.Value.GetPartAsString(MemberNameNode != null ? MemberNameNode.VariableName : VariableNameNode.VariableName, context.DecimalPointToggle);
                     if (!globalResult.IsNullOrWhitespace())
                         return globalResult;
                 }
