@@ -48,13 +48,14 @@ namespace IXNODEX.BalanceConnection
 			clone.CreationDate = CreationDate;
 			clone.TemplateName = TemplateName;
 			clone.ForceReopen = ForceReopen;
+			clone.SourceMode = SourceMode;
 			if (OldRawData != null) clone.OldRawData = OldRawData.Clone();
 			if (NewRawData != null) clone.NewRawData = NewRawData.Clone();
 			if (AllRawData != null) clone.AllRawData = AllRawData.Clone();
 			clone.IsCompleted = IsCompleted;
 			clone.IsTare = IsTare;
 			clone.Groups = Groups.Clone();
-			clone.GlobalGroup = GlobalGroup.Clone();
+			clone.GlobalGroup = clone.GetGroup(GlobalGroupName, GlobalGroup.Index) ?? GlobalGroup.Clone();
 			clone.OldGlobalGroups = OldGlobalGroups.Clone();
 			return clone;
 		}
@@ -355,7 +356,7 @@ namespace IXNODEX.BalanceConnection
 				if (Variables.Count == 0) return null;
 				bool decimalPointToggle = false;
 				
-				var variablesWithPart = Variables.Where(v => v.Value.GetPartAsString(withPartName, decimalPointToggle) != null).ToList();
+				var variablesWithPart = Variables.Where(v => v.Value != null && v.Value.GetPartAsString(withPartName, decimalPointToggle) != null).ToList();
 				if (variablesWithPart.Count > 0)
 				{
 					return variablesWithPart.First();
