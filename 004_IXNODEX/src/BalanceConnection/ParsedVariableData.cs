@@ -175,7 +175,7 @@ namespace IXNODEX.BalanceConnection
 			switch (partName)
 			{
 				case "VALUE": return ApplyDecimalPointToggle(Value, decimalPointToggle);
-				case "UNIT": return Unit.ToString();
+				case "UNIT": return Unit ?? "";
 				case "VALUEABS": return RemoveSign(ApplyDecimalPointToggle(Value, decimalPointToggle));
 				case "SIGN": return (ValueAsNumber >= 0) ? "+" : "-";
 			}
