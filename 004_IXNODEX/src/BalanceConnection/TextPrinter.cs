@@ -53,7 +53,10 @@ namespace IXNODEX.BalanceConnection
             {
                 string line = _lines.Dequeue();
                 float lineY = yPos + i * lineHeight;
-                g.DrawString(line, Font, Brushes.Black, xPos, lineY, new StringFormat());
+                using (var format = new StringFormat())
+                {
+                    g.DrawString(line, Font, Brushes.Black, xPos, lineY, format);
+                }
                 i++;
             }
 
