@@ -38,6 +38,8 @@ namespace IXNODEX.BalanceConnection
 
         public void WriteXml(System.Xml.XmlWriter writer)
         {
+            if (XML == null)
+                return;
             string xmlString;
             using ( var stringReader = new StringReader(XML) )
             {
