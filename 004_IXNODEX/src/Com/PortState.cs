@@ -58,7 +58,7 @@ namespace IXNODEX.Com
 
         public static PortState ConfigurationError(string message)
         {
-            var s = PortState.Error(message);
+            var s = PortState.Error("{0}", message);
             s.IsConfigurationError = true;
             return s;
         }
