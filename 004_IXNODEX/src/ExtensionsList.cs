@@ -135,7 +135,7 @@ namespace IXNODEX
 				return false;
 
 			foreach (var e in list1)
-				if (!list2.Contains(e))
+				if (Enumerable.Count(list1, x => EqualityComparer<T>.Default.Equals(x, e)) != Enumerable.Count(list2, x => EqualityComparer<T>.Default.Equals(x, e)))
 					return false;
 
 			return true;
