@@ -180,6 +180,8 @@ namespace IXNODEX
 
 			var previousIndex = 0;
 			var index = text.IndexOf(oldValue, StringComparison.OrdinalIgnoreCase);
+			if (oldValue.Length == 0)
+				return text;
 			while (index != -1)
 			{
 				sb.Append(text.Substring(previousIndex, index - previousIndex));
