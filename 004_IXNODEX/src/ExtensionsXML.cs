@@ -42,7 +42,7 @@ namespace IXNODEX {
 			serializer.Serialize(writer, obj);
 		}
 		public static void Serialize(this XmlWriter writer, string name, object obj) {
-			var serializer = new XmlSerializer(obj.GetType());
+			var serializer = new XmlSerializer(obj.GetType(), new XmlRootAttribute(name));
 			serializer.Serialize(writer, obj);
 		}
 
