@@ -288,15 +288,29 @@ namespace IXNODEX
         /// </summary>
         public static Icon ResizeIcon(Icon icon, int width, int height)
         {
-            Bitmap bitmap = icon.ToBitmap();
-            Bitmap resizedBitmap = new Bitmap(width, height);
-            using (Graphics g = Graphics.FromImage(resizedBitmap))
+            using (Bitmap bitmap = icon.ToBitmap())
+            using (Bitmap resizedBitmap = new Bitmap(width, height))
             {
-                g.InterpolationMode = InterpolationMode.HighQualityBicubic;
-                g.DrawImage(bitmap, 0, 0, width, height);
+                using (Graphics g = Graphics.FromImage(resizedBitmap))
+                {
+                    g.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                    g.DrawImage(bitmap, 0, 0, width, height);
+                }
+                IntPtr hIcon = resizedBitmap.GetHicon();
+                try
+                {
+                    using (Icon tempIcon = Icon.FromHandle(hIcon))
+                        return (Icon)tempIcon.Clone();
+                }
+                finally
+                {
+                    if (System.Environment.OSVersion.Platform == PlatformID.Win32NT) DestroyIcon(hIcon);
+                }
             }
-            return Icon.FromHandle(resizedBitmap.GetHicon());
         }
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
 
         #endregion
 
@@ -337,15 +351,15 @@ namespace IXNODEX
             }
 
             // If the child fits on neither side but is shorter than the height left beside the
-            // parent, it is placed a third of the way across the parent, with its top at the
-            // parent's height plus 4. If it fits neither way, a fixed point right of the working
+            // parent, it is placed a third of the way across the parent, with its top 4 px
+            // below the parent's bottom edge. If it fits neither way, a fixed point right of the working
             // area's middle is returned and the vertical check is skipped. Otherwise a child that
             // would extend below the working area gets its top moved to 120. All checks compare
             // against working-area width and height, not its edge coordinates.
             if (((childX < 0) || (childForm.Width > (screen.WorkingArea.Width - parentWidth))) && (childForm.Height < (screen.WorkingArea.Height - parentHeight)))
             {
                 childX = parentX + parentWidth / 3;
-                childY = parentHeight + 4;
+                childY = parentY + parentHeight + 4;
 
             }
             else if ((childX < 0) || (childForm.Width > (screen.WorkingArea.Width - parentWidth)))
@@ -655,7 +669,7 @@ namespace IXNODEX
                 // Normalises comma to dot, rejects text with more than one separator, optionally
                 // strips every '%', and parses with the invariant culture. Without allowPercent a
                 // '%' makes the parse fail. Digits are counted from the separator to the end of
-                // the original text. Example: "3,25" gives 3.25 with 2 digits, and "7" gives 7
+                // the normalised text. Example: "3,25" gives 3.25 with 2 digits, and "7" gives 7
                 // with 0 digits. For percent input the value is divided by 100 and the count is
                 // raised by 2. Null, ambiguous or unparsable text returns null with digits 0.
                 digits = 0;
@@ -680,7 +694,7 @@ namespace IXNODEX
                 if (index < 0)
                     digits = 0;
                 else
-                    digits = txt.Length - index - 1;
+                    digits = fixedTxt.Length - index - 1;
 
                 if (is_percent)
                 {
@@ -973,7 +987,8 @@ namespace IXNODEX
             /// Converts in two steps: the source value is brought to a base unit, then the target
             /// entry's formula is inverted as value / BaseValue * ConversionUnitValue. "g" and "N"
             /// are taken as already in base and "kN" goes through convertToNewton; every other
-            /// source unit goes through convertToGram and is tagged "g". Identical unit strings
+            /// source unit goes through convertToGram and is tagged with its entry's base unit, or
+            /// "g" when unknown. Identical unit strings
             /// return at once. Any exception, such as a null toUnit, returns 0 rather than the
             /// input.
             /// </summary>
@@ -992,7 +1007,9 @@ namespace IXNODEX
                         if ((fromUnit != "g") && (fromUnit != "N") && (fromUnit != "kN"))
                         {
                             convertedFromValue = convertToGram(fromValue, fromUnit);
-                            fromBaseUnit = "g";
+                            fromBaseUnit = globalVariable.Where(element =>
+                                string.Equals(element.ConversionUnitName, fromUnit, StringComparison.OrdinalIgnoreCase)
+                            ).Select(element => element.BaseUnit).FirstOrDefault() ?? "g";
                         }
                         else if (fromUnit == "kN")
                         {
@@ -2100,7 +2117,8 @@ namespace IXNODEX
             /// <summary>
             /// Reads hh:mm:ss with an optional .fff part, and empty parts count as 0, so "::30"
             /// gives 30000. Example: "01:02:03.004" gives 3600000 + 120000 + 3000 + 4 = 3723004.
-            /// Digits after the dot are added as a plain count of milliseconds. Fewer than three
+            /// Digits after the dot are read as a fraction of a second, right-padded with zeros
+            /// to three digits. Fewer than three
             /// parts, non-numeric parts or a null text are caught and give -1.
             /// </summary>
             public static int ParseTimeToMilliseconds(string text)
@@ -2118,7 +2136,7 @@ namespace IXNODEX
                         {
                             string[] splittedTime = fixedTime.Split(new[] { '.' });
                             timeInMilliSeconds += Convert.ToInt32(splittedTime[0]) * 1000;
-                            timeInMilliSeconds += Convert.ToInt32(splittedTime[1]);
+                            timeInMilliSeconds += Convert.ToInt32(splittedTime[1].PadRight(3, '0'));
                         }
                         else
                         {
@@ -2198,7 +2216,7 @@ namespace IXNODEX
                         s = "0" + s;
                     // "2.1."
                     if (s.Length >= 5 && s[4] == '.')
-                        s = s.Substring(0, 4) + "0" + s.Substring(4);
+                        s = s.Substring(0, 3) + "0" + s.Substring(3);
                     // "2.10."
 
                     // "2.10.2014"
