@@ -127,7 +127,9 @@ namespace IXNODEX
 
     private int CalculateBinIndex(double val)
     {
-      return (int)((val - Min) / CurrentBinSize);
+      if (CurrentBinSize <= double.Epsilon)
+        return val == Min ? 0 : -1;
+      return (int)Math.Floor((val - Min) / CurrentBinSize);
     }
 
     public double GetBinMin(int binIndex)
