@@ -66,7 +66,7 @@ namespace IXNODEX
       if (level == Level.Off)
         return None;
       else if (level == Level.Debug)
-        return None;
+        return Debug;
       else if (level == Level.Info)
         return Info;
       else if (level == Level.Warn)
