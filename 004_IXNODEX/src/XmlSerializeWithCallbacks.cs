@@ -74,28 +74,34 @@ namespace IXNODEX
             var props = t.GetProperties(BindingFlags.Public | BindingFlags.Instance);
             foreach (var p in props)
             {
-                // The empty catch also covers the recursive calls, so an exception from a getter
-                // or from a nested callback silently ends the walk of that property only.
+                // Only properties that cannot be read (indexed, no getter, ambiguous interface) are
+                // skipped; an exception from a getter or from a nested callback reaches the caller.
+                bool isEnumerable;
+                object value;
                 try
                 {
-                    if (p.PropertyType.GetInterface(typeof(IEnumerable<>).FullName) != null)
+                    isEnumerable = p.PropertyType.GetInterface(typeof(IEnumerable<>).FullName) != null;
+                    value = p.GetValue(deserializedObject, null);
+                }
+                catch (TargetParameterCountException) { continue; } // probably couldn't get indexed property, etc
+                catch (AmbiguousMatchException) { continue; }
+                catch (ArgumentException) { continue; }
+
+                if (isEnumerable)
+                {
+                    var enumerable = value as IEnumerable;
+                    if (enumerable != null)
                     {
-                        var enumerable = p.GetValue(deserializedObject, null) as IEnumerable;
-                        if (enumerable != null)
+                        foreach (object thing in enumerable)
                         {
-                            foreach (object thing in enumerable)
-                            {
-                                CheckForDeserializationCallbacksInternal(thing);
-                            }
+                            CheckForDeserializationCallbacksInternal(thing);
                         }
                     }
-                    else
-                    {
-                        var item = p.GetValue(deserializedObject, null);
-                        CheckForDeserializationCallbacksInternal(item);
-                    }
                 }
-                catch { } // probably couldn't get indexed property, etc
+                else
+                {
+                    CheckForDeserializationCallbacksInternal(value);
+                }
             }
         }
     }
