@@ -61,6 +61,10 @@ namespace IXNODEX
         public void WriteXml(XmlWriter writer)
         {
             var svString = "";
+            if (XML == null)
+            {
+                return;
+            }
             using (var strRdr = new StringReader(XML))
             {
                 // With CheckCharacters off, characters outside the XML character range pass
@@ -73,11 +77,10 @@ namespace IXNODEX
                 };
                 using (var xmlReader = XmlReader.Create(strRdr, settings))
                 {
-                    // Because whitespace is ignored, the first Read lands on the declaration and
-                    // the second on the root element. ReadOuterXml then returns that element's
+                    // MoveToContent skips any declaration and lands on the root element.
+                    // ReadOuterXml then returns that element's
                     // whole markup, and anything after the first element is dropped.
-                    xmlReader.Read();
-                    xmlReader.Read();
+                    xmlReader.MoveToContent();
                     svString = xmlReader.ReadOuterXml();
                 }
             }
