@@ -138,8 +138,8 @@ namespace IXNODEX.BalanceConnection.Devices
 				writer.WriteEndElement();
 			}
 
-			if (RS232 != null) writer.Serialize("RS232", RS232);
-			if (IP != null) writer.Serialize("IP", IP);
+			if (RS232 != null) writer.Serialize("RS232Component", RS232);
+			if (IP != null) writer.Serialize("IPComponent", IP);
 			if (Protocol != null) writer.WriteElementString("Protocol", Protocol.Name);
 		}
 
@@ -170,6 +170,8 @@ namespace IXNODEX.BalanceConnection.Devices
 		public virtual IDeviceType DeepClone()
 		{
 			DeviceType clone = (DeviceType)MemberwiseClone();
+
+			if (AvailableOperations != null) clone.AvailableOperations = new List<DeviceOperation>(AvailableOperations);
 
 			if (RS232 != null) clone.RS232 = (IRS232Component)RS232.DeepClone();
 			if (IP != null) clone.IP = (IIPComponent)IP.DeepClone();
