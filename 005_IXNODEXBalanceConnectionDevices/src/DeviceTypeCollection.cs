@@ -114,7 +114,8 @@ namespace IXNODEX.BalanceConnection.Devices
                             if (protocolType == null)
                             {
                                 _logger.Error("Unknown protocol type " + reader.Name);
-                                break;
+                                reader.Skip();
+                                continue;
                             }
 
                             IComProtocol x = (IComProtocol)reader.Deserialize(protocolType);
