@@ -28,8 +28,8 @@ namespace IXNODEX.BalanceConnection.Devices.Devices
 		public bool Equals(List<WeightAndVariables> x, List<WeightAndVariables> y)
 		{
 			if (x == null || y == null) return x == y;
-			return x.OrderBy(e => e.Value)
-					.SequenceEqual(y.OrderBy(e => e.Value));
+			return x.OrderBy(e => e.Value, System.StringComparer.Ordinal).ThenBy(e => e.Name, System.StringComparer.Ordinal)
+					.SequenceEqual(y.OrderBy(e => e.Value, System.StringComparer.Ordinal).ThenBy(e => e.Name, System.StringComparer.Ordinal));
 		}
 
 		public int GetHashCode(List<WeightAndVariables> obj)
