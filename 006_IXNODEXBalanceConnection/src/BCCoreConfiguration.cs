@@ -198,8 +198,8 @@ namespace IXNODEX.BalanceConnection
             var configFilePath = Path.Combine(Application.StartupPath, Helper.Reflection.IsInDebugMode ? "log4net.dev.xml" : "log4net.rel.xml");
             try
             {
-                var configStream = new FileStream(configFilePath, FileMode.Open, FileAccess.Read);
-                XmlConfigurator.Configure(configStream);
+                using (var configStream = new FileStream(configFilePath, FileMode.Open, FileAccess.Read))
+                    XmlConfigurator.Configure(configStream);
                 ThreadContext.Properties["EventID"] = 5;
             }
             catch (Exception ex)
@@ -565,9 +565,9 @@ namespace IXNODEX.BalanceConnection
             try
             {
                 var configDeserialized = new CentralizedConfiguration();
-                CentralizedConfigurationSettings = RegistryUserKey.GetValue(CentralizedConfigurationName, null) as string; 
+                CentralizedConfigurationSettings = RegistryUserKey?.GetValue(CentralizedConfigurationName, null) as string; 
 
-                var CentralizedConfigurationSettingsCommon = RegistryCommonKey.GetValue(CentralizedConfigurationName, null) as string;
+                var CentralizedConfigurationSettingsCommon = RegistryCommonKey?.GetValue(CentralizedConfigurationName, null) as string;
 
                 if (Helper.IsWindowsService)
                 {
