@@ -57,6 +57,8 @@ namespace IXNODEX.BalanceConnection {
       var clone = (DeviceOperation)MemberwiseClone();
       clone.ExpectedTemplateNames = ExpectedTemplateNames.ToList();
       clone.Parameters = Parameters.Select(p => p.Clone()).ToList();
+      foreach (var param in clone.Parameters)
+        param.Operation = clone;
       return clone;
     }
 
