@@ -281,8 +281,14 @@ namespace IXNODEX.BalanceConnection.Parser {
     }
 
     IComParser IComParser.DeepClone() {
-      // The clone shares the same Buffer, timer, lock and event handlers as the original.
+      // The clone gets its own empty Buffer, timer and lock, and starts with no event handlers.
       var clone = (BaseComParser)MemberwiseClone();
+      clone._lock = new object();
+      clone.ParsedDataAvailable = null;
+      clone.Buffer = new ComBuffer(Buffer.Encoding, 10 * 1024);
+      clone.Buffer.Changed += clone.OnBufferChanged;
+      clone._timer = null;
+      clone.InitTimer();
       return clone;
     }
 
