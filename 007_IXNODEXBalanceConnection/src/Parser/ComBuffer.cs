@@ -85,8 +85,10 @@ namespace IXNODEX.BalanceConnection.Parser {
 
     public int Length {
       get {
-        if(_data == null) return 0;
-        return _data.Length;
+        lock(Lock) {
+          if(_data == null) return 0;
+          return _data.Length;
+        }
       }
     }
 
