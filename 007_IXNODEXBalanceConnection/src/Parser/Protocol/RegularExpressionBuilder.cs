@@ -209,7 +209,7 @@ namespace IXNODEX.BalanceConnection.Parser.Protocol
 			src = Regex.Replace(src, "[\\t\\v\\f]", " ");
 
 			// collapse multiple newlines
-			src = Regex.Replace(src, @"\n+", @"\n");
+			src = Regex.Replace(src, @"\n+", "\n");
 
 			// scales' linefeeds usually add spaces at the end, which would be best described
 			// by // [*4*] --> {' }+{2+}, 
