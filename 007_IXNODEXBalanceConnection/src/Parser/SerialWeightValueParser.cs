@@ -30,6 +30,8 @@ namespace IXNODEX.BalanceConnection.Parser
 
 		private object _lock = new object();
 
+		private string _lastMatchedLine = string.Empty;
+
 		public SerialWeightValueParser()
 			: base(null)
 		{ }
@@ -89,12 +91,13 @@ namespace IXNODEX.BalanceConnection.Parser
 					var parsedData = ParseLine(cleanedLine, false);
 
 					// remove line
+					bytesToRemove += this.BufferEncoding.GetByteCount(bufferString.Substring(0, line.Length + 1));
 					bufferString = bufferString.Substring(line.Length + 1);
-					bytesToRemove += line.Length + 1;
 
 					// got a match
 					if (parsedData != null)
 					{
+						_lastMatchedLine = line;
 						AddDefaultVariables(parsedData);
 						return parsedData;
 					}
@@ -113,6 +116,7 @@ namespace IXNODEX.BalanceConnection.Parser
 					if (parsedData != null)
 					{
 						bytesToRemove = int.MaxValue;
+						_lastMatchedLine = bufferString;
 						AddDefaultVariables(parsedData);
 					}
 
@@ -145,7 +149,7 @@ namespace IXNODEX.BalanceConnection.Parser
 			var data = MatchOnce(allowNonNewlineValues, out bytesToRemove);
 			if (data != null)
 			{
-				if (Helper.IsMatch(this.Buffer.ContentAsString, pattern)) { data.IsTare = true; }
+				if (Helper.IsMatch(TrimUselessStart(_lastMatchedLine), pattern)) { data.IsTare = true; }
 
 				//ForceReopen bool is not reused until setted true by something, so we'll use it
 				data.TemplateName = "--- number ---";
@@ -228,6 +232,9 @@ namespace IXNODEX.BalanceConnection.Parser
 
 			if (bestmatch != null && bestmatch.Success)
 			{
+				if (forceUnit && bestmatch.Groups["unit"].Value.Length == 0)
+					return null;
+
 				var valueStartIndex = bestmatch.Groups["value"].Index;
 				if (valueStartIndex > 0 && ForbiddenPreSufFixes.Contains(s[valueStartIndex - 1]))
 					return null;
