@@ -17,7 +17,7 @@ namespace IXNODEX
         /// <summary>
         /// Offset subtracted from negative numbers
         /// </summary>
-        public const Int32 SignedNumberNegPointB = 16777215;
+        public const Int32 SignedNumberNegPointB = 16777216;
         #endregion
 
         private static readonly ILog _logger = LogManager.GetLogger(typeof(BalanceOutputParser_ADValue));
