@@ -49,7 +49,13 @@ namespace IXNODEX.Com.BarcodeScanners
 
         public void Initialize()
         {
-            _hidDevice = null;
+            lock (_lock)
+            {
+                if (_hidDevice != null)
+                    _hidDevice.MonitorDeviceEvents = false;
+                _hidDevice?.CloseDevice();
+                _hidDevice = null;
+            }
             var deviceList = GetScanners();
 
             // We expect exactly one barcode scanner device
@@ -82,8 +88,8 @@ namespace IXNODEX.Com.BarcodeScanners
                     // Process all received data from the most recent read report
                     ParseQueue();
 
-                    // Until we close the barcode scanner...
-                    if (!_hidDevice.IsConnected)
+                    // Until we close the barcode scanner or a newer reader thread takes over...
+                    if (_hidDevice == null || !_hidDevice.IsConnected || _thread != Thread.CurrentThread)
                         // Kill the thread
                         return;
 
@@ -98,7 +104,7 @@ namespace IXNODEX.Com.BarcodeScanners
         {
             lock (_lock)
             {
-                if (!_hidDevice.IsConnected)
+                if (_hidDevice == null || !_hidDevice.IsConnected)
                     return;
             }
 
