@@ -37,15 +37,23 @@ namespace IXNODEX.Com.Environment
             _comPort.DataReceived += _comPort_DataReceived;
             _comPort.Open(false);
 
+            // Sent and answered before the polling thread starts, so the reply to the control
+            // command is not taken as the answer to a query. The state read back from the
+            // instrument lands in ControlEnabled on the first polling pass.
+            try
+            {
+                SendCommandAndWaitForAnswerLine($"Control={1}", 300);
+            }
+            catch (Exception ex)
+            {
+                _logger.Error($"Error sending control command to MBW:\n{ex.Flatten()}");
+            }
+
             _requestThread = new Thread(RequestThread);
             // A background thread does not keep the process alive on exit.
             _requestThread.IsBackground = true;
             _requestThread.Name = "MBW473 RequestThread";
             _requestThread.Start();
-
-            // The state read back from the instrument lands in ControlEnabled on the next polling
-            // pass.
-            SetControl(true);
         }
         ~MBW473Controller()
         {
