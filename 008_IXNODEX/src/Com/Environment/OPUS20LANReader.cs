@@ -50,6 +50,8 @@ namespace IXNODEX.Com.Environment
 
 		public override void Close(bool holdPhyiscallyOpen)
 		{
+			if (!holdPhyiscallyOpen)
+				TryClose();
 		}
 
 		protected override void ConnectInternal()
