@@ -269,7 +269,7 @@ namespace IXNODEX.Com.Environment
         {
             lock (_lock)
             {
-                if (!_hidDevice.IsConnected)
+                if (_hidDevice == null || !_hidDevice.IsConnected)
                     return;
 
                 if (!_parsingEnabled)
@@ -297,7 +297,15 @@ namespace IXNODEX.Com.Environment
 
         protected override void ConnectInternal()
         {
-            _hidDevice = null;
+            lock (_lock)
+            {
+                if (_hidDevice != null)
+                {
+                    _hidDevice.MonitorDeviceEvents = false;
+                    _hidDevice.CloseDevice();
+                }
+                _hidDevice = null;
+            }
             var allDevices = GetOpus20s();
             if (allDevices.Count == 0)
             {
