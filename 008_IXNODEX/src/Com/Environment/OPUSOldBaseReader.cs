@@ -340,7 +340,7 @@ namespace IXNODEX.Com.Environment
                             }
 
                             _logger.Debug("Received Data (" + len.ToString() + " bytes): " + dataString);
-                            if (len >= 8)
+                            if (!ValidChecksum(dataBytes, 6))
                             {
                                 var voltage1 = dataBytes[2] + (int)dataBytes[3] * 256;
                                 HandleRawSensorValue(info, 1, voltage1);
