@@ -11,7 +11,9 @@ namespace IXNODEX.Com.KCP.Commands
 		
 		protected override void ParseParameters(string statusCode, string[] parameters)
 		{
-			Answer.FilterLevel = Int32.Parse(parameters[0]);
+			int filterLevel;
+			if (parameters != null && parameters.Length > 0 && Int32.TryParse(parameters[0], out filterLevel))
+				Answer.FilterLevel = filterLevel;
 		}
 
 		public class AnswerClass : KCPCommandBase<KCP_JDF_Get_Command.AnswerClass>.AnswerBase
