@@ -146,9 +146,9 @@ namespace IXNODEX.Com
 
             ParseParameters(statusCode, parameters);
             // The returned status depends only on RequiresAnotherLine, not on the parsed status
-            // code, so an Invalid answer still yields CommandSuccess; the device status is found
+            // code, so an Invalid answer still yields OK; the device status is found
             // in Answer.Status.
-            return Answer.RequiresAnotherLine ? KCPCmdAnswerStatus.CommandSuccessRequiresAnotherDataLine : KCPCmdAnswerStatus.CommandSuccess;
+            return Answer.RequiresAnotherLine ? KCPCmdAnswerStatus.RequiresAnotherLine : KCPCmdAnswerStatus.OK;
         }
 
         protected abstract void ParseParameters(string statusCode, string[] parameters);
@@ -169,7 +169,7 @@ namespace IXNODEX.Com
                 case "I":
                     return KCPAnswerStatusCodes.Invalid;
                 case "B":
-                    return KCPAnswerStatusCodes.B;
+                    return KCPAnswerStatusCodes.Busy;
                 default:
                     _logger.Error(this.ShortCommand + ": Unknown KCP status code: " + statusCode);
                     return KCPAnswerStatusCodes.Unknown;
