@@ -85,8 +85,8 @@ namespace IXNODEX.Com
         public static string Unquote(string s)
         {
             // The first and last characters are dropped without checking that they are quotes, and
-            // at least three characters are required, so an empty quoted string "" throws.
-            if (s == null || s.Length < 3)
+            // at least two characters are required, so an empty quoted string "" gives "".
+            if (s == null || s.Length < 2)
                 throw new IXNODEXArgumentException("not quoted");
             var s2 = s.Substring(1, s.Length - 2);
             return s2.Replace(@"\""", @"""");
