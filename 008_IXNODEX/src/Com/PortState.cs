@@ -66,7 +66,7 @@ namespace IXNODEX.Com
 
 		public static PortState ConfigurationError(string message)
 		{
-			var result = Error(message);
+			var result = Error("{0}", message);
 			result.IsConfigurationError = true;
 			return result;
 		}
