@@ -152,6 +152,11 @@ namespace IXNODEX
         {
           _comPort.DataReceived -= comPort_DataReceived;
         }
+        if (_requestThread != null)
+        {
+          _requestThread.Abort();
+          _requestThread = null;
+        }
       }
 
       _disposed = true;
