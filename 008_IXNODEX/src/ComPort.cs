@@ -8,6 +8,8 @@ namespace IXNODEX
     public abstract class ComPort : IDisposable, IComPort
     {
         public static readonly Encoding DefaultEncoding = Constants.DefaultEncoding;
+
+        private static readonly ILog Log = LogManager.GetLogger(typeof(ComPort));
         
         private Encoding _encoding = DefaultEncoding;
         public Encoding Encoding
@@ -41,8 +43,9 @@ namespace IXNODEX
                     var r = (Int32)del.DynamicInvoke(this, dataBuffer, new RawData(newData));
                     minBufferLength = Math.Max(minBufferLength ?? -10000, r);
                 }
-                catch
+                catch(Exception ex)
                 {
+                    Log.Error("DataReceived handler failed", ex.InnerException ?? ex);
                 }
             }
 
@@ -58,7 +61,7 @@ namespace IXNODEX
 
         protected virtual void OnDataSend(string data, Encoding encoding)
         {
-            byte[] bytes = Encoding.GetBytes(data);
+            byte[] bytes = (encoding ?? Encoding).GetBytes(data);
             if(DataSent != null)
                 DataSent(this, new RawData(bytes), data);
         }
