@@ -227,7 +227,7 @@ namespace IXNODEX.ForceCal.ForceMeterReaders
         {
             if (_receiveBuffer.Count > 500)
             {
-                _logger.Warn($"Buffer overrun, clearing: {_receiveBuffer}");
+                _logger.Warn($"Buffer overrun, clearing: {GetReceiveBufferAsString()}");
                 _receiveBuffer.Clear();
             }
 
