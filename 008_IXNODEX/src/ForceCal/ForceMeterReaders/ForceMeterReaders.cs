@@ -133,10 +133,10 @@ namespace IXNODEX.ForceCal.ForceMeterReaders
 			var Nd = (eo2 - eo1) / (ed2 - ed1);
 
 			var a = A * (ed1 - ed2) + eNew10;
-			var b = A * (ed2 - ed2) + eNew10;
+			var b = A * (ed2 - eOld10) + eNew10;
 			var neO = (b - ed1) * Nd + eo1;
 
-			Send("SDO 0x4416,3," + ((float) neO).ToString().Replace(",", "."));
+			Send("SDO 0x4416,3," + ((float) neO).ToString().Replace(",", ".") + "\r\n");
 			_logger.InfoFormat("Adjustment: changed electric value for {0} ({1} -> {2})", ed2, eo2, neO);
 		}
 	}
