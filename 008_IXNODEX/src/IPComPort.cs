@@ -51,10 +51,11 @@ namespace IXNODEX
     {
       get
       {
+        IPAddress address;
         if (Settings.DestinationHostOrIPAddress == null)
           return null;
         else
-          return IPAddress.Parse(Settings.DestinationHostOrIPAddress);
+          return IPAddress.TryParse(Settings.DestinationHostOrIPAddress, out address) ? address : null;
       }
     }
 
@@ -235,13 +236,14 @@ namespace IXNODEX
 
     public void SetIPSettings(IPComPortSettings s)
     {
+      string oldPortDescription = PortDescription;
       Settings = s.TypedClone();
 
       // Without a client, the new settings are simply used at the next connect.
       if (TcpClient == null)
         return;
 
-      bool setnewPort = Settings.PortDescription != PortDescription;
+      bool setnewPort = Settings.PortDescription != oldPortDescription;
 
       ReallySetIPSettings(setnewPort, false);
     }
@@ -258,7 +260,7 @@ namespace IXNODEX
 
       bool renewPort = false;
       IPEndPoint tcpEndPoint = (IPEndPoint)TcpClient.Client.RemoteEndPoint;
-      if (!tcpEndPoint.Address.ToString().SafeEquals(Settings.PortDescription))
+      if (tcpEndPoint == null || !tcpEndPoint.Address.ToString().SafeEquals(Settings.PortDescription))
       {
         renewPort = true;
       }
@@ -282,7 +284,9 @@ namespace IXNODEX
       if (disposing)
       {
         // Dispose managed resources
-        ReallyCloseAndDispose();
+        ShallBeOpen = false;
+        lock (_inputBufferLock)
+          ReallyCloseAndDispose();
       }
 
       Disposed = true;
@@ -511,7 +515,8 @@ namespace IXNODEX
         ShallBeOpen = false;
 
         if (!holdPhyiscallyOpen)
-          ReallyCloseAndDispose();
+          lock (_inputBufferLock)
+            ReallyCloseAndDispose();
       }
       catch (Exception ex)
       {
