@@ -228,7 +228,11 @@ namespace IXNODEX
             if (Disposed) return;
             if (disposing)
             {
-                ReallyCloseAndDispose();
+                ShallBeOpen = false;
+                if (_reinitTimer != null)
+                    _reinitTimer.Dispose();
+                lock (_inputBufferLock)
+                    ReallyCloseAndDispose();
             }
             Disposed = true;
         }
@@ -320,6 +324,7 @@ namespace IXNODEX
             // buffer readers, SimulateReceive and ReInit.
             lock (_inputBufferLock)
             {
+                if (_serialPort == null) return;
                 HandleSerialDataReceived();
             }
         }
@@ -617,7 +622,10 @@ namespace IXNODEX
                 // false and Send refuses to write.
                 ShallBeOpen = false;
                 if (!holdPhyiscallyOpen)
-                    ReallyCloseAndDispose();
+                    lock (_inputBufferLock)
+                    {
+                        ReallyCloseAndDispose();
+                    }
             }
             catch (Exception ex)
             {
