@@ -236,7 +236,7 @@ namespace IXNODEX
 			//see if preset string exists
 			if (presetPortString != null && ports.Any(p => p.PortName.EqualsCaseInsensitive(presetPortString)))
 				settings.PortString = presetPortString;
-			else
+			else if (ports.Any())
 				settings.PortString = ports.First().PortName;
 			return settings;
 		}
