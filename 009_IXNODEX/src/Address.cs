@@ -173,7 +173,7 @@ namespace IXNODEX
 
             // Blank names are left out of the text, but _names keeps the array exactly as passed,
             // blank entries included.
-            var address = string.Join ("\n", names.Where (n => n.Trim () != "")) + "\n" + street + "\n" + plz + " " + city + "\n" + country;
+            var address = string.Join ("\n", names.Where (n => !string.IsNullOrWhiteSpace (n))) + "\n" + street + "\n" + plz + " " + city + "\n" + country;
             var a = new Address (address);
             a._parsed = true;
             a._couldParse = true;
@@ -288,7 +288,7 @@ namespace IXNODEX
             if (a == null)
                 return false;
             // Counts as valid only when parsing found a postcode-and-city line and the length
-            // limits held; CouldParse parses again to decide.
+            // limits held; CouldParse parses first if needed to decide.
             return a.CouldParse;
         }
 
@@ -349,10 +349,10 @@ namespace IXNODEX
         {
             get
             {
-                // Parses on every access, even when _parsed is already true. For factory-built
-                // addresses this recomputes the fields from the joined text, replacing the values
+                // Parses only while _parsed is false, so factory-built addresses keep the values
                 // the factory assigned.
-                Parse ();
+                if (!_parsed)
+                    Parse ();
                 return _couldParse;
             }
         }
@@ -361,8 +361,10 @@ namespace IXNODEX
         {
             // Rewrites a leading single-letter country marker first, so the line tests below see
             // plain postcodes.
+            var original = _addressString;
             PrepareBeforeParse ();
             var l = Lines;
+            _addressString = original;
 
             // With no lines, every part is cleared and the address counts as unparsable.
             if (l.Length == 0)
@@ -788,8 +790,8 @@ namespace IXNODEX
                 return anrede + "\n" + ToString ();
             }
 
-            var s = string.Join ("\n", Names);
-            s = s + "\n" + anrede;
+            var s = Names == null ? "" : string.Join ("\n", Names) + "\n";
+            s = s + anrede;
             s = s + "\n" + AddressWithoutName;
             return s;
         }
@@ -826,6 +828,8 @@ namespace IXNODEX
                 return false;
             // Only name lines longer than four characters count, and one shared line between the
             // two addresses is enough.
+            if (Names == null || other.Names == null)
+                return false;
             return Names.Where (n => n.Length > 4).ContainsAnyOf (other.Names.Where (n => n.Length > 4));
         }
 
@@ -836,7 +840,7 @@ namespace IXNODEX
         public static bool IsSameBuilding (Address a, Address b)
         {
             // is it in the same country?
-            if (!IsSameCountry (a.CountryCode, b.CountryCode)
+            if ((a.CountryCode == null && b.CountryCode == null || !IsSameCountry (a.CountryCode, b.CountryCode))
                 && !IsSameCountry (a.Country, b.Country))
                 return false; // a different country weighs THAT much, that we should stop here
 
