@@ -99,7 +99,7 @@ namespace IXNODEX
 				if (_rangeIndex != value)
 				{
 					_rangeIndex = value;
-					FirePropertyChanged("RangeNumber");
+					FirePropertyChanged(nameof(RangeIndex));
 				}
 			}
 		}
