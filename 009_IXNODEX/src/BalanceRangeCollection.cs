@@ -104,7 +104,7 @@ namespace IXNODEX
 			{
 				// Uses WeightValue.Equals rather than the EqualsString of the setters, and returns
 				// the first match in list order.
-				if (br.Max.Equals(max))
+				if (br.Max != null && br.Max.Equals(max))
 					return br;
 			}
 
@@ -299,6 +299,9 @@ namespace IXNODEX
 
 		new public void Clear()
 		{
+			foreach (BalanceRange br in this)
+				br.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.OnPropertyChanged);
+
 			base.Clear();
 			FireListChanged(this, new System.ComponentModel.ListChangedEventArgs(System.ComponentModel.ListChangedType.Reset, -1));
 		}
@@ -320,12 +323,14 @@ namespace IXNODEX
 
 			base.Insert(index, br);
 			br.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.OnPropertyChanged);
-			FireListChanged(this, new System.ComponentModel.ListChangedEventArgs(System.ComponentModel.ListChangedType.ItemAdded, -1));
+			FireListChanged(this, new System.ComponentModel.ListChangedEventArgs(System.ComponentModel.ListChangedType.ItemAdded, index));
 		}
 
 		new public bool Remove(BalanceRange br)
 		{
 			bool result = base.Remove(br);
+			if (result)
+				br.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.OnPropertyChanged);
 			// ItemDeleted is raised even when the range was not in the list and the result is
 			// false.
 			FireListChanged(this, new System.ComponentModel.ListChangedEventArgs(System.ComponentModel.ListChangedType.ItemDeleted, -1));
@@ -334,7 +339,9 @@ namespace IXNODEX
 
 		new public void RemoveAt(int index)
 		{
+			BalanceRange br = this[index];
 			base.RemoveAt(index);
+			br.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.OnPropertyChanged);
 			FireListChanged(this, new System.ComponentModel.ListChangedEventArgs(System.ComponentModel.ListChangedType.ItemDeleted, index));
 		}
 
