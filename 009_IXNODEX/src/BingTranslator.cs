@@ -57,7 +57,7 @@ namespace IXNODEX
             lock (_translationCacheLock)
             {
                 var translated = _translationCache.TryGetValue(cacheKey);
-                if (translated != null) return translated;
+                if (useCache && translated != null) return translated;
             }
             
             // No lock is held during the service call, so two threads missing on the same key may
