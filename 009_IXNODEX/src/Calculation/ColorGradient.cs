@@ -42,7 +42,7 @@ namespace IXNODEX.Calculation
 
 		/// <summary>
 		/// The factor first goes through Helper.Numbers.LimitToRange with bounds 0 and 1. Below 0.5
-		/// each channel is From + (Mid − From)·fac, and from 0.5 on it is Mid + (To − Mid)·(fac −
+		/// each channel is From + (Mid − From)·2·fac, and from 0.5 on it is Mid + (To − Mid)·2·(fac −
 		/// 0.5). Each channel is held to 0..255 before the int cast truncates it.
 		/// </summary>
 		public Color Calculate01(double fac)
@@ -51,15 +51,15 @@ namespace IXNODEX.Calculation
 			if (fac < 0.5)
 				return Color.FromArgb(
 					From.A,
-					(int)Math.Max(0, Math.Min(255, (From.R + ((Mid.R - From.R) * (fac - 0))))),
-					(int)Math.Max(0, Math.Min(255, (From.G + ((Mid.G - From.G) * (fac - 0))))),
-					(int)Math.Max(0, Math.Min(255, (From.B + ((Mid.B - From.B) * (fac - 0))))));
+					(int)Math.Max(0, Math.Min(255, (From.R + ((Mid.R - From.R) * (fac - 0) * 2)))),
+					(int)Math.Max(0, Math.Min(255, (From.G + ((Mid.G - From.G) * (fac - 0) * 2)))),
+					(int)Math.Max(0, Math.Min(255, (From.B + ((Mid.B - From.B) * (fac - 0) * 2)))));
 			else
 				return Color.FromArgb(
 					From.A,
-					(int)Math.Max(0, Math.Min(255, (Mid.R + ((To.R - Mid.R) * (fac - 0.5))))),
-					(int)Math.Max(0, Math.Min(255, (Mid.G + ((To.G - Mid.G) * (fac - 0.5))))),
-					(int)Math.Max(0, Math.Min(255, (Mid.B + ((To.B - Mid.B) * (fac - 0.5))))));
+					(int)Math.Max(0, Math.Min(255, (Mid.R + ((To.R - Mid.R) * (fac - 0.5) * 2)))),
+					(int)Math.Max(0, Math.Min(255, (Mid.G + ((To.G - Mid.G) * (fac - 0.5) * 2)))),
+					(int)Math.Max(0, Math.Min(255, (Mid.B + ((To.B - Mid.B) * (fac - 0.5) * 2)))));
 
 		}
 		/// <summary>
