@@ -48,7 +48,7 @@ namespace IXNODEX.Calculation
 		public static double AirDensityBarometric(double gravity, double heightInMeters)
 		{
 			var rho0 = 1.2; // kg/m³ measured at sea level
-			var p0 = 1013.25; // hPa measured at sea level
+			var p0 = 101325; // Pa measured at sea level
 			var g = gravity; // m/s²
 			var h = heightInMeters;
 			return rho0 * Math.Exp(-(rho0 / p0) * g * h);
