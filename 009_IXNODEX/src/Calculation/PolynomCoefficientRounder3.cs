@@ -78,7 +78,7 @@ namespace IXNODEX.Calculation
             var v1 = polyn(Z1, pos);
             var v2 = polyn(Z2, pos);
             var deltaAbs = Math.Abs(v1 - v2);
-            var deltaRel = deltaAbs / v1;
+            var deltaRel = deltaAbs / Math.Abs(v1);
 
             if (deltaRel >= (wFmax * 3 * maxRelChangeFromRoundingOneCoefficient))
                 throw new IXNODEXInconsistentDataException("Fehlerhafte Rundung! -> ITEQ");
