@@ -2,7 +2,7 @@
  * Compresses data with LZMA into a self-describing layout: five encoder property bytes, then an
  * eight-byte little-endian uncompressed length, then the compressed stream. Decompress reads the
  * same header back in the same order, so both sides must keep this layout. The string and file
- * overloads convert through UTF-8 or file streams and delegate to the byte methods.
+ * overloads convert through UTF-8 and Base64 or file streams and delegate to the byte methods.
  */
 using SevenZip.Compression.LZMA;
 using System;
@@ -22,7 +22,7 @@ namespace IXNODEX
             
             var comp = Compress(input);
 
-            return Encoding.UTF8.GetString(comp);
+            return Convert.ToBase64String(comp);
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace IXNODEX
 
         public static string Decompress(string inputString, long maxSize)
         {
-            var input = Encoding.UTF8.GetBytes(inputString);
+            var input = Convert.FromBase64String(inputString);
             var comp = Decompress(input, maxSize);
             
             return Encoding.UTF8.GetString(comp);
