@@ -38,7 +38,7 @@ namespace IXNODEX
             }
         }
 
-        public static List<CurrencyUnit> UnitsList = new List<CurrencyUnit> { Dollar, USDollar, Euro, JpYen, Rmb, BritishPound };
+        public static List<CurrencyUnit> UnitsList = new List<CurrencyUnit> { Dollar, USDollar, Euro, JpYen, Rmb, CHF, BritishPound };
 
         public static List<string> UnitsStringsList = new List<string>(IXNODEX.Helper.Lists.ConvertListToStringList(UnitsList));
 
