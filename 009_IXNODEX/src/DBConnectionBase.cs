@@ -272,7 +272,7 @@ namespace IXNODEX
                     if (v is int)
                         return (int)v;
                     else if (v is short)
-                        return (short)v;
+                        return (int)(short)v;
                     else if (v is decimal)
                         return (int)(decimal)v;
                     else if (v is double)
@@ -335,7 +335,7 @@ namespace IXNODEX
                     {
                         if (ignoreNulls)
                             continue;
-                        dbValue = null;
+                        dbValue = DBNull.Value;
                     }
                     T value = ConvertToType<T>(dbValue, false);
 
@@ -431,7 +431,7 @@ namespace IXNODEX
             Open();
             DbCommand cmd = CreateCommand(q);
             cmd.Connection = _sqlCon;
-            cmd.CommandTimeout = timeoutMs;
+            cmd.CommandTimeout = (timeoutMs + 999) / 1000;
             if (_sqlTrans != null)
                 cmd.Transaction = _sqlTrans;
             return cmd;
@@ -530,7 +530,7 @@ namespace IXNODEX
                 {
                     if (HasOpenTransaction || !CanReopen)
                         throw;
-                    if (_retryCount++ > MaxRetries)
+                    if (_retryCount++ >= MaxRetries)
                         throw;
 
                     // Wait a bit for the server to possibly recover
@@ -573,7 +573,7 @@ namespace IXNODEX
                 {
                     if (HasOpenTransaction || !CanReopen) // _sqlTrans should never be repaired!
                         throw;
-                    if (_retryCount++ > MaxRetries)
+                    if (_retryCount++ >= MaxRetries)
                         throw;
 
                     // Reopen connection
@@ -601,7 +601,7 @@ namespace IXNODEX
                 {
                     if (HasOpenTransaction || !CanReopen)
                         throw;
-                    if (_retryCount++ > MaxRetries)
+                    if (_retryCount++ >= MaxRetries)
                         throw;
 
                     // Reopen connection
@@ -761,7 +761,13 @@ namespace IXNODEX
                     return typeof(string);
                 case "int":
                 case "integer":
+                case "int identity":
                     return typeof(int);
+                case "bigint":
+                case "bigint identity":
+                    return typeof(long);
+                case "decimal":
+                    return typeof(decimal);
                 case "smallint":
                     return typeof(short);
                 case "uniqueidentifier":
