@@ -16,7 +16,10 @@ namespace IXNODEX
 
 		public static void ClearCache()
 		{
-			_cache.Clear();
+			lock (_cacheLock)
+			{
+				_cache.Clear();
+			}
 		}
 
 		static System.Collections.Generic.Dictionary<string, string> GetCache(string languageShort)
@@ -63,7 +66,8 @@ namespace IXNODEX
 			lock (_cacheLock)
 			{
 				var cache = GetCache(languageShort);
-				return cache.TryGetOrSetValue(text, t => TranslateInternal(languageShort, t, withLanguageFallback, withFallbackToKey));
+				var r = cache.TryGetOrSetValue(text, t => TranslateInternal(languageShort, t, withLanguageFallback, false));
+				return (r == null && withFallbackToKey) ? text : r;
 			}
 		}
 
