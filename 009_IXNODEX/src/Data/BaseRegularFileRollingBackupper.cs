@@ -56,6 +56,7 @@ namespace IXNODEX.Data
 
         public void BackupNow()
         {
+            ValidateBackupPath();
             _backupper.DoBackup();
         }
 
