@@ -209,6 +209,12 @@ namespace IXNODEX
 
                 if (Height.ApproximatelySmallerEqual(otherWidth) && Depth.ApproximatelySmallerEqual(otherHeight) &&
                     Width.ApproximatelySmallerEqual(otherDepth)) return true;
+
+                if (Depth.ApproximatelySmallerEqual(otherWidth) && Width.ApproximatelySmallerEqual(otherHeight) &&
+                    Height.ApproximatelySmallerEqual(otherDepth)) return true;
+
+                if (Depth.ApproximatelySmallerEqual(otherWidth) && Height.ApproximatelySmallerEqual(otherHeight) &&
+                    Width.ApproximatelySmallerEqual(otherDepth)) return true;
             }
 
 
