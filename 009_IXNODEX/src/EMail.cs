@@ -307,7 +307,7 @@ namespace IXNODEX
 
             #endregion
 
-            if (Subject.Contains("<<<") || Body.Contains("<<<")) throw new Exception("Variable not set. Will not send email!");
+            if ((Subject ?? "").Contains("<<<") || Body.Contains("<<<")) throw new Exception("Variable not set. Will not send email!");
 
             _logger.Info("Sending EMail to " + ReceiversDescription + ", subject: \"" + Subject + "\"");
 
@@ -342,7 +342,7 @@ namespace IXNODEX
                 catch (Exception exc)
                 {
                     // Fehlercode 4.4.2 -> Verbindungsproblem
-                    if (exc is SmtpException && exc.Message.Contains("4.4.2"))
+                    if (exc is SmtpException && exc.Message.Contains("4.4.2") && i < maxTry - 1)
                     {
                         Thread.Sleep(60000); // 1 Minute warten
                         continue;
@@ -371,14 +371,14 @@ namespace IXNODEX
             // DeliveryFormat = International => Umlaute in Dateinamen
             smtp.DeliveryFormat = SmtpDeliveryFormat.International;
 
-            // Server-Zertifikat als gültig akzeptieren, egal ob ok oder Fehler (Exchange)
+            // Server-Zertifikat nur akzeptieren, wenn es gültig ist
             ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(IgnoreCertErrorHandler);
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
         }
 
         public static bool IgnoreCertErrorHandler(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors error)
         {
-            return true;
+            return error == System.Net.Security.SslPolicyErrors.None;
         }
 
         private void OnAfterSent()
