@@ -40,7 +40,7 @@ namespace IXNODEX
             int i = -21;
             for (; i < 21; i += 3)
             {
-                if (Math.Pow(10.0, i + 3) > d)
+                if (Math.Pow(10.0, i + 3) > Math.Abs(d))
                     break;
             }
 
