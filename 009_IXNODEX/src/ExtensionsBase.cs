@@ -180,6 +180,8 @@ namespace IXNODEX
 		{
 			var type = enumVal.GetType();
 			var memInfo = type.GetMember(enumVal.ToString());
+			if (memInfo.Length == 0)
+				return null;
 			var attributes = memInfo[0].GetCustomAttributes(typeof(T), false);
 			return (attributes.Length > 0) ? (T)attributes[0] : null;
 		}
