@@ -11,7 +11,7 @@ namespace IXNODEX
     {
 		public static Uri ToUri(this FileInfo fileInfo)
 		{
-			return new Uri("file:///" + Uri.EscapeUriString(fileInfo.FullName));
+			return new Uri(fileInfo.FullName);
 		}
 
 		public static DirectoryInfo CombineDirectory(this DirectoryInfo fi, params string[] parts)
