@@ -111,11 +111,13 @@ namespace IXNODEX
 		}
 
 		/// <summary>
-		/// Only the upper bound is compared with Count(), which enumerates the whole sequence.
+		/// A negative index is rejected, and the upper bound is compared with Count(), which
+		/// enumerates the whole sequence.
 		/// </summary>
 		public static bool IsValidIndex<T>(this IEnumerable<T> lst, int index)
 		{
 			if (lst == null) return false;
+			if (index < 0) return false;
 			if (index >= lst.Count()) return false;
 			return true;
 		}
@@ -862,8 +864,8 @@ namespace IXNODEX
 			int removed = 0;
 			foreach (var e in toRemove.ToListIfNotYet())
 			{
-				list.Remove(e);
-				removed++;
+				if (list.Remove(e))
+					removed++;
 			}
 			return removed;
 		}
