@@ -890,7 +890,7 @@ namespace IXNODEX
 
         public static string RemoveAnyOf(this string text, bool caseInsensitive, bool regexes, params string[] toRemoveRegexes)
         {
-            return text.RemoveAnyOf(caseInsensitive, false, regexes, toRemoveRegexes);
+            return text.RemoveAnyOf(caseInsensitive, regexes, false, toRemoveRegexes);
         }
 
         /// <summary>
