@@ -71,6 +71,9 @@ namespace IXNODEX
 				return -100000;
 			}
 
+			if (!b.HasValue)
+				return 100000;
+
 			return a.Value.CompareTo(b.Value);
 		}
 
