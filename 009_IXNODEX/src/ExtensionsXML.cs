@@ -62,7 +62,7 @@ namespace IXNODEX
 		/// </summary>
 		public static void Serialize(this XmlWriter writer, string name, object obj)
 		{
-			var xs = new XmlSerializer(obj.GetType());
+			var xs = new XmlSerializer(obj.GetType(), new XmlRootAttribute(name));
 			xs.Serialize(writer, obj);
 		}
 
