@@ -23,7 +23,7 @@ namespace IXNODEX
         public static ForceValue GetInSameDirection(ForceValue value, ForceValue target)
         {
             var val = value;
-            if(target.Newton < 0)
+            if((target.Newton < 0) != (val.Newton < 0))
                 val *= -1;
 
             return val;
