@@ -101,6 +101,7 @@ namespace IXNODEX
             if (obj is Int16) { return (Int16)obj; }
             if (obj is decimal) { return (Int32)(decimal)obj; }
             if (obj is double) { return (Int32)(double)obj; }
+            if (obj is Int64) { return (Int32)(Int64)obj; }
             return null;
         }
 
@@ -110,6 +111,7 @@ namespace IXNODEX
             if (!ReadField(fieldKnownToExist, dr, fieldName, out object obj)) { return null; }
             if (Convert.IsDBNull(obj)) { return null; }
             if (obj is Int16) { return (Int16)obj; }
+            if (obj is Int64) { return (Int64)obj; }
             if (obj is decimal) { return (double)(decimal)obj; }
             if (obj is Int32) { return (Int32)obj; }
             return (double)obj;
@@ -123,6 +125,7 @@ namespace IXNODEX
             if (!ReadField(fieldKnownToExist, dr, fieldName, out object obj)) { return Double.NegativeInfinity; }
             if (Convert.IsDBNull(obj)) { return Double.NegativeInfinity; }
             if (obj is Int16) { return (Int16)obj; }
+            if (obj is Int64) { return (Int64)obj; }
             if (obj is decimal) { return (double)(decimal)obj; }
             if (obj is Int32) { return (Int32)obj; }
             return (double)obj;
@@ -135,6 +138,7 @@ namespace IXNODEX
         {
             if (!ReadField(fieldKnownToExist, dr, fieldName, out object obj)) { return Int32.MinValue; }
             if (Convert.IsDBNull(obj)) { return Int32.MinValue; }
+            if (obj is double) { return (Int32)(double)obj; }
             return (Int32)(decimal)obj;
         }
 
@@ -344,7 +348,7 @@ namespace IXNODEX
                             val = (bool)o ? "1" : "0";
                         else
                             val = o.ToString() ?? "";
-                        if (val.Contains(separator)) 
+                        if (val.Contains(separator) || val.Contains('"') || val.Contains('\n') || val.Contains('\r')) 
                             val = "\"" + val.Replace("\"", "\"\"") + "\"";
                         sb.Append(val);
                     }
