@@ -22,6 +22,7 @@ namespace IXNODEX.Helpers
         public RegularStackTraceLogger(Thread targetThread, int timeIntervalMs)
         {
             _watchdogThread = new Thread(ThreadMain);
+            _watchdogThread.IsBackground = true;
             TargetThread = targetThread;
             TimeIntervalMs = timeIntervalMs;
         }
@@ -51,13 +52,20 @@ namespace IXNODEX.Helpers
 
         private void LogThread(Thread thread)
         {
-            thread.Suspend();
+            try
+            {
+                thread.Suspend();
+            }
+            catch (ThreadStateException)
+            {
+                return;
+            }
             var stackTrace = new StackTrace(thread, true);
           
             var text = "Current stack trace " + thread.ManagedThreadId + " \"" + thread.Name + "\":\n" + stackTrace + "\n\n" + stackTrace.ToReadableString();
-            _logger.Info(text);
-
             thread.Resume();
+
+            _logger.Info(text);
         }
     }
 }
