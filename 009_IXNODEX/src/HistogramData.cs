@@ -112,6 +112,9 @@ namespace IXNODEX
 
 		private int CalculateBinIndex(double val)
 		{
+			if (CurrentBinSize <= double.Epsilon)
+				return val == Min ? 0 : -1;
+
 			return (int)((val - Min) / CurrentBinSize);
 		}
 
