@@ -15,6 +15,8 @@ namespace IXNODEX
             int? monatszuordnung = Helper.Numbers.TryString2Int(parts[2]);
             if (monatszuordnung == null)
                 return null;
+            if (parts[2].Length == 4)
+                monatszuordnung = monatszuordnung.Value - 2000;
             if (monatszuordnung.Value < 14)
                 akkr = "DKD-K-11801";
             else
@@ -34,6 +36,8 @@ namespace IXNODEX
             }
             if (akkr == "D-K-19408-01-00" && parts[2].Length < 4)
                 parts[2] = "20" + parts[2]; 
+            if (akkr == "DKD-K-11801" && parts[2].Length == 4)
+                parts[2] = parts[2].Substring(2);
             var longerString = parts[0] + "-" + parts[1] + "-" + akkr + "-" + parts[2] + "-" + parts[3];
             var result = DKDOrDAkkSMark.TryFromString(longerString);
             return result as IIxnodexDKDOrDAkkSMark;
