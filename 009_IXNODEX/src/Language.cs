@@ -145,7 +145,7 @@ namespace IXNODEX
 
         public override int GetHashCode()
         {
-            return _languageID.GetHashCode();
+            return _languageShort?.GetHashCode() ?? 0;
         }
 
         /// <summary>
