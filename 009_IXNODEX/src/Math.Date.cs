@@ -216,7 +216,7 @@ namespace IXNODEX
         public static DateInterval WeekOfDate(DateTime date)
         {
             var day = date.GetPrevWeekDay(DayOfWeek.Monday).Date;
-            return new DateInterval(day, day.AddDays(7).AddSeconds(-1), "diese Woche");
+            return new DateInterval(day, day.AddDays(7).AddSeconds(-1));
         }
 
         public static DateInterval ThisWeek
