@@ -102,7 +102,7 @@ namespace IXNODEX.Net
             {
                 if (_emailGroups == null)
                 {
-                    _emailGroups = new List<EMailGroup>();
+                    var emailGroups = new List<EMailGroup>();
                     foreach (var groupPrincipal in Groups)
                     {
                         try
@@ -110,13 +110,14 @@ namespace IXNODEX.Net
                             var members = groupPrincipal.GetMembers();
                             var group = new EMailGroup()
                                                      {GroupName = groupPrincipal.Name, EMails = BuildUserEMails(members)};
-                            _emailGroups.Add(group);
+                            emailGroups.Add(group);
                         }
                         catch (Exception ex)
                         {
                             _logger.Error("Cannot grep group members for EMailGroup " + groupPrincipal.DisplayName, ex);
                         }
                     }
+                    _emailGroups = emailGroups;
                 }
 
                 return _emailGroups;
