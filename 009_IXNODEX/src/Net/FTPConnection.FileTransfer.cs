@@ -21,6 +21,7 @@ namespace IXNODEX.Net {
         {
             FtpWebRequest request = GetNewHandle(path, WebRequestMethods.Ftp.MakeDirectory);
             FtpWebResponse response = (FtpWebResponse)request.GetResponse();
+            response.Close();
         }
 
         public override void Put(string localFilePath, string remoteFilePath, bool overWriteIfNewer)
