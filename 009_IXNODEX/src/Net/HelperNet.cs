@@ -18,8 +18,8 @@ namespace IXNODEX.Net
             var request = (HttpWebRequest)HttpWebRequest.Create(url);
             request.UseDefaultCredentials = true;
 
-            var response = (HttpWebResponse)request.GetResponse();
-            var source = response.GetResponseStream();
+            using (var response = (HttpWebResponse)request.GetResponse())
+            using (var source = response.GetResponseStream())
             using (var dest = new System.IO.FileStream(filePath.FullName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
             using (var writer = new BinaryWriter(dest))
             {
@@ -49,9 +49,14 @@ namespace IXNODEX.Net
                 if (e.Response != null)
                 {
                     byte[] buffer = new byte[3000];
-                    var stream = e.Response.GetResponseStream();
-                    stream.Read(buffer, 0, 3000);
-                    msg = new ASCIIEncoding().GetString(buffer);
+                    using (var errorResponse = e.Response)
+                    using (var stream = errorResponse.GetResponseStream())
+                    {
+                        int total = 0, read;
+                        while (total < buffer.Length && (read = stream.Read(buffer, total, buffer.Length - total)) > 0)
+                            total += read;
+                        msg = new ASCIIEncoding().GetString(buffer, 0, total);
+                    }
                 }
                 throw new Exception(e.Flatten() + "\n\n" + msg); // overwrite and forward complete error message
             }
@@ -69,7 +74,7 @@ namespace IXNODEX.Net
                 using (var response = (HttpWebResponse)request.GetResponse())
                 {
                     if (!allowRedirect)
-                        if (response.StatusCode.In(HttpStatusCode.Found, HttpStatusCode.MovedPermanently, HttpStatusCode.MovedPermanently))
+                        if (response.StatusCode.In(HttpStatusCode.Found, HttpStatusCode.MovedPermanently, HttpStatusCode.TemporaryRedirect))
                             return false;
 
                     return true;
