@@ -74,11 +74,11 @@ namespace IXNODEX.Net
                 {
                     string paramName = item.Name;
 
+                    rs.Write(_boundaryBytes, 0, _boundaryBytes.Length);
                     switch (item.Type)
                     {
                         case Parameter.ParameterType.String:
 
-                            rs.Write(_boundaryBytes, 0, _boundaryBytes.Length);
                             string paramFormat = "Content-Disposition: form-data; name=\"{0}\"\r\n\r\n{1}";
                             string stringParamAssembled = string.Format(paramFormat, paramName, item.AsString);
                             byte[] formitembytes = System.Text.Encoding.UTF8.GetBytes(stringParamAssembled);
@@ -95,9 +95,8 @@ namespace IXNODEX.Net
 
                             break;
                     }
-                    rs.Write(_boundaryBytes, 0, _boundaryBytes.Length);
                 }
-                byte[] trailer = System.Text.Encoding.ASCII.GetBytes("--\r\n");
+                byte[] trailer = System.Text.Encoding.ASCII.GetBytes("\r\n--" + _boundaryString + "--\r\n");
                 rs.Write(trailer, 0, trailer.Length);
             }
 
@@ -148,6 +147,13 @@ namespace IXNODEX.Net
                     ResponseString = ex.Message,
                     Exception = ex
                 };
+            }
+            finally
+            {
+                if (wresp != null)
+                {
+                    wresp.Close();
+                }
             }
         }
 
