@@ -32,7 +32,7 @@ namespace IXNODEX.Net
                 var val = arg.Substring(equal + 1, arg.Length - equal - 1);
                 val = val.Replace(":::::::::::::::", ";");
 
-                dict.Add(name, val);
+                dict[name] = val;
             }
 
             ret.Arguments = dict;
