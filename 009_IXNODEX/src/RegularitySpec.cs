@@ -48,7 +48,8 @@ namespace IXNODEX
 
 			return Mode == re.Mode
 			 && Interval == re.Interval
-			 && Offset == re.Offset;
+			 && Offset == re.Offset
+			 && Time == re.Time;
 		}
 
 		public override int GetHashCode()
@@ -83,6 +84,11 @@ namespace IXNODEX
 
 				case RegularityModes.MonthlyWeekday:
 					return "am 1. " + Weekday.GetWeekDayShortString() + " jedes " + (Interval == 1 ? "" : (Interval + ".")) + " Monats";
+
+				case RegularityModes.Yearly:
+					if (Interval == 1) return "jährlich";
+
+					return "alle " + Interval + " Jahre";
 
 				default: return "Error";
 			}
@@ -203,7 +209,7 @@ namespace IXNODEX
 					return d;
 
 				case RegularityModes.MonthlyDay:
-					if (!isFirst)
+					if (!isFirst && d >= GetDayInMonth(d, Math.Max(1, Offset)))
 						d = d.AddMonths(1);
 					d = GetDayInMonth(d, Math.Max(1, Offset));
 					while (!allowedDayPredicate(d))
@@ -220,7 +226,10 @@ namespace IXNODEX
 					return d;
 
 				case RegularityModes.Yearly:
-					d = d.AddYears(1);
+					if (!isFirst)
+						d = d.AddYears(1);
+					while (!allowedDayPredicate(d))
+						d = d.AddDays(1);
 					return d;
 
 				default:
