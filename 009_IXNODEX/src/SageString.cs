@@ -27,6 +27,8 @@ namespace IXNODEX
 
         public override bool Equals(object obj)
         {
+            if (obj is SageString other)
+                return _sNotNull == other._sNotNull;
             return ((object)_sNotNull).SafeEquals(obj);
         }
 
