@@ -123,7 +123,7 @@ namespace IXNODEX
                     factor = 60.0;
 
                 else if (this.Equals(km_h))
-                    factor = 0.06;
+                    factor = 1000.0 / 60.0;
 
                 else
                     factor = -1000000000000;
@@ -149,7 +149,7 @@ namespace IXNODEX
             else if (baseValue >= 1000)
                 szUnit = km_h;
 
-            else if( baseValue <=5000 )
+            else if( baseValue / mm_min.Factor <=5000 )
                 szUnit = mm_min;
 
             else
