@@ -98,7 +98,10 @@ namespace IXNODEX
 
             var entry = new Entry(now, newValue);
 
-            _entriesInWindow.Enqueue(entry);
+            lock (_entriesInWindow)
+            {
+                _entriesInWindow.Enqueue(entry);
+            }
 
 
             lock(_lastValueLock)
@@ -109,14 +112,17 @@ namespace IXNODEX
             var oldestValidDateTime = now - MaxStabilityTime;
 
             // Remove old entries 
-            while (true)
+            lock (_entriesInWindow)
             {
-                var e = _entriesInWindow.Peek();
+                while (true)
+                {
+                    var e = _entriesInWindow.Peek();
 
-                if (e.RecordTime < oldestValidDateTime)
-                    _entriesInWindow.Dequeue();
-                else
-                    break;
+                    if (e.RecordTime < oldestValidDateTime)
+                        _entriesInWindow.Dequeue();
+                    else
+                        break;
+                }
             }
 
             if (HasListeners)
@@ -188,7 +194,17 @@ namespace IXNODEX
             
             var minRecordTime = DateTime.Now - stabilityTime;
 
-            var values = _entriesInWindow.Where(e => e.RecordTime >= minRecordTime).Select(e => e.Value).ToArray();
+            double[] values;
+            lock (_entriesInWindow)
+            {
+                values = _entriesInWindow.Where(e => e.RecordTime >= minRecordTime).Select(e => e.Value).ToArray();
+            }
+
+            if (values.Length == 0)
+            {
+                average = double.MinValue; // illegal value to notify the caller
+                return false;
+            }
 
             average = values.Average();
 
