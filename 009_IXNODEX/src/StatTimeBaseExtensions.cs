@@ -63,7 +63,7 @@ namespace IXNODEX
                 case StatTimeBase.Day:
                     return midDate.StartOfDay();
                 case StatTimeBase.Week:
-                    return midDate.GetNextWeekDay(DayOfWeek.Monday);
+                    return midDate.StartOfDay().AddDays(-(((int)midDate.DayOfWeek + 6) % 7));
                 case StatTimeBase.Month:
                     return new DateTime(midDate.Year, midDate.Month, 1);
                 case StatTimeBase.Quarter:
@@ -330,7 +330,7 @@ namespace IXNODEX
             {
                 // start searching backwards
                 var window_end = timeBase.GetNextStartDate(toDate, 1, false);
-                var currInterval_end = timeBase.GetNextStartDate(toDate, 1, false).AddDays(-1);
+                var currInterval_end = timeBase.GetNextStartDate(toDate, 1, false).AddDays(-1).EndOfDay();
                 while (true)
                 {
                     var currStep = GetNextTimeStep(lastStep, givenTimeStep, true);
@@ -405,7 +405,7 @@ namespace IXNODEX
                 return 1;
             }
 
-            return givenTimeStep;
+            return stacked ? lastTimeStep + givenTimeStep : givenTimeStep;
         }
 
 
@@ -418,10 +418,10 @@ namespace IXNODEX
             switch (timeBase)
             {
                 case StatTimeBase.Month:
-                    return new DateTime(actualDate.Year, actualDate.Month, windowTemplateDate.Day);
+                    return new DateTime(actualDate.Year, actualDate.Month, Math.Min(windowTemplateDate.Day, DateTime.DaysInMonth(actualDate.Year, actualDate.Month)));
                 case StatTimeBase.Year:
 
-                    return new DateTime(actualDate.Year, windowTemplateDate.Month, windowTemplateDate.Day);
+                    return new DateTime(actualDate.Year, windowTemplateDate.Month, Math.Min(windowTemplateDate.Day, DateTime.DaysInMonth(actualDate.Year, windowTemplateDate.Month)));
                 default:
                     throw new IXNODEXNotImplementedException("GetWindowStartDate: " + timeBase);
             }
