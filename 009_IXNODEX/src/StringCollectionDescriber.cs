@@ -109,15 +109,16 @@ namespace IXNODEX
                     // item is dropped. E.g. with a working length of 17, text of 13 characters
                     // (about 0.76) drops the next item, while 4 characters (about 0.24) lets it be
                     // cut to 13.
+                    lengthExceeded = true;
                     if (visible == 0 || sb.Length == 0 || sb.Length / (double)workLength < 0.7)
                     {
-                        lengthExceeded = true;
                         sb.Append(p.Substring(0, workLength - sb.Length));
-                        sb.Append(Ellipsis);
+                        if (withEllipsis)
+                            sb.Append(Ellipsis);
                         visible++;
-                        if (visible < count)
-                            sb.Append(separator);
+                        return sb.ToString();
                     }
+                    sb.Length -= separator.Length;
                     break;
                 }
 
