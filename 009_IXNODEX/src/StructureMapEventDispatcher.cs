@@ -25,7 +25,7 @@ namespace IXNODEX
             var handlers = containerMaybe.GetAllInstances<IDomainEventHandler<EventType>>().OrderByDescending(h => h.Priority);
             foreach (var handler in handlers)
             {
-                if (handler is IDomainEventHandlerSessionSafe)
+                if (allowDispatchWithOpenContainer && handler is IDomainEventHandlerSessionSafe)
                 {
                     throw new Exception("Trying to raise event without container specified but with unsafe dispatcher/event and handler. This is forbidden due to safety reasons." + 
                         "\n\nHandler called: " + handler?.GetType() + " " + handler);
