@@ -204,7 +204,8 @@ namespace IXNODEX
 
     public override int GetHashCode()
     {
-      return (int)Value;
+      // Equality is approximate, so all instances share one hash code.
+      return 0;
     }
     
     [DebuggerStepThrough]
@@ -318,7 +319,7 @@ namespace IXNODEX
       // The digit shift applied by the * operator is discarded here. The result always gets this
       // instance's Digits plus additionalDigits.
       ValueType valueType = this * a;
-      valueType.Digits = Digits + additionalDigits;
+      valueType.Digits = Constants.IsValid(Digits) ? Digits + additionalDigits : int.MinValue;
       return valueType;
     }
 
@@ -557,7 +558,7 @@ namespace IXNODEX
       }
       else
       {
-        valueType.Digits = increment.Digits + additionalDigits.Value;
+        valueType.Digits = Constants.IsValid(increment.Digits) ? increment.Digits + additionalDigits.Value : int.MinValue;
       }
       return valueType;
     }
@@ -586,7 +587,7 @@ namespace IXNODEX
       }
       else
       {
-        valueType.Digits = increment.Digits + additionalDigits.Value;
+        valueType.Digits = Constants.IsValid(increment.Digits) ? increment.Digits + additionalDigits.Value : int.MinValue;
       }
       return valueType;
     }
