@@ -34,7 +34,10 @@ namespace IXNODEX {
                     return null;
                 }
                 Range r = new Range() { Min = parts[0].TrimOrNullIfWhitespace(), Max = parts[1].Trim() };
-                if(parts.Length > 2) r.Readout = parts[2].Trim();
+                if(parts.Length > 2) {
+                    if(s.Contains("@")) r.Readout = parts[2].Trim();
+                    else r.Tolerance = parts[2].Trim();
+                }
                 if(parts.Length > 3) r.Tolerance = parts[3].Trim();
                 return r;
             }
@@ -52,6 +55,7 @@ namespace IXNODEX {
 
         public string ToString(bool withUnit) {
             string unit = withUnit ? (this.Unit ?? "") : "";
+            if(this.Ranges.Count == 0) return "";
             var maxMinLength = this.Ranges.Max(r => r.Min == null ? 0 : r.Min.Length);
             var maxMaxLength = this.Ranges.Max(r => r.Max == null ? 0 : r.Max.Length);
             var maxReadoutLength = this.Ranges.Max(r => r.Readout == null ? 0 : r.Readout.Length);
@@ -99,7 +103,8 @@ namespace IXNODEX {
 
         public static UnitValueRangeSpec FromString(string unit, string s) {
             if(s.IsNullOrWhitespace()) return null;
-            s = s.Replace(unit, "").Replace("+-", "±"); // remove unit from string and clean +-
+            if(!string.IsNullOrEmpty(unit)) s = s.Replace(unit, "");
+            s = s.Replace("+-", "±"); // remove unit from string and clean +-
             UnitValueRangeSpec spec = new UnitValueRangeSpec();
             spec.Unit = unit;
 
