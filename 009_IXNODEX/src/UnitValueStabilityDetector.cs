@@ -64,7 +64,10 @@ namespace IXNODEX
             if (stabilityTolerance != null)
             {
                 if (stabilityTolerance.Value.Is0())
+                {
+                    MaxStabilityTime = oldStabilityTime;
                     throw new IXNODEXInconsistentDataException("Given stability tolerance is 0. Not supported.");
+                }
 
                 DefaultStabilityTolerance = stabilityTolerance.Value;
             }
