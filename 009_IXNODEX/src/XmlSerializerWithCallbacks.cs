@@ -10,6 +10,8 @@ namespace IXNODEX
 {
     public class XmlSerializerWithCallbacks : XmlSerializer
     {
+        private static readonly log4net.ILog _logger = log4net.LogManager.GetLogger(typeof(XmlSerializerWithCallbacks));
+
         private System.Collections.Generic.List<object> _deserializedObjects = new System.Collections.Generic.List<object>();
 
         public XmlSerializerWithCallbacks(Type type) : base(type)
@@ -126,6 +128,8 @@ namespace IXNODEX
             System.Reflection.PropertyInfo[] properties = type.GetProperties(BindingFlags.Public | BindingFlags.Instance);
             foreach (PropertyInfo property in properties)
             {
+                if (!property.CanRead || property.GetIndexParameters().Length > 0)
+                    continue;
                 try { 
                 if (property.PropertyType.GetInterface(typeof(System.Collections.Generic.IEnumerable<>).FullName)!=null)
                 {
@@ -144,9 +148,9 @@ namespace IXNODEX
                         CheckForDeserializationCallbacksInternal(propertyValue);
                     }
                 }
-                catch
+                catch (Exception e)
                 {
-
+                    _logger.Error("Deserialization callback of " + type.Name + "." + property.Name + " failed", e);
                 }
             }
         }
