@@ -8,6 +8,7 @@ namespace IXNODEX.GUI
         private double _min;
         private double _max;
         private double _increment;
+        private double? _defaultValue;
 
         public DoubleNumericUpDownGridCell() { }
         public DoubleNumericUpDownGridCell(double increment, double min, double max, double defaultValue)
@@ -15,6 +16,7 @@ namespace IXNODEX.GUI
             Increment = increment;
             Min = min;
             Max = max;
+            _defaultValue = defaultValue;
         }
 
         public override object Clone()
@@ -23,12 +25,18 @@ namespace IXNODEX.GUI
             result.Increment = Increment;
             result.Min = Min;
             result.Max = Max;
+            result._defaultValue = _defaultValue;
             return result;
         }
 
         public double Min { get { return _min; } set { _min = value; } }
         public double Max { get { return _max; } set { _max = value; } }
         public double Increment { get { return _increment; } set { _increment = value; } }
+
+        public override object DefaultNewRowValue
+        {
+            get { return _defaultValue.HasValue ? (object)_defaultValue.Value : base.DefaultNewRowValue; }
+        }
 
 
         public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
