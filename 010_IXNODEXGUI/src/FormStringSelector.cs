@@ -270,6 +270,7 @@ namespace IXNODEX.GUI
 
         private void tbFilter_TextChanged(object sender, EventArgs e)
         {
+            _lastAction = "filtered";
             FillList();
         }
 
