@@ -51,6 +51,8 @@ namespace IXNODEX.GUI
             SuspendLayout();
             ClientSize = new System.Drawing.Size(268, 252);
             Name = "FormUserControlHostBase";
+            FormClosing += FormUserControlHost_FormClosing;
+            FormClosed += FormUserControlHost_FormClosed;
             ResumeLayout(false);
         }
     }
