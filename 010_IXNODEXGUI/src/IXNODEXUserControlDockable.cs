@@ -116,7 +116,7 @@ namespace IXNODEX.GUI
                 }
             }
             
-            OnDialogCanClose(DialogResult.None);
+            OnDialogCanClose(DialogResult.OK);
         }
 
 
@@ -166,7 +166,6 @@ namespace IXNODEX.GUI
             var tab = new TabPage(title ?? userControl.Title);
             tab.Controls.Add(userControl);
             tabControl.Controls.Add(tab);
-            userControl.Dock = DockStyle.Fill;
 
             // Muss passen:
             if (userControl.Size.Height > tabControl.ClientSize.Height)
@@ -178,6 +177,7 @@ namespace IXNODEX.GUI
             {
                 ForceMinSize(this, Width + (userControl.Size.Width - tab.ClientSize.Width), Height);
             }
+            userControl.Dock = DockStyle.Fill;
             return tab;
         }
     }
