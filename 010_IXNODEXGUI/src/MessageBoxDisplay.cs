@@ -89,21 +89,23 @@ namespace IXNODEX.GUI
 		public T AskForStringSelection<T>(string title, IEnumerable<T> objs, Func<T, string> stringifier) where T : class
 		{
 			SimpleStringSelection items = SimpleStringSelection.FromObjectArray(objs, allowCustom: false, stringifier: stringifier);
-			FormStringSelector form = new FormStringSelector(title);
-			form.DataSource = items;
-
-			// No validator is set, so any entry of the list is accepted.
-			form.Validator = null;
-			DialogResult result = form.ShowDialog();
-			if (result == DialogResult.OK)
+			using (FormStringSelector form = new FormStringSelector(title))
 			{
-				var stringSelectable = (SimpleStringSelectableString)(object)form.Value;
-				if (stringSelectable == null)
+				form.DataSource = items;
+
+				// No validator is set, so any entry of the list is accepted.
+				form.Validator = null;
+				DialogResult result = form.ShowDialog();
+				if (result == DialogResult.OK)
+				{
+					var stringSelectable = (SimpleStringSelectableString)(object)form.Value;
+					if (stringSelectable == null)
+						return default(T);
+					return (T)stringSelectable.Object;
+				}
+				else
 					return default(T);
-				return (T)stringSelectable.Object;
 			}
-			else
-				return default(T);
 		}
 
 		/// <summary>
@@ -112,14 +114,16 @@ namespace IXNODEX.GUI
 		/// </summary>
 		public IStringSelectable AskForStringSelection(string title, IStringSelectableCollection data, InputStringValidator validator)
 		{
-			FormStringSelector form = new FormStringSelector(title);
-			form.DataSource = data;
-			form.Validator = validator;
-			DialogResult result = form.ShowDialog();
-			if (result == DialogResult.OK)
-				return (IStringSelectable)form.Value;
-			else
-				return null;
+			using (FormStringSelector form = new FormStringSelector(title))
+			{
+				form.DataSource = data;
+				form.Validator = validator;
+				DialogResult result = form.ShowDialog();
+				if (result == DialogResult.OK)
+					return (IStringSelectable)form.Value;
+				else
+					return null;
+			}
 		}
 
 		public bool AskYesNo(string question)
