@@ -69,19 +69,19 @@ namespace IXNODEX.GUI
 		/// </summary>
 		public void RefreshFilter()
 		{
-			_inactiveLoggerExacts = new List<string>();
-			_inactiveLoggerContains = new List<string>();
-			_inactiveLoggerPrefixes = new List<string>();
-			_inactiveLoggerSuffixes = new List<string>();
+			var inactiveLoggerExacts = new List<string>();
+			var inactiveLoggerContains = new List<string>();
+			var inactiveLoggerPrefixes = new List<string>();
+			var inactiveLoggerSuffixes = new List<string>();
 
 			if (FilterTrashLikeNHibernate)
 			{
-				_inactiveLoggerContains.Add("NHibernate");
+				inactiveLoggerContains.Add("NHibernate");
 			}
 			if (FilterNameSuffix != null && FilterNameSuffixEnabled)
 			{
 				string suffixPattern = Helper.Logger.GetNameSuffixPattern(FilterNameSuffix, false);
-				_inactiveLoggerSuffixes.Add(suffixPattern);
+				inactiveLoggerSuffixes.Add(suffixPattern);
 			}
 
 			foreach (var setting in LoggerSettings)
@@ -93,24 +93,20 @@ namespace IXNODEX.GUI
 				// "Foo*" silences "FooBar". A lone "*" trims to an empty string, which every name
 				// contains, so it silences all loggers.
 				if (setting.Name.StartsWith("*") && setting.Name.EndsWith("*"))
-					_inactiveLoggerContains.Add(setting.Name.Trim('*'));
+					inactiveLoggerContains.Add(setting.Name.Trim('*'));
 				else if (setting.Name.StartsWith("*"))
-					_inactiveLoggerSuffixes.Add(setting.Name.Trim('*'));
+					inactiveLoggerSuffixes.Add(setting.Name.Trim('*'));
 				else if (setting.Name.EndsWith("*"))
-					_inactiveLoggerPrefixes.Add(setting.Name.Trim('*'));
+					inactiveLoggerPrefixes.Add(setting.Name.Trim('*'));
 				else
-					_inactiveLoggerExacts.Add(setting.Name);
+					inactiveLoggerExacts.Add(setting.Name);
 			}
 
 			// Empty lists become null so that DoAppend can skip their loops.
-			if (_inactiveLoggerExacts.Count == 0)
-				_inactiveLoggerExacts = null;
-			if (_inactiveLoggerContains.Count == 0)
-				_inactiveLoggerContains = null;
-			if (_inactiveLoggerPrefixes.Count == 0)
-				_inactiveLoggerPrefixes = null;
-			if (_inactiveLoggerSuffixes.Count == 0)
-				_inactiveLoggerSuffixes = null;
+			_inactiveLoggerExacts = inactiveLoggerExacts.Count == 0 ? null : inactiveLoggerExacts;
+			_inactiveLoggerContains = inactiveLoggerContains.Count == 0 ? null : inactiveLoggerContains;
+			_inactiveLoggerPrefixes = inactiveLoggerPrefixes.Count == 0 ? null : inactiveLoggerPrefixes;
+			_inactiveLoggerSuffixes = inactiveLoggerSuffixes.Count == 0 ? null : inactiveLoggerSuffixes;
 		}
 
 		private List<string> _inactiveLoggerExacts;
@@ -137,33 +133,37 @@ namespace IXNODEX.GUI
 			if (LimitToThread != null && !Thread.CurrentThread.SafeEquals(LimitToThread))
 				return;
 
-			if (_inactiveLoggerExacts != null)
+			var inactiveLoggerExacts = _inactiveLoggerExacts;
+			if (inactiveLoggerExacts != null)
 			{
-				foreach (var logger in _inactiveLoggerExacts)
+				foreach (var logger in inactiveLoggerExacts)
 				{
 					if (loggerName == logger)
 						return;
 				}
 			}
-			if (_inactiveLoggerContains != null)
+			var inactiveLoggerContains = _inactiveLoggerContains;
+			if (inactiveLoggerContains != null)
 			{
-				foreach (var logger in _inactiveLoggerContains)
+				foreach (var logger in inactiveLoggerContains)
 				{
 					if (loggerName.Contains(logger))
 						return;
 				}
 			}
-			if (_inactiveLoggerPrefixes != null)
+			var inactiveLoggerPrefixes = _inactiveLoggerPrefixes;
+			if (inactiveLoggerPrefixes != null)
 			{
-				foreach (var logger in _inactiveLoggerPrefixes)
+				foreach (var logger in inactiveLoggerPrefixes)
 				{
 					if (loggerName.StartsWith(logger))
 						return;
 				}
 			}
-			if (_inactiveLoggerSuffixes != null)
+			var inactiveLoggerSuffixes = _inactiveLoggerSuffixes;
+			if (inactiveLoggerSuffixes != null)
 			{
-				foreach (var logger in _inactiveLoggerSuffixes)
+				foreach (var logger in inactiveLoggerSuffixes)
 				{
 					if (loggerName.EndsWith(logger))
 						return;
