@@ -268,6 +268,9 @@ namespace IXNODEX.GUI
                 newLine = lastIsSend.HasValue && lastIsSend != true;
             }
 
+            if (newLine && (data.EndsWith("\r") || data.EndsWith("\n")))
+                newLine = false;
+
             lastIsSend = true;
             AppendText(data + (newLine ? "\n" : ""), color: color);
 
