@@ -246,9 +246,17 @@ namespace IXNODEX.GUI.TrayNotification
 				{
 					owner.BeginInvokeIfRequired(c =>
 					{
-						_activeNotification = new TrayPopupNotification();
-						_activeNotification.SetMessage(item);
-						_activeNotification.Show();
+						lock (_activeNotificationLock)
+						{
+							if (_activeNotification != null)
+							{
+								QueueMessage(item);
+								return;
+							}
+							_activeNotification = new TrayPopupNotification();
+							_activeNotification.SetMessage(item);
+							_activeNotification.Show();
+						}
 					}, true);
 				}
 				else
