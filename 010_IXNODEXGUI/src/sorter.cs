@@ -65,10 +65,12 @@ namespace IXNODEX.GUI
             {
                 var j_m_x = FormDKDMarks.GetDKDMarkFromListItem(item_x);
                 var j_m_y = FormDKDMarks.GetDKDMarkFromListItem(item_y);
+                if (j_m_x == null && j_m_y == null)
+                    return 0;
                 if (j_m_x == null)
-                    return 0;
+                    return -1;
                 if (j_m_y == null)
-                    return 0;
+                    return +1;
 
                 return j_m_x.CompareTo(j_m_y);
 
@@ -102,7 +104,7 @@ namespace IXNODEX.GUI
                 var lv_Entry_x = (item_x.Tag as FormDKDMarks.Entry).Custom;
                 var lv_Entry_y = (item_y.Tag as FormDKDMarks.Entry).Custom;
                 // sort by string comparison             
-                return lv_Entry_x.CompareTo(lv_Entry_y);
+                return string.Compare(lv_Entry_x, lv_Entry_y);
 
             }
 
