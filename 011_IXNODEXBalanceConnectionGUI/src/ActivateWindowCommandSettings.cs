@@ -85,6 +85,11 @@ namespace IXNODEX.BalanceConnection.GUI
         /// </summary>
         SystemWindow _currentWindow;
 
+        /// <summary>
+        /// The cursor shown while a drag is in progress. It is loaded once and reused.
+        /// </summary>
+        Cursor _targetCursor;
+
 
         #endregion
 
@@ -216,7 +221,12 @@ namespace IXNODEX.BalanceConnection.GUI
             if (e.Button == System.Windows.Forms.MouseButtons.Left)
             {
                 this._dragging = true;
-                this.Cursor = new Cursor(new MemoryStream(Properties.Resources.TargetCursor));
+                if (_targetCursor == null)
+                {
+                    using (MemoryStream cursorStream = new MemoryStream(Properties.Resources.TargetCursor))
+                        _targetCursor = new Cursor(cursorStream);
+                }
+                this.Cursor = _targetCursor;
                 this._hoveredWindow = null;
                 this.picDrag.Image = this._imgApp;
             }
@@ -277,7 +287,8 @@ namespace IXNODEX.BalanceConnection.GUI
             {
                 // Hover is cleared here, so releasing over this application or the Progman window
                 // selects nothing.
-                _highlighter.Unhighlight(window);
+                if (_hoveredWindow != null)
+                    _highlighter.Unhighlight(_hoveredWindow);
                 _hoveredWindow = null;
             }
         }
@@ -302,6 +313,11 @@ namespace IXNODEX.BalanceConnection.GUI
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && _targetCursor != null)
+            {
+                _targetCursor.Dispose();
+                _targetCursor = null;
             }
             base.Dispose(disposing);
         }
