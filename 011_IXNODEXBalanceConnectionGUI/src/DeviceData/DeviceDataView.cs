@@ -310,6 +310,10 @@ namespace IXNODEX.BalanceConnection.GUI.DeviceData
 					{
 						if (isColumnCreated)
 						{
+							for (int i = 0; i < columnVariables.Count; i++)
+							{
+								listView1.Columns.RemoveAt(listView1.Columns.Count - 1);
+							}
 							columnVariables.Clear();
 							foreach (WeightAndVariables columnName in deviceInstanceReDatas.Last().Variables)
 							{
@@ -361,11 +365,14 @@ namespace IXNODEX.BalanceConnection.GUI.DeviceData
 						_initialFromDate = fromTimePickerDiagram.Value;
 					}
 				}
-				ResumeLayout();
 			}
 			catch (Exception ex)
 			{
 				_logger.Error("Generate Table Based On Device Instance: " + ex.Message + "\nStack Trace: " + ex.StackTrace + "\n" + (ex.InnerException != null ? "Inner Exception: " + ex.InnerException.Message + "\nInner Stack Trace: " + ex.InnerException.StackTrace : string.Empty));
+			}
+			finally
+			{
+				ResumeLayout();
 			}
 		}
 
@@ -415,7 +422,8 @@ namespace IXNODEX.BalanceConnection.GUI.DeviceData
 							}
 							else
 							{
-								throw new FormatException($"Invalid date/time format: '{weightAndVariable.Value}'. Expected format based on culture: {targetCulture.Name}");
+								_logger.Warn($"Invalid date/time format: '{weightAndVariable.Value}'. Expected format based on culture: {targetCulture.Name}");
+								deviceInstanceReData.PCDate = weightAndVariable.Value;
 							}
 						}
 						else if (weightAndVariable.Name == "pctime")
@@ -475,7 +483,7 @@ namespace IXNODEX.BalanceConnection.GUI.DeviceData
 				}
 
 				var listItem = listView1.Items.Add(deviceInstanceData.PCDate.ToString());
-				WeightValue tareUnit = WeightValue.TryFromString(deviceInstanceData.TareWeight);
+				WeightValue tareUnit = WeightValue.TryFromString(deviceInstanceData.TareWeight) ?? WeightValue.FromMg(0.0);
 				WeightValue convertedTareWeight = WeightValue.TryFromString(string.Format("{0} {1}", Helper.UnitHandler.convertToSelectedUnit(tareUnit.ValueInUnit(), tareUnit.Unit.ToString(), netWeight?.Unit.ToString()), netWeight?.Unit?.ToString()));
 				WeightValue unitSum = WeightValue.FromMg(netWeight?.Value ?? 0.0 + convertedTareWeight.Value);
 				WeightValue tareConvert = WeightValue.TryFromString(string.Format("{0} {1}", Helper.UnitHandler.convertToSelectedUnit(unitSum.ValueInUnit(), unitSum.Unit.ToString(), netWeight?.Unit.ToString()), netWeight?.Unit.ToString()));
@@ -585,6 +593,7 @@ namespace IXNODEX.BalanceConnection.GUI.DeviceData
 
 				// Draw the sort icon at the calculated position
 				e.Graphics.DrawImage(scaledSortImage, x, y);
+				scaledSortImage.Dispose();
 			}
 			catch (Exception ex)
 			{
