@@ -22,6 +22,7 @@ namespace IXNODEX.BalanceConnection.GUI
             UserControl = userControl;
             Controls.Add(userControl);
             UserControl.DialogCanClose += UserControl_DialogCanClose;
+            FormClosing += FormUserControlHost_FormClosing;
         }
 
         protected override void OnLoad(EventArgs e)
