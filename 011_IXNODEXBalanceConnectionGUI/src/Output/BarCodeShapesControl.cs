@@ -268,11 +268,21 @@ namespace IXNODEX.BalanceConnection.GUI.Output
         }
 
         /// <summary>
-        /// Same rule for height, with a fallback of 10. It writes ShapeConfig even for a barcode
-        /// element, because the height box is shared.
+        /// Same rule for height, with a fallback of 10. The height box is shared, so a barcode
+        /// element writes BarcodeConfig and a shape writes ShapeConfig.
         /// </summary>
         private void tbHeight_Leave(object sender, EventArgs e)
         {
+            if (BarShapeData.ElementType == PrintElementType.Barcode)
+            {
+                BarShapeData.BarcodeConfig.BarcodeHeightMm = int.TryParse(tbHeight.Text, out int b) ? b : 0;
+                if (BarShapeData.BarcodeConfig.BarcodeHeightMm == 0)
+                {
+                    CustomMessageBox.Show(Resources.Heightmm + " " + Resources.MorethanZeroError, "", MessageBoxButtons.OK, MessageBoxIcon.None);
+                    BarShapeData.BarcodeConfig.BarcodeHeightMm = 10;
+                }
+                return;
+            }
             BarShapeData.ShapeConfig.Height = int.TryParse(tbHeight.Text, out int a) ? a : 0;
             if (BarShapeData.ShapeConfig.Height == 0)
             {
