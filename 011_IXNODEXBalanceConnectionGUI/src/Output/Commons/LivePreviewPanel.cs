@@ -252,7 +252,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output.Commons
                 }
                 else if (el.ElementType == PrintElementType.Barcode)
                 {
-                    if (el.BarcodeConfig.BarcodeHeightMm < 0 || valueText.IsNullOrWhitespace()) return;
+                    if (el.BarcodeConfig.BarcodeHeightMm < 0 || valueText.IsNullOrWhitespace()) continue;
                     // The data is validated against the chosen symbology first; invalid data shows
                     // a red message in place of the barcode.
                     var passed = OutputOnPrinterPortRenderedSettings.BarcodeChecker(valueText, (BarcodeTypes)el.BarcodeConfig.BarcodeType);
@@ -311,8 +311,8 @@ namespace IXNODEX.BalanceConnection.GUI.Output.Commons
                                 // Any exception from encoding or drawing is caught and shown as a
                                 // red message at the element position; the element keeps its
                                 // previous Size.
-                                Brush errorBrush = new SolidBrush(Color.Red);
-                                Font errorFont = new Font(el.TextFont.Name, el.TextFont.Size * scale);
+                                using Brush errorBrush = new SolidBrush(Color.Red);
+                                using Font errorFont = new Font(el.TextFont.Name, el.TextFont.Size * scale);
                                 g.DrawString($"Gen Error", errorFont, errorBrush, px, py);
                                 _logger.Error($"Failed to generate barcode for text: {valueText}");
                             }
@@ -320,8 +320,8 @@ namespace IXNODEX.BalanceConnection.GUI.Output.Commons
                     }
                     else
                     {
-                        Brush errorBrush = new SolidBrush(Color.Red);
-                        Font errorFont = new Font(el.TextFont.Name, el.TextFont.Size * scale);
+                        using Brush errorBrush = new SolidBrush(Color.Red);
+                        using Font errorFont = new Font(el.TextFont.Name, el.TextFont.Size * scale);
                         g.DrawString($"Error in data", errorFont, errorBrush, px, py);
                         _logger.Error($"Invalid data for barcode: {valueText}");
                     }
@@ -330,7 +330,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output.Commons
                 {
                     // The pen width is multiplied by scale so strokes keep their proportion to the
                     // page in the preview.
-                    var pen = new Pen(el.ShapeConfig.ShapeColor, el.ShapeConfig.LineWidth * scale);
+                    using var pen = new Pen(el.ShapeConfig.ShapeColor, el.ShapeConfig.LineWidth * scale);
                     //shape size(cu)
                     float shapeWidth = (el.ShapeConfig?.Width ?? 0) * scale;
                     float shapeHeight = (el.ShapeConfig?.Height ?? 0) * scale;
@@ -363,11 +363,11 @@ namespace IXNODEX.BalanceConnection.GUI.Output.Commons
                     // The drawing font is scaled to the page, while the stored Size comes from
                     // MeasureString with el.Font and is multiplied by scale later, like the other
                     // sizes.
-                    Font text_font = new Font(el.TextFont.Name, el.TextFont.Size * scale);
+                    using Font text_font = new Font(el.TextFont.Name, el.TextFont.Size * scale);
                     SizeF textSize = g.MeasureString(el.OutputPattern.PatternString, el.Font);
                     el.Size = new SizeF(textSize.Width , textSize.Height );
 
-                    SolidBrush brush = new SolidBrush(el.TextFont.Color);
+                    using SolidBrush brush = new SolidBrush(el.TextFont.Color);
                     g.DrawString(valueText, text_font, brush, px, py);
                 }
 
