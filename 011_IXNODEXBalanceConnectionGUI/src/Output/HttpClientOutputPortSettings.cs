@@ -75,9 +75,10 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (components != null))
+            if (disposing)
             {
-                components.Dispose();
+                if (components != null)
+                    components.Dispose();
 
                 if (HttpClientOutputPort != null)
                     HttpClientOutputPort.PropertyChanged -= PortConfiguration_SettingsChanged;
