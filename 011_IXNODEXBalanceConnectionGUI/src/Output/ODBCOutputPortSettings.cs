@@ -78,6 +78,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
             if (_managerProcess != null && _managerProcess.HasExited)
             {
                 RefreshDataSources();
+                _managerProcess.Dispose();
                 _managerProcess = null;
             }
         }
@@ -90,9 +91,16 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (components != null))
+            if (disposing)
             {
-                components.Dispose();
+                if (components != null)
+                    components.Dispose();
+
+                if (_refreshTimer != null)
+                {
+                    _refreshTimer.Stop();
+                    _refreshTimer.Dispose();
+                }
 
                 if (ODBCOutputPort != null)
                     ODBCOutputPort.PropertyChanged -= PortConfiguration_SettingsChanged;
