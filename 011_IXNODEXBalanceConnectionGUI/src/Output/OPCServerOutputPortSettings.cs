@@ -48,9 +48,10 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (this.components != null))
+            if (disposing)
             {
-                this.components.Dispose();
+                if (this.components != null)
+                    this.components.Dispose();
                 if (this.OPCServerOutputPort != null)
                     this.OPCServerOutputPort.PropertyChanged -= this.PortConfiguration_SettingsChanged;
             }
