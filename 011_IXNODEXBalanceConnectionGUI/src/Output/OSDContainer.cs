@@ -107,12 +107,20 @@ namespace IXNODEX.BalanceConnection.GUI.Output
         private void OSDContainer_FormClosed(object sender, FormClosedEventArgs e)
         {
             OSDOutputControlRepository.Instance.IsOSDContainerClosed = true;
+            _repairOSDTimer.Stop();
+            _repairOSDTimer.Dispose();
         }
 
         private void RestoreLayoutFromSavedXML(object sender, EventArgs e)
         {
             LoadLayout();
             _restoreLayoutTimer.Stop();
+            foreach (BCUserControl pending in _controlsToBeAdded.ToList())
+            {
+                AddOSDControlInternal((IOSDControl)pending, true);
+                ((IOSDControl)pending).SetVisiMode(!chkHideBorder.Checked);
+            }
+            _controlsToBeAdded.Clear();
             btShowTriggerWindow.Checked = GetTriggerSelectedValue();
             _isDockLoaded = true;
         }
@@ -281,7 +289,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
                         }
                     }
 
-                    if (addControlDirectly || _isDockLoaded)
+                    if (addControlDirectly || _isDockLoaded || !File.Exists(Helper.GetLayoutPathBasedOnType(false)))
                     {
                         DockableContainer dockContent = new DockableContainer();
                         dockContent.UserControl = userControl;
@@ -374,8 +382,8 @@ namespace IXNODEX.BalanceConnection.GUI.Output
             this.InvokeSafe(new Action(() => {
                  try
                  {
-                     var uniqueIDToRemove = ((IOSDOutputControl)(IOSDOutputControl)control).GetUniqueID();
-                     _addedControls.RemoveAll((OSDcontrol) => ((IOSDOutputControl)(IOSDOutputControl)OSDcontrol).GetUniqueID() == uniqueIDToRemove);
+                     var uniqueIDToRemove = ((IOSDControl)control).GetUniqueID();
+                     _addedControls.RemoveAll((OSDcontrol) => ((IOSDControl)OSDcontrol).GetUniqueID() == uniqueIDToRemove);
                      this.RemoveOSDControlInternal(control);
                 }
                 catch (Exception ex)
@@ -389,11 +397,13 @@ namespace IXNODEX.BalanceConnection.GUI.Output
         {
             BCUserControl userControl = (BCUserControl)control;
             DockPane dockPane = this.dockPanel.Panes.FirstOrDefault(p => userControl.HasParent(p));
+            DockableContainer dockContent = this.dockPanel.Contents.OfType<DockableContainer>().FirstOrDefault(c => c.UserControl == userControl);
             if (dockPane != null)
             {
                 dockPane.Controls.Remove(userControl);
                 userControl.Dispose();
             }
+            dockContent?.Close();
         }
 
         private bool GetTriggerSelectedValue()
