@@ -204,7 +204,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 
 		private async Task ExportBasedonType(string fileName)
 		{
-			await Task.Run(() =>
+			new Action(() =>
 			{
 				var extension = Path.GetExtension(fileName).ToLower();
 				switch (extension)
@@ -230,7 +230,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 						CustomMessageBox.Show("Unsupported file type.", "");
 						break;
 				}
-			});
+			}).Invoke();
 		}
 
 		private void btSaveCSVAndOpen_Click(object sender, EventArgs e)
@@ -314,13 +314,14 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 				chkPause.Invalidate();
 			}
 		}
-		protected override async void Dispose(bool disposing)
+		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
 			{
+				_refreshTimer?.Dispose();
 				if (InstanceConfiguration.Coordinator.IdOfCreatedOSDDiagrams.IsNullOrEmpty() && !OSDOutputControlRepository.Instance.isAutoClose)
 				{
-					await ExportOnClose();
+					ExportOnClose().GetAwaiter().GetResult();
 				}
 				if (OSDOutputControlRepository.Instance.isLanguageSwitched)
 				{
@@ -355,7 +356,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 						{
 							OSDOutputControlRepository.Instance.IsConfirmationBoxEnabled = true;
 						}
-						await Task.Run(() =>
+						new Action(() =>
 						{ 
 						// Create a default file name
 						string defaultFileName = DateTime.Now.ToString(Resources.Table + "_yyyy_MM_dd__HH_mm_ss") + ".xlsx";
@@ -366,7 +367,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 
 						ExportHelper.ExportDataGridViewToExcel(dataGrid, defaultFilePath);
 						CustomMessageBox.Show(Resources.ExportCompleted, "");
-						});
+						}).Invoke();
 					}
 					else
                     {
