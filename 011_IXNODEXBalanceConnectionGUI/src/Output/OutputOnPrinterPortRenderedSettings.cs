@@ -368,19 +368,20 @@ namespace IXNODEX.BalanceConnection.GUI.Output
             _selectedElement.FontName = _font.Name;
             _selectedElement.FontColor = lbFontName.ForeColor;
 
-            if (!tbCoordinatesX.Text.IsNullOrWhitespace())
-                _selectedElement.PositionX = int.Parse(tbCoordinatesX.Text);
+            int parsed;
+            if (int.TryParse(tbCoordinatesX.Text, out parsed))
+                _selectedElement.PositionX = parsed;
 
-            if (!tbCoordinatesY.Text.IsNullOrWhitespace())
-                _selectedElement.PositionY = int.Parse(tbCoordinatesY.Text);
+            if (int.TryParse(tbCoordinatesY.Text, out parsed))
+                _selectedElement.PositionY = parsed;
 
             _selectedElement.IsPicture = cbIsPictureDataPath.Checked;
 
             // `_barcodeConfig` is null after a font is picked, so saving then stores no barcode
             // configuration on the element.
             _selectedElement.BarcodeConfig = _barcodeConfig;
-            if (!tbScalePercent.Text.IsNullOrWhitespace())
-                _selectedElement.ScalePercent = int.Parse(tbScalePercent.Text);
+            if (int.TryParse(tbScalePercent.Text, out parsed))
+                _selectedElement.ScalePercent = parsed;
         }
 
         /// <summary>
