@@ -56,9 +56,10 @@ namespace IXNODEX.BalanceConnection.GUI.Output
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (components != null))
+            if (disposing)
             {
-                components.Dispose();
+                if (components != null)
+                    components.Dispose();
                 if(this.ShellExecuteOutputPort != null)
                     this.ShellExecuteOutputPort.PropertyChanged -= PortConfiguration_SettingsChanged;
             }
