@@ -66,6 +66,10 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         /// </summary>
         bool _isBluetoothOff = false;
         /// <summary>
+        /// Set by applyButton_Click when every apply check has passed.
+        /// </summary>
+        bool _applyChecksPassed = false;
+        /// <summary>
         /// Used by SetBLEText to marshal itself onto the UI thread.
         /// </summary>
         private delegate void deviceAdder(BLEPortConfiguration bLEPort);
@@ -101,6 +105,12 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
                 _deviceWatcher.Dispose();
                 _deviceWatcher = null;
             }
+            if (_refreshPortsTimer != null)
+            {
+                _refreshPortsTimer.Stop();
+                _refreshPortsTimer.Dispose();
+                _refreshPortsTimer = null;
+            }
         }
 
         /// <summary>
@@ -135,6 +145,10 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         public void OnAccept()
         {
             applyButton_Click(null, null);
+            if (!_applyChecksPassed)
+            {
+                return;
+            }
             _initialBLEId = _localPortConfiguration.BLEID;
             BLEPortConfiguration tempConfig = ReadSettingsToObject();
             tempConfig.BLEID = _localPortConfiguration.BLEID;
@@ -410,6 +424,9 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
             catch (Exception ex)
             {
                 _logger.Error("ServiceValueChanged throws error :" + ex.FlatMessage());
+                progressLoader.Visible = false;
+                readCharComboBox.EndUpdate();
+                writeCharComboBox.EndUpdate();
             }
         }
 
@@ -448,9 +465,17 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         /// </summary>
         private void DeviceFoundHandler(BLEPortConfiguration device)
         {
-            if (availableBLEDevices.All(bleDevice => bleDevice.BLEID != device.BLEID))
+            bool isNewDevice;
+            lock (availableBLEDevices)
             {
-                availableBLEDevices.Add(device);
+                isNewDevice = availableBLEDevices.All(bleDevice => bleDevice.BLEID != device.BLEID);
+                if (isNewDevice)
+                {
+                    availableBLEDevices.Add(device);
+                }
+            }
+            if (isNewDevice)
+            {
                 if ((showAllDevices.Checked || Helper.IsIxnodexBluetoothDevice(device.BLEName)) && !availableBLEListBox.Items.Contains(device))
                 {
                     SetBLEText(device);
@@ -486,19 +511,22 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
             {
                 applyButton.Enabled = false;
             }
-            foreach (BLEPortConfiguration bleDevice in availableBLEDevices)
+            lock (availableBLEDevices)
             {
-                // Swaps the watcher's entry for the saved device with the PortConfiguration object
-                // and selects it. The selection handler then sees the same name as _tempBLEName
-                // and does not reset the advanced state.
-                if (PortConfiguration != null)
+                foreach (BLEPortConfiguration bleDevice in availableBLEDevices)
                 {
-                    if (bleDevice.BLEID == PortConfiguration.BLEID)
+                    // Swaps the watcher's entry for the saved device with the PortConfiguration object
+                    // and selects it. The selection handler then sees the same name as _tempBLEName
+                    // and does not reset the advanced state.
+                    if (PortConfiguration != null)
                     {
-                        availableBLEListBox.Items.Remove(bleDevice);
-                        availableBLEListBox.Items.Add(PortConfiguration);
-                        availableBLEListBox.SelectedItem = PortConfiguration;
-                        availableBLEListBox.Text = bleDevice.BLEName;
+                        if (bleDevice.BLEID == PortConfiguration.BLEID)
+                        {
+                            availableBLEListBox.Items.Remove(bleDevice);
+                            availableBLEListBox.Items.Add(PortConfiguration);
+                            availableBLEListBox.SelectedItem = PortConfiguration;
+                            availableBLEListBox.Text = bleDevice.BLEName;
+                        }
                     }
                 }
             }
@@ -526,11 +554,14 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
             }
             availableBLEListBox.Items.Clear();
             availableBLEListBox.BeginUpdate();
-            foreach (BLEPortConfiguration bleDevice in availableBLEDevices)
+            lock (availableBLEDevices)
             {
-                if ((showAllDevices.Checked || Helper.IsIxnodexBluetoothDevice(bleDevice.BLEName)) && !availableBLEListBox.Items.Contains(bleDevice))
+                foreach (BLEPortConfiguration bleDevice in availableBLEDevices)
                 {
-                    SetBLEText(bleDevice);
+                    if ((showAllDevices.Checked || Helper.IsIxnodexBluetoothDevice(bleDevice.BLEName)) && !availableBLEListBox.Items.Contains(bleDevice))
+                    {
+                        SetBLEText(bleDevice);
+                    }
                 }
             }
             availableBLEListBox.EndUpdate();
@@ -548,8 +579,9 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         {
             if (readCharComboBox.SelectedItem != null)
             {
-                _localPortConfiguration.ReadCharacteristicsUUID = readCharComboBox.SelectedItem.ToString();
-                applyButton.Enabled = ValidateSelectedCharValue((writeCharComboBox.SelectedItem??"").ToString());
+                string selectedRead = readCharComboBox.SelectedItem.ToString();
+                _localPortConfiguration.ReadCharacteristicsUUID = ValidateSelectedCharValue(selectedRead) ? selectedRead : null;
+                applyButton.Enabled = ValidateSelectedCharValue(selectedRead) && ValidateSelectedCharValue((writeCharComboBox.SelectedItem??"").ToString());
             }
         }
         /// <summary>
@@ -559,8 +591,9 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         {   
             if (writeCharComboBox.SelectedItem != null)
             {
-                _localPortConfiguration.WriteCharacteristicsUUID = writeCharComboBox.SelectedItem.ToString();
-                applyButton.Enabled = ValidateSelectedCharValue((readCharComboBox.SelectedItem ?? "").ToString());
+                string selectedWrite = writeCharComboBox.SelectedItem.ToString();
+                _localPortConfiguration.WriteCharacteristicsUUID = ValidateSelectedCharValue(selectedWrite) ? selectedWrite : null;
+                applyButton.Enabled = ValidateSelectedCharValue(selectedWrite) && ValidateSelectedCharValue((readCharComboBox.SelectedItem ?? "").ToString());
             }
         }
         /// <summary>
@@ -656,8 +689,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
             
             if (_isBluetoothOff)
             {
-                Task _watcherTask = Task.Run(() => InitializeBLEDeviceWatcher());
-                _watcherTask.Wait();
+                await InitializeBLEDeviceWatcher();
             }
             // An access-denied entry in either box triggers a reload of the stored service's
             // characteristics, with the stored selections put back first.
@@ -668,19 +700,22 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
                 servicesComboBox.SelectedItem = _localPortConfiguration.ServiceUUID;
                 await SetReadAndWriteCharsOfSelectedService();
             }
-            // A saved advanced device whose services loaded, but which the watcher has not
-            // reported, is added to the list so it can still be selected.
-            if (_localPortConfiguration.AdvancedSettings && servicesComboBox.Items.Count > 0 && !servicesComboBox.Items.Contains(Properties.Resources.LoadingServices) && !servicesComboBox.Items.Contains(Properties.Resources.Unreachable) && availableBLEDevices.All(bleDevice => bleDevice.BLEID != _localPortConfiguration.BLEID))
+            lock (availableBLEDevices)
             {
-                availableBLEDevices.Add(_localPortConfiguration);
-                SetBLEText(_localPortConfiguration);
-            }
-            // Re-selects the working device when the list has no selection but the device is
-            // known.
-            if (availableBLEListBox.SelectedItem == null && availableBLEDevices.Any(bleDevice => bleDevice.BLEID == _localPortConfiguration.BLEID))
-            {
-                availableBLEListBox.SelectedItem = _localPortConfiguration;
-                availableBLEListBox.Text = _localPortConfiguration.BLEName;
+                // A saved advanced device whose services loaded, but which the watcher has not
+                // reported, is added to the list so it can still be selected.
+                if (_localPortConfiguration.AdvancedSettings && servicesComboBox.Items.Count > 0 && !servicesComboBox.Items.Contains(Properties.Resources.LoadingServices) && !servicesComboBox.Items.Contains(Properties.Resources.Unreachable) && availableBLEDevices.All(bleDevice => bleDevice.BLEID != _localPortConfiguration.BLEID))
+                {
+                    availableBLEDevices.Add(_localPortConfiguration);
+                    SetBLEText(_localPortConfiguration);
+                }
+                // Re-selects the working device when the list has no selection but the device is
+                // known.
+                if (availableBLEListBox.SelectedItem == null && availableBLEDevices.Any(bleDevice => bleDevice.BLEID == _localPortConfiguration.BLEID))
+                {
+                    availableBLEListBox.SelectedItem = _localPortConfiguration;
+                    availableBLEListBox.Text = _localPortConfiguration.BLEName;
+                }
             }
             selectedDeviceText.TextAlign = ContentAlignment.MiddleLeft;
             selectedDeviceText.BackColor = Color.White;
@@ -694,6 +729,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         /// </summary>
         private void applyButton_Click(object sender, EventArgs e)
         {
+            _applyChecksPassed = false;
             try
             {
                 if (_isAdvancedOptions && (servicesComboBox.Items.Count == 0 || servicesComboBox.Items.Contains(Properties.Resources.Unreachable)))
@@ -727,6 +763,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
                         return;
                     }
                 }
+                _applyChecksPassed = true;
                 // Only a real button click (non-null sender) in advanced mode shows the success
                 // message; OnAccept passes null.
                 if (sender != null)
