@@ -210,6 +210,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
             {
                 number = 0;
                 string numberString = string.Empty;
+                if (input == null) return false;
 
                 for (int i = 0; i < input.Length; i++)
                 {
@@ -394,7 +395,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
                 chkKeepConnectionAlive.Visible = false;
             }
 
-            addInputToolStripMenuItem.Visible = isUnlocked;
+            addInputToolStripMenuItem.Available &= isUnlocked;
 
             treeView.Update();
         }
@@ -419,6 +420,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
                 var selectedPort = GetSelectedThing() as IInput;
                 if (selectedPort != null) selectedPort.Enabled = !selectedPort.Enabled;
                 ChangeChkPortEnabledButton(selectedPort);
+                RefreshPortsList();
             }
             else
             {
@@ -656,7 +658,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
 
         private void Delete_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Delete && _isSettingsUnlocked)
+            if (e.KeyCode == Keys.Delete && _isSettingsUnlocked && !UserConfiguration.CentralizedSettingsLocked)
             {
                 RemovePorts();
             }
@@ -672,7 +674,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
                 else
                 {
                     var port = treeView.SelectedNode?.Tag as Coordinator.KnownInputPort;
-                    if (port != null)
+                    if (port != null && port.Inputs.Count == 1)
                     {
                         foreach (IInput portInput in port.Inputs)
                         {
