@@ -474,7 +474,7 @@ namespace IXNODEX.BalanceConnection.GUI.TC
             if (chkFilterStream.Checked && data.ToEncodedString().StartsWith("SJR "))
                 return null;
             string txt = data.ToEncodedString(this.Encoding);
-            string[] parts = txt.Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
+            string[] parts = txt.Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
 
             DataThing lastThing = null;
             foreach (var p in parts)
@@ -598,7 +598,7 @@ namespace IXNODEX.BalanceConnection.GUI.TC
 
         private void chkStop_CheckedChanged(object sender, EventArgs e)
         {
-            if (chkStop.Checked)
+            if (!chkStop.Checked)
                 return;
             UpdateScreen();
         }
