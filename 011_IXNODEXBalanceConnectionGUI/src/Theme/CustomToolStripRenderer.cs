@@ -41,7 +41,7 @@ namespace IXNODEX.BalanceConnection.GUI.Theme
                     e.Item.ForeColor = Color.White;
                 }
                 else if (e.Item is ToolStripMenuItem item && item.BackColor != Color.DeepSkyBlue &&
-                         e.Item.Selected || e.Item.Pressed)
+                         (e.Item.Selected || e.Item.Pressed))
                 {
                     e.Graphics.FillRectangle(_darkSelectionColor, e.Item.ContentRectangle);
                 }
@@ -127,6 +127,7 @@ namespace IXNODEX.BalanceConnection.GUI.Theme
                 // = 2.
                 var vPos = e.Item.Bounds.Height / 4;
                 e.Graphics.DrawLine(pen, e.Item.Bounds.Left - 3, vPos, e.Item.Bounds.Right, vPos);
+                pen.Dispose();
             }
             else
             {
