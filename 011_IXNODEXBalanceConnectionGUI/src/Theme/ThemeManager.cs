@@ -30,6 +30,8 @@ namespace IXNODEX.BalanceConnection.GUI.Theme
 
         static System.Collections.Generic.List<string> transparentBackgroundWidgets = new System.Collections.Generic.List<string> { "Label" };
 
+        static System.Runtime.CompilerServices.ConditionalWeakTable<Button, object> grownButtons = new System.Runtime.CompilerServices.ConditionalWeakTable<Button, object>();
+
         public static void ToggleTheme(IntPtr Handle)
         {
             IsDarkMode = !IsDarkMode;
@@ -104,7 +106,11 @@ namespace IXNODEX.BalanceConnection.GUI.Theme
                             btn.BackColor = Color.FromArgb(90, 90, 90);
                             btn.FlatStyle = btn.Text.IsNullOrWhitespace() ? FlatStyle.Standard : FlatStyle.Flat;
                             btn.FlatAppearance.BorderColor = Color.FromArgb(100, 100, 100);
-                            btn.Height += btn.Text.IsNullOrWhitespace() ? 0 : 1;
+                            if (!btn.Text.IsNullOrWhitespace() && !grownButtons.TryGetValue(btn, out _))
+                            {
+                                grownButtons.Add(btn, new object());
+                                btn.Height += 1;
+                            }
 
                             btn.MouseEnter -= Button_MouseEnter;
                             btn.MouseEnter += Button_MouseEnter;
@@ -123,6 +129,8 @@ namespace IXNODEX.BalanceConnection.GUI.Theme
                             btn.MouseEnter -= Button_MouseEnter;
                             btn.MouseLeave -= Button_MouseLeave;
                             btn.UseVisualStyleBackColor = true;
+                            if (grownButtons.Remove(btn))
+                                btn.Height -= 1;
                         }
                     }
                 }
@@ -397,6 +405,7 @@ namespace IXNODEX.BalanceConnection.GUI.Theme
             {
                 int[] useImmersiveDarkMode = { 0 };
                 DwmSetWindowAttribute(Handle, DWMWA_USE_IMMERSIVE_DARK_MODE, useImmersiveDarkMode, 4);
+                DwmSetWindowAttribute(Handle, DWMWA_USE_IMMERSIVE_LIGHT_MODE, useImmersiveDarkMode, 4);
             }
         }
 
@@ -495,19 +504,25 @@ namespace IXNODEX.BalanceConnection.GUI.Theme
             var loc = tabControl.Location;
             loc.X += previousTabsWidth + 4;
             // Üstteki Tabpage'lerin alanları dolu değil, ondan dolayı renkli panel ekliyoruz
-            var panel = new Panel
+            var panelName = tabControl.Name + "TabHeaderPanel";
+            var panel = tabControl.Parent?.Controls[panelName] as Panel;
+            if (panel == null)
             {
-                BackColor = Color.FromArgb(128, 70, 70, 70),
-                Location = loc,
-                Size = new Size(tabControl.Width - previousTabsWidth, previousTabHeight),
-                Enabled = false
-            };
+                panel = new Panel
+                {
+                    Name = panelName,
+                    BackColor = Color.FromArgb(128, 70, 70, 70),
+                    Enabled = false
+                };
 
-            if (tabControl.Parent != null && !tabControl.Parent.Controls.IsReadOnly)
-            {
-                tabControl.Parent.Controls.Add(panel);
-                panel.BringToFront();
+                if (tabControl.Parent != null && !tabControl.Parent.Controls.IsReadOnly)
+                {
+                    tabControl.Parent.Controls.Add(panel);
+                    panel.BringToFront();
+                }
             }
+            panel.Location = loc;
+            panel.Size = new Size(tabControl.Width - previousTabsWidth, previousTabHeight);
 
             using (Brush backgroundBrush = new SolidBrush(Color.FromArgb(70, 70, 70)))
             {
@@ -520,7 +535,7 @@ namespace IXNODEX.BalanceConnection.GUI.Theme
             }
 
             // Arkaplan Rengi
-            g.FillRectangle(new SolidBrush(e.State == DrawItemState.Selected ? Color.FromArgb(70, 70, 70) : Color.FromArgb(47, 47, 49)), e.Bounds);
+            g.FillRectangle(new SolidBrush((e.State & DrawItemState.Selected) == DrawItemState.Selected ? Color.FromArgb(70, 70, 70) : Color.FromArgb(47, 47, 49)), e.Bounds);
 
             // Yazı rengi (beyaz)
             TextRenderer.DrawText(g, tabControl.TabPages[e.Index].Text, tabControl.Font, tabRect, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
