@@ -10,7 +10,7 @@ namespace IXNODEX.BalanceConnection.Output
         public override bool MayChangeWhileOpen => true;
         public override bool HasPattern => true;
 
-        public BatchFileRollingStrategy() 
+        public BatchFileRollingStrategy() : this(null)
         {
 
         }
@@ -25,10 +25,13 @@ namespace IXNODEX.BalanceConnection.Output
 
         public override bool MatchesPattern(string actualFileName)
         {
-            // Matches by containment of the pattern's file name without extension, so the literal
-            // "{NR}" placeholder is part of what must appear; a null pattern makes
-            // Path.GetFileNameWithoutExtension return null and Contains throw.
-            return actualFileName != null && actualFileName.Contains(Path.GetFileNameWithoutExtension(FilePathPattern));
+            // Matches by containment of the pattern's file name without extension, up to the
+            // "{NR}" placeholder; a null pattern makes
+            // Path.GetFileNameWithoutExtension return null and the lookup throw.
+            string stem = Path.GetFileNameWithoutExtension(FilePathPattern);
+            int nr = stem.IndexOf("{NR}", StringComparison.Ordinal);
+            if (nr >= 0) stem = stem.Substring(0, nr);
+            return actualFileName != null && actualFileName.Contains(stem);
         }
 
         protected override string GetFileName()
