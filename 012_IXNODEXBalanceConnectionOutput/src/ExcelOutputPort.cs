@@ -53,7 +53,6 @@ namespace IXNODEX.BalanceConnection.Output
 
         protected override Result CloseInternal()
         {
-            ReleaseExcelApplication();
             lock (_globalExcelLock)
             {
                 if (_excelApplicationStartedByBC
@@ -72,6 +71,7 @@ namespace IXNODEX.BalanceConnection.Output
                         _logger.Error("Could not close excel application", ex);
                     }
                 }
+                ReleaseExcelApplication();
             }
             return Result.Success();
         }
@@ -130,6 +130,8 @@ namespace IXNODEX.BalanceConnection.Output
                     if (!package.IsParsed)
                         return Result.Waiting(null);
                     break;
+                case ExcelOutputModes.NotSet:
+                    return Result.Error("Excel output mode not set.");
                 default:
                     throw new Exception("Unknown excel output mode.");
             }
@@ -402,7 +404,7 @@ namespace IXNODEX.BalanceConnection.Output
             bool isFirstRow;
             // Get initial position
             if (_tabularNextFreeRow < 0 || !Configuration.TargetCellRange.IsNullOrWhitespace() && _initialTargetCellRange.ToUpper() != Configuration.TargetCellRange.ToUpper())
-                TabularGetStartRowCol(workSheet, 0, GetColumnIndexes(Configuration.TableColumns), out isFirstRow);
+                TabularGetStartRowCol(workSheet, 0, Configuration.TableColumns.SafeAny() ? GetColumnIndexes(Configuration.TableColumns) : new List<int> { 0 }, out isFirstRow);
 
 
             var rawData = package.RawData.ToEncodedString();
@@ -893,6 +895,7 @@ namespace IXNODEX.BalanceConnection.Output
                 {
                     var lastCellValue = range.Cells[1, Type.Missing];
                     SetCellValue(valueString, lastCellValue);
+                    return true;
                 }
             }
 
@@ -1009,7 +1012,10 @@ namespace IXNODEX.BalanceConnection.Output
                 // Try to get target workbook
                 var application = GetTargetWorkbook(true, fromCommandSequence);
                 if (application == null)
-                    application = GetExcelApplication(false).ActiveWorkbook;
+                    application = GetExcelApplication(false)?.ActiveWorkbook;
+
+                if (application == null)
+                    return;
 
                 SaveWorkbook(application, filePath);
             }
@@ -1038,10 +1044,15 @@ namespace IXNODEX.BalanceConnection.Output
                 // Unlock sheet, if protected.
                 EnsureUnlocked(workSheet);
 
-                Range range = workSheet.Range[cellRange];
-                range.ClearContents();
-
-                EnsureLocked(workSheet);
+                try
+                {
+                    Range range = workSheet.Range[cellRange];
+                    range.ClearContents();
+                }
+                finally
+                {
+                    EnsureLocked(workSheet);
+                }
             }
         }
 
