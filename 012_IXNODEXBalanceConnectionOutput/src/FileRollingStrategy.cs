@@ -176,7 +176,7 @@ namespace IXNODEX.BalanceConnection.Output
         {
             // Rebuilds the path from the directory, the name without extension, a dash, the token
             // and the original extension, which keeps its leading dot.
-            return Path.GetDirectoryName(filePath) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(filePath) + "-" + NumberVariableString +
+            return Path.Combine(Path.GetDirectoryName(filePath) ?? string.Empty, Path.GetFileNameWithoutExtension(filePath) + "-") + NumberVariableString +
                    Path.GetExtension(filePath);
         }
 
