@@ -105,7 +105,7 @@ namespace IXNODEX.BalanceConnection.Output.Helpers
 
                         if (s2.Points.Count > 0)
                         {
-                            s2.Points.RemoveAt(0);
+                            s2.Points.Clear();
                         }
 
                         foreach (var point in s.Points)
@@ -233,7 +233,36 @@ namespace IXNODEX.BalanceConnection.Output.Helpers
 
                 if (index != -1)
                 {
-                    dataGrid.DataSource = TableDataList[index].CloneGrid.DataSource;
+                    var saved = TableDataList[index].CloneGrid;
+                    if (saved.DataSource == null)
+                    {
+                        dataGrid.DataSource = null;
+                        dataGrid.Rows.Clear();
+                        dataGrid.Columns.Clear();
+
+                        foreach (DataGridViewColumn column in saved.Columns)
+                        {
+                            dataGrid.Columns.Add((DataGridViewColumn) column.Clone());
+                        }
+
+                        foreach (DataGridViewRow row in saved.Rows)
+                        {
+                            if (!row.IsNewRow)
+                            {
+                                DataGridViewRow nr = (DataGridViewRow) row.Clone();
+                                for (int i = 0; i < row.Cells.Count; i++)
+                                {
+                                    nr.Cells[i].Value = row.Cells[i].Value;
+                                }
+
+                                dataGrid.Rows.Add(nr);
+                            }
+                        }
+                    }
+                    else
+                    {
+                        dataGrid.DataSource = saved.DataSource;
+                    }
                 }
             }
             catch (Exception ex)
