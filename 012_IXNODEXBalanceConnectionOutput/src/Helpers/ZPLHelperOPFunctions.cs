@@ -55,11 +55,12 @@ namespace IXNODEX.BalanceConnection.Output.Helpers
             var fontFamily = argumentValues[2];
             var fontSize = Helper.Numbers.TryString2Double(argumentValues[3]).GetValueOrDefault(12);
             fontSize = Math.Min(72, fontSize);
-            var font = new Font(fontFamily, (float)fontSize);
-
-            var renderer = new GRFRenderer(300);
-            var result = renderer.RenderText(name, text, font);
-            return result;
+            using (var font = new Font(fontFamily, (float)fontSize))
+            {
+                var renderer = new GRFRenderer(300);
+                var result = renderer.RenderText(name, text, font);
+                return result;
+            }
         }
     }
 
@@ -97,9 +98,12 @@ namespace IXNODEX.BalanceConnection.Output.Helpers
                 _logger.ErrorFormat("Could not load image file {0}: {1}", path, ex.FlatMessage());
                 return "error";
             }
-            var renderer = new GRFRenderer(300);
-            var result = renderer.RenderBitmap(name, image, RotateFlipType.RotateNoneFlipNone);
-            return result;
+            using (image)
+            {
+                var renderer = new GRFRenderer(300);
+                var result = renderer.RenderBitmap(name, image, RotateFlipType.RotateNoneFlipNone);
+                return result;
+            }
         }
     }
 
