@@ -102,7 +102,7 @@ namespace IXNODEX.Printing {
         }
 
         public string RenderText(string name, string text, Font font, RotateFlipType rotateFlip) {
-            var bitmap = RenderTextToBitmap(name, text, font, rotateFlip);
+            using var bitmap = RenderTextToBitmap(name, text, font, rotateFlip);
 
             return RenderBitmap(name, bitmap, RotateFlipType.RotateNoneFlipNone);
         }
