@@ -45,11 +45,16 @@ namespace IXNODEX.BalanceConnection.Output
 
         protected override Result CloseInternal()
         {
-            // Only the main window is closed here, since TriggerControl is closed only by
-            // EnsureControlAvailable when the trigger window is switched off. The result is always
-            // Success.
+            // The main window and, if present, the trigger window are closed here. The result is
+            // always Success.
             if (Control != null)
                 ControlRepository.Close(Control);
+
+            if (TriggerControl != null)
+            {
+                ControlRepository.Close(TriggerControl);
+                TriggerControl = null;
+            }
 
             return Result.Success();
         }
