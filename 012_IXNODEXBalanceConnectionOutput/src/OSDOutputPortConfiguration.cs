@@ -96,7 +96,7 @@ namespace IXNODEX.BalanceConnection.Output
         public double HistogramBinSize
         {
             get { return _histogramBucketSize; }
-            set { SetProperty(ref _histogramBucketSize, value, "HistogramBucketSize"); }
+            set { SetProperty(ref _histogramBucketSize, value, "HistogramBinSize"); }
         }
 
         public List<OSDTableColumn> TableColumns
