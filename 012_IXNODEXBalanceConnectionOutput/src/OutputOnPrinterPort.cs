@@ -86,11 +86,9 @@ namespace IXNODEX.BalanceConnection.Output
 
                 string result = SimpleOutputPattern.ApplyTo(package.Data);
                 
-                WriteString(result);
+                return WriteString(result);
             }
-            else WriteBytes(package.RawData.AsArray);
-
-            return Result.Success();
+            else return WriteBytes(package.RawData.AsArray);
         }
 
         protected override void InitInternal(OutputOnPrinterPortConfiguration cfg)
