@@ -37,7 +37,7 @@ namespace IXNODEX.BalanceConnection.Output {
                 return _outlierCounter;
             }
             set {
-                SetProperty(ref _outlierCounter, value, "OutlierCount");
+                SetProperty(ref _outlierCounter, value, nameof(OutlierCounter));
             }
         }
 
@@ -55,7 +55,7 @@ namespace IXNODEX.BalanceConnection.Output {
                 return _swapThresholdValue;
             }
             set {
-                SetProperty(ref _swapThresholdValue, value, nameof(SwapThreshold));
+                SetProperty(ref _swapThresholdValue, value, nameof(SwapThresholdValue));
             }
         }
 
@@ -73,7 +73,7 @@ namespace IXNODEX.BalanceConnection.Output {
                 return _stabilityToleranceValue;
             }
             set {
-                SetProperty(ref _stabilityToleranceValue, value, nameof(StabilityTolerance));
+                SetProperty(ref _stabilityToleranceValue, value, nameof(StabilityToleranceValue));
             }
         }
 
@@ -179,9 +179,10 @@ namespace IXNODEX.BalanceConnection.Output {
                     double oldValues = CalculateAverage(_window.Take(_thresholdCounter));
 
                     if (Math.Abs(oldValues - newValues) > SwapThresholdValue.ValueInUnit(gemUnit)) {
-                        for (int i = _thresholdCounter; i <= count; i++) {
+                        for (int i = _thresholdCounter; i < count; i++) {
                             _window.Dequeue();
                         }
+                        count = _window.Count;
                     }
                 }
 
