@@ -446,10 +446,10 @@ namespace IXNODEX
 
 		public static IEnumerable<IEnumerable<T>> CartesianProduct<T>(this IEnumerable<IEnumerable<T>> sequences)
 		{
-			// Null sequences are dropped. With fewer than two left, the input is returned as it is
-			// rather than wrapped into one-element combinations.
+			// Null sequences are dropped. With none left, the empty input is returned; one sequence
+			// gives one single-item combination per item.
 			sequences = sequences.NotNull().ToList();
-			if (sequences.Count() < 2)
+			if (sequences.Count() < 1)
 				return sequences;
 			// The seed is a single empty combination. Each Aggregate step extends every partial
 			// combination with each item of the next sequence, so [1,2] with [a,b] gives
@@ -633,8 +633,8 @@ namespace IXNODEX
 			if (objects == null)
 				return "";
 			IEnumerable<string> straw;
-			// String input skips the stringifier entirely, even when one is supplied.
-			if (objects is IEnumerable<string>)
+			// String input without a stringifier is grouped as it is.
+			if (stringifier == null && objects is IEnumerable<string>)
 				straw = (IEnumerable<string>)objects;
 			else
 			{
