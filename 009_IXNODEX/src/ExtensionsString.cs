@@ -425,8 +425,7 @@ namespace IXNODEX
         /// <summary>
         /// Maps by position: the char at index i in from becomes to[i], and indexes past the end of
         /// to use to's last char, so "abc".Translate("abc", "xy") gives "xyy". When caseInsensitive
-        /// is set, unmatched chars are appended upper-cased as well, so the whole result comes out
-        /// in upper case.
+        /// is set, matching ignores case and unmatched chars are kept as they are.
         /// </summary>
         [DebuggerStepThrough]
         public static string Translate(this string input, string from, string to, bool caseInsensitive = false)
@@ -439,7 +438,7 @@ namespace IXNODEX
                 var c = caseInsensitive ? char.ToUpper(cOrg) : cOrg;
                 var fromIndex = from.IndexOf(c);
                 if (fromIndex < 0)
-                    sb.Append(c);
+                    sb.Append(cOrg);
                 else
                 {
                     if (fromIndex >= to.Length) fromIndex = to.Length - 1;
