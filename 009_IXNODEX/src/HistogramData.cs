@@ -115,7 +115,7 @@ namespace IXNODEX
 			if (CurrentBinSize <= double.Epsilon)
 				return val == Min ? 0 : -1;
 
-			return (int)((val - Min) / CurrentBinSize);
+			return (int)System.Math.Floor((val - Min) / CurrentBinSize);
 		}
 
 		public double GetBinMin(int binIndex)
