@@ -276,6 +276,7 @@ namespace IXNODEX.BalanceConnection.Com
                 var writer = new DataWriter();
                 writer.WriteString("S\r\n");
                 var result = await characteristic.WriteValueAsync(writer.DetachBuffer());
+                writer.Dispose();
                 return result == GattCommunicationStatus.Success;
             }
             catch (Exception e)
