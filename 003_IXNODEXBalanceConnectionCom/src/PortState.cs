@@ -65,7 +65,7 @@ namespace IXNODEX.BalanceConnection.Com
 
 		public static PortState ConfigurationError(string message)
 		{
-			var result = Error(message);
+			var result = Error("{0}", message);
 			result.IsConfigurationError = true;
 			return result;
 		}
