@@ -771,8 +771,7 @@ namespace IXNODEX
 		}
 
 		/// <summary>
-		/// Equal counts plus one-way membership is the whole test, so multiplicity is not compared:
-		/// [a,a,b] and [a,b,b] compare equal.
+		/// Each element must occur equally often in both lists, so [a,a,b] and [a,b,b] differ.
 		/// </summary>
 		public static bool HasSameElementsAs<T>(this IList<T> list1, IList<T> list2)
 		{
@@ -780,7 +779,7 @@ namespace IXNODEX
 			if (list2 == null) return !list1.Any();
 			if (list1.Count != list2.Count) return false;
 			foreach (var o in list1)
-				if (!list2.Contains(o))
+				if (list1.Count(x => EqualityComparer<T>.Default.Equals(x, o)) != list2.Count(x => EqualityComparer<T>.Default.Equals(x, o)))
 					return false;
 			return true;
 		}
