@@ -921,6 +921,7 @@ namespace IXNODEX
             // search resumes after each match, so inserted text is never searched again: "aXbxc"
             // with "x" and "-" gives "a-b-c".
             if (text.IsNullOrWhitespace()) return text;
+            if (oldValue == "") return text;
             var sb = new StringBuilder();
 
             int previousIndex = 0;
