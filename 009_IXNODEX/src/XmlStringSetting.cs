@@ -42,6 +42,7 @@ namespace IXNODEX
 
         public void WriteXml(XmlWriter writer)
         {
+            if (XML == null) return;
             string rawXml;
             using (var ms = new System.IO.StringReader(XML))
             {
@@ -53,8 +54,7 @@ namespace IXNODEX
                 };
                 using (var reader = XmlReader.Create(ms, readerSpec))
                 {
-                    reader.Read();
-                    reader.Read();
+                    reader.MoveToContent();
                     rawXml = reader.ReadOuterXml();
                 }
             }
