@@ -69,8 +69,8 @@ namespace IXNODEX.BalanceConnection.Parser
 				var parsedData = ParseLine(cleanedLine, false);
 
 				// remove line
+				bytesToRemove += this.BufferEncoding.GetByteCount(bufferString.Substring(0, line.Length + 1));
 				bufferString = bufferString.Substring(line.Length + 1);
-				bytesToRemove += line.Length + 1;
 
 				if (parsedData != null)
 				{
