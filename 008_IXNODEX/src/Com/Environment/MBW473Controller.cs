@@ -90,11 +90,11 @@ namespace IXNODEX.Com.Environment
                 return;
             if (disposing)
             {
-                // no unmanaged members
+                // Release managed ressources
+                if (_comPort != null)
+                    _comPort.DataReceived -= _comPort_DataReceived;
+                _comPort?.Close();
             }
-
-            // Release unmanaged ressources
-            _comPort?.Close();
 
             // Setting the flag also ends the RequestThread loop, after its current pass and sleep.
             _disposed = true;
