@@ -10,7 +10,8 @@ namespace IXNODEX.BalanceConnection.Com.KCP.Commands
         }
         protected override void ParseParameters(string statusCode, string[] parameters)
         {
-            Answer.FilterLevel = int.Parse(parameters[0]);
+            if (Answer.Status == KCPAnswerStatusCodes.Ack)
+                Answer.FilterLevel = int.Parse(parameters[0]);
         }
 
         public class AnswerClass : KCPCommandBase<AnswerClass>.AnswerBase
