@@ -892,6 +892,7 @@ namespace IXNODEX.BalanceConnection
         public static T GetAttributeOfType<T>(this Enum enumVal) where T : System.Attribute {
             var type = enumVal.GetType();
             MemberInfo[] memInfo = type.GetMember(enumVal.ToString());
+            if (memInfo.Length == 0) return null;
             object[] attributes = memInfo[0].GetCustomAttributes(typeof(T), false);
             return (attributes.Length > 0) ? (T)attributes[0] : null;
         }
