@@ -62,8 +62,10 @@ namespace IXNODEX
             var type = enumVal.GetType();
             // GetMember looks up the name that ToString returns, so enumVal must be a single
             // declared member. A combined flag value or an undefined number yields no member, and
-            // memInfo[0] then throws.
+            // null is returned.
             var memInfo = type.GetMember(enumVal.ToString());
+            if (memInfo.Length == 0)
+                return null;
             var attributes = memInfo[0].GetCustomAttributes(typeof(T), false);
             // Only the first matching attribute is returned, and null when the member has none.
             return (attributes.Length > 0) ? (T)attributes[0] : null;
