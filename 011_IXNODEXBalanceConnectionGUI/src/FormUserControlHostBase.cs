@@ -23,6 +23,7 @@ namespace IXNODEX.BalanceConnection.GUI
             Controls.Add(userControl);
             UserControl.DialogCanClose += UserControl_DialogCanClose;
             FormClosing += FormUserControlHost_FormClosing;
+            FormClosed += FormUserControlHost_FormClosed;
         }
 
         protected override void OnLoad(EventArgs e)
