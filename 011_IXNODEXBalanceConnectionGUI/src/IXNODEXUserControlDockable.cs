@@ -129,7 +129,7 @@ namespace IXNODEX.BalanceConnection.GUI
                 }
             }
 
-            OnDialogCanClose();
+            OnDialogCanClose(DialogResult.OK);
         }
 
         /// <summary>
@@ -179,7 +179,6 @@ namespace IXNODEX.BalanceConnection.GUI
             TabPage tabPage = new TabPage(title ?? userControl.Title);
             tabPage.Controls.Add(userControl);
             tabControl.Controls.Add(tabPage);
-            userControl.Dock = DockStyle.Fill;
             if (userControl.Size.Height > tabControl.ClientSize.Height)
             {
                 ForceMinSize(this, this.Width, this.Height + (userControl.Size.Height - tabPage.ClientSize.Height));
@@ -188,6 +187,7 @@ namespace IXNODEX.BalanceConnection.GUI
             {
                 ForceMinSize(this, this.Width + (userControl.Size.Width - tabPage.ClientSize.Width), this.Height);
             }
+            userControl.Dock = DockStyle.Fill;
             return tabPage;
         }
 
