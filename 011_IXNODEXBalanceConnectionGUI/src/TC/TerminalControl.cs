@@ -236,6 +236,8 @@ namespace IXNODEX.BalanceConnection.GUI.TC
                 AppendText(ts, false, _colorSent);
             }
             bool needsNewLine = chkShowTimestamp.Checked || (lastIsSend.HasValue && !lastIsSend.Value);
+            if (needsNewLine && (txt.EndsWith("\r") || txt.EndsWith("\n")))
+                needsNewLine = false;
             lastIsSend = true;
             AppendText(txt + (needsNewLine ? "\n" :""), color: c);
             if (scrollToEnd)
