@@ -50,9 +50,10 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (this.components != null))
+            if (disposing)
             {
-                this.components.Dispose();
+                if (this.components != null)
+                    this.components.Dispose();
                 if (this.Filter != null)
                     this.Filter.PropertyChanged -= this.PortConfiguration_SettingsChanged;
             }
