@@ -152,15 +152,14 @@ namespace IXNODEX.BalanceConnection.Output
       {
         if (!package.IsParsed) return Result.Waiting();
         RawData bytes = SimpleOutputPattern.ApplyToBytes(package.Data, EncodingFB);
-        WriteBytes(bytes);
+        return WriteBytes(bytes);
       }
       else
       {
         if (package.IsParsed) return Result.Waiting("Parsed data.");
         RawData bytes = package.RawData;
-        WriteBytes(bytes);
+        return WriteBytes(bytes);
       }
-      return Result.Success();
     }
     //-----------------------------------------------------------------
     protected override void InitInternal(OutputOnPrinterPortRawConfiguration cfg)
