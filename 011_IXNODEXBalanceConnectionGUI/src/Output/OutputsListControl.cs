@@ -1066,7 +1066,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 		/// <param name="e">The KeyEventArgs containing the event data.</param>
 		private void Delete_KeyDown(object? sender, KeyEventArgs e)
 		{
-			if (e.KeyCode == Keys.Delete && SettingsUnlocked)
+			if (e.KeyCode == Keys.Delete && SettingsUnlocked && !UserConfiguration.CentralizedSettingsLocked)
 			{
 				RemoveOutputMethods();
 			}
