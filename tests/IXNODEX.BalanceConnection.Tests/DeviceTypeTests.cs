@@ -42,6 +42,11 @@ namespace IXNODEX.BalanceConnection.Tests
             Assert.True(readProtocol.HasSameSpecifications(protocol));
             Assert.Same(readProtocol, ComProtocol.FindByName("Test print-out"));
             Assert.Null(read.GetByName("PCB 250").Protocol);
+
+            var withUnknownProtocol = sw.ToString().Replace("<Protocols>", "<Protocols><UnknownProtocol><Name>x</Name></UnknownProtocol>");
+            ComProtocol.ClearEveryRegister();
+            using (var reader = XmlReader.Create(new StringReader(withUnknownProtocol), new XmlReaderSettings { IgnoreWhitespace = true }))
+                Assert.Equal(2, ((DeviceTypeCollection)serializer.Deserialize(reader)).Count);
         }
     }
 }

@@ -60,5 +60,13 @@ namespace IXNODEX.BalanceConnection.Tests
             var pattern = new OutputPattern("<<<weight.value>>>", true);
             Assert.Equal("1234,560", pattern.ApplyTo(ParsedData.SimpleSample, false));
         }
+
+        [Fact]
+        public void ValueWithoutUnit_GivesAnEmptyUnit()
+        {
+            var data = new ParsedData();
+            data.GlobalGroup.AddVariable("weight", new UnitValueVariableData("12.50", null), ParsedData.VariableSources.Device);
+            Assert.Equal("12.50 \r\n", new OutputPattern("<<<weight.value>>> <<<weight.unit>>>{ENTER}", false).ApplyTo(data, false));
+        }
     }
 }

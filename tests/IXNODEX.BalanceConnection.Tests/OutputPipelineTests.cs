@@ -98,6 +98,17 @@ namespace IXNODEX.BalanceConnection.Tests
         }
 
         [Fact]
+        public void StabilityFilter_SwapThreshold_AveragesTheLatestValuesOnly()
+        {
+            var filter = new StabilityFilter { TimeWindow = TimeSpan.FromSeconds(10), SwapThreshold = true, SwapThresholdValue = WeightValue.FromString("1 g") };
+            var collector = Behind(filter);
+            for (int i = 0; i < 10; i++)
+                filter.Process(Weight("10"));
+            filter.Process(Weight("20"));
+            Assert.Equal(40.0 / 3, ((UnitValueVariableData)collector.Received[10].Data.GlobalGroup.Variables["averageWeight"].Value).ValueAsNumber, 3);
+        }
+
+        [Fact]
         public void EveryTMsFilter_DropsThePackageWithinT()
         {
             var filter = new EveryTMsFilter(300);
@@ -216,6 +227,7 @@ namespace IXNODEX.BalanceConnection.Tests
                 port.Process(Weight("2"));
                 Assert.Equal("2\r\n", ReadWhenThere(Path.Combine(_dir, "log-2.txt"), "2\r\n"));
             }
+            Assert.Equal("log-1.txt", new NewOnReceiveFileRollingStrategy("log.txt") { IncrementNumber = true }.TakeNewFilePath(false));
         }
 
         [Fact]

@@ -64,6 +64,9 @@ namespace IXNODEX.BalanceConnection.Tests
             var results = Feed(new SerialWeightValueParser(null), "T       50.00 g\r\n");
             Assert.True(Assert.Single(results).IsTare);
             Assert.Equal(50.0, Weight(results[0], "weight").ValueAsNumber, 3);
+
+            var both = Feed(new SerialWeightValueParser(null), "T       50.00 g\r\nN       10.00 g\r\n", 2);
+            Assert.Equal(new[] { true, false }, both.Select(d => d.IsTare));
         }
 
         [Fact]
