@@ -111,11 +111,13 @@ namespace IXNODEX
 		}
 
 		/// <summary>
-		/// Only the upper bound is compared with Count(), which enumerates the whole sequence.
+		/// A negative index is rejected, and the upper bound is compared with Count(), which
+		/// enumerates the whole sequence.
 		/// </summary>
 		public static bool IsValidIndex<T>(this IEnumerable<T> lst, int index)
 		{
 			if (lst == null) return false;
+			if (index < 0) return false;
 			if (index >= lst.Count()) return false;
 			return true;
 		}
@@ -444,10 +446,10 @@ namespace IXNODEX
 
 		public static IEnumerable<IEnumerable<T>> CartesianProduct<T>(this IEnumerable<IEnumerable<T>> sequences)
 		{
-			// Null sequences are dropped. With fewer than two left, the input is returned as it is
-			// rather than wrapped into one-element combinations.
+			// Null sequences are dropped. With none left, the empty input is returned; one sequence
+			// gives one single-item combination per item.
 			sequences = sequences.NotNull().ToList();
-			if (sequences.Count() < 2)
+			if (sequences.Count() < 1)
 				return sequences;
 			// The seed is a single empty combination. Each Aggregate step extends every partial
 			// combination with each item of the next sequence, so [1,2] with [a,b] gives
@@ -631,8 +633,8 @@ namespace IXNODEX
 			if (objects == null)
 				return "";
 			IEnumerable<string> straw;
-			// String input skips the stringifier entirely, even when one is supplied.
-			if (objects is IEnumerable<string>)
+			// String input without a stringifier is grouped as it is.
+			if (stringifier == null && objects is IEnumerable<string>)
 				straw = (IEnumerable<string>)objects;
 			else
 			{
@@ -769,8 +771,7 @@ namespace IXNODEX
 		}
 
 		/// <summary>
-		/// Equal counts plus one-way membership is the whole test, so multiplicity is not compared:
-		/// [a,a,b] and [a,b,b] compare equal.
+		/// Each element must occur equally often in both lists, so [a,a,b] and [a,b,b] differ.
 		/// </summary>
 		public static bool HasSameElementsAs<T>(this IList<T> list1, IList<T> list2)
 		{
@@ -778,7 +779,7 @@ namespace IXNODEX
 			if (list2 == null) return !list1.Any();
 			if (list1.Count != list2.Count) return false;
 			foreach (var o in list1)
-				if (!list2.Contains(o))
+				if (list1.Count(x => EqualityComparer<T>.Default.Equals(x, o)) != list2.Count(x => EqualityComparer<T>.Default.Equals(x, o)))
 					return false;
 			return true;
 		}
@@ -862,8 +863,8 @@ namespace IXNODEX
 			int removed = 0;
 			foreach (var e in toRemove.ToListIfNotYet())
 			{
-				list.Remove(e);
-				removed++;
+				if (list.Remove(e))
+					removed++;
 			}
 			return removed;
 		}

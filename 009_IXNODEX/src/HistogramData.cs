@@ -112,7 +112,10 @@ namespace IXNODEX
 
 		private int CalculateBinIndex(double val)
 		{
-			return (int)((val - Min) / CurrentBinSize);
+			if (CurrentBinSize <= double.Epsilon)
+				return val == Min ? 0 : -1;
+
+			return (int)System.Math.Floor((val - Min) / CurrentBinSize);
 		}
 
 		public double GetBinMin(int binIndex)

@@ -22,6 +22,8 @@ namespace IXNODEX.BalanceConnection.GUI
             UserControl = userControl;
             Controls.Add(userControl);
             UserControl.DialogCanClose += UserControl_DialogCanClose;
+            FormClosing += FormUserControlHost_FormClosing;
+            FormClosed += FormUserControlHost_FormClosed;
         }
 
         protected override void OnLoad(EventArgs e)

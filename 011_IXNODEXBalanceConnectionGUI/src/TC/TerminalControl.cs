@@ -236,6 +236,8 @@ namespace IXNODEX.BalanceConnection.GUI.TC
                 AppendText(ts, false, _colorSent);
             }
             bool needsNewLine = chkShowTimestamp.Checked || (lastIsSend.HasValue && !lastIsSend.Value);
+            if (needsNewLine && (txt.EndsWith("\r") || txt.EndsWith("\n")))
+                needsNewLine = false;
             lastIsSend = true;
             AppendText(txt + (needsNewLine ? "\n" :""), color: c);
             if (scrollToEnd)
@@ -474,7 +476,7 @@ namespace IXNODEX.BalanceConnection.GUI.TC
             if (chkFilterStream.Checked && data.ToEncodedString().StartsWith("SJR "))
                 return null;
             string txt = data.ToEncodedString(this.Encoding);
-            string[] parts = txt.Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
+            string[] parts = txt.Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
 
             DataThing lastThing = null;
             foreach (var p in parts)
@@ -598,7 +600,7 @@ namespace IXNODEX.BalanceConnection.GUI.TC
 
         private void chkStop_CheckedChanged(object sender, EventArgs e)
         {
-            if (chkStop.Checked)
+            if (!chkStop.Checked)
                 return;
             UpdateScreen();
         }
