@@ -1,5 +1,5 @@
 // Stand-in for Irony.Interpreter (the AST node classes of Irony's interpreter assembly), which is not
-// served here; written from its callers in 004_IXNODEX/src/BalanceConnection (OutputPattern.cs,
+// served here; written from its callers in src/IXNODEX/BalanceConnection (OutputPattern.cs,
 // OutputPatterns/VariableGrammar.cs, OutputPatterns/PatternGrammarNodes.cs). Only the members those
 // files use are present.
 //
