@@ -211,8 +211,7 @@ namespace IXNODEX.GUI
 		public static string StringFormatter_Name(LoggingEvent loggingEvent)
 		{
 			string message = loggingEvent.MessageObject.ToString();
-			string logMessage = string.Format("{0} - {1}: {2}\n", loggingEvent.LoggerName, loggingEvent.Level.Name, message);
-			return logMessage;
+			return string.Format("{0} - {1}: {2}\n", loggingEvent.LoggerName, loggingEvent.Level.Name, message);
 		}
 
 		/// <summary>
@@ -234,8 +233,7 @@ namespace IXNODEX.GUI
 				{
 					loggerName = Helper.Logger.RemoveNameSuffix(loggerName);
 				}
-				string logMessage = string.Format("{0,-20} - {1}\n", loggerName.Truncate(maxNameLength), message);
-				return logMessage;
+				return string.Format("{0,-20} - {1}\n", loggerName.Truncate(maxNameLength), message);
 			});
 		}
 

@@ -69,8 +69,7 @@ namespace IXNODEX.Printing {
 
             var totalBytes = bytesPerRow * bitmap.Height;
 
-            var str = "~DG" + name + "," + totalBytes + "," + bytesPerRow + "," + tmpStr;
-            return str;
+            return "~DG" + name + "," + totalBytes + "," + bytesPerRow + "," + tmpStr;
         }
 
         public string RenderText(string name, string text, Font font) {

@@ -29,8 +29,7 @@ namespace IXNODEX.BalanceConnection.Output
         {
             get
             {
-                var state = PortState.OK();
-                return state;
+                return PortState.OK();
             }
         }
 

@@ -36,8 +36,7 @@ namespace IXNODEX.BalanceConnection.Output
 
         protected override string GetFileName()
         {
-            string name= FillVariables(FilePathPattern);
-            return name;
+            return FillVariables(FilePathPattern);
         }
     }
 }

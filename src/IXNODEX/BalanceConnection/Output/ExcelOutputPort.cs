@@ -472,9 +472,7 @@ namespace IXNODEX.BalanceConnection.Output
             }
 
             // Use tabular method, since we are writing one line only and we already calculated the selection
-            var result = ProcessPackage_Tabular(workSheet, package, false);
-
-            return result;
+            return ProcessPackage_Tabular(workSheet, package, false);
         }
 
         private IEnumerable<int> GetColumnIndexes(IEnumerable<ExcelTableColumn> tableColumns)
@@ -510,8 +508,7 @@ namespace IXNODEX.BalanceConnection.Output
             {
                 if (!package.IsParsed)
                 {
-                    var res = package.RawData?.ToEncodedString();
-                    return res;
+                    return package.RawData?.ToEncodedString();
                 }
                 else
                 {

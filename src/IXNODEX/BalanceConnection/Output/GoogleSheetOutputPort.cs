@@ -473,9 +473,7 @@ namespace IXNODEX.BalanceConnection.Output
                 ApplyRateLimitAsync().GetAwaiter().GetResult();
 
                 var request = service.Spreadsheets.Get(CurrentTargetSheetID);
-                Google.Apis.Sheets.v4.Data.Spreadsheet spreadsheet = request.Execute();
-
-                return spreadsheet;
+                return request.Execute();
             }
             catch (Google.GoogleApiException ex) when (ex.HttpStatusCode == (System.Net.HttpStatusCode)429)
             {
@@ -1317,8 +1315,7 @@ namespace IXNODEX.BalanceConnection.Output
                 {
                     if (!package.IsParsed)
                     {
-                        var text = package.RawData?.ToEncodedString();
-                        return text;
+                        return package.RawData?.ToEncodedString();
                     }
                     else
                     {

@@ -148,9 +148,7 @@ namespace IXNODEX.BalanceConnection.Output
             // MemberwiseClone is shallow: the copy shares the TableColumns and ChartSeries lists,
             // ChartFilterSettings and OutputPattern with the original, so editing a list through
             // one shows in the other.
-            var returnee = (OSDOutputPortConfiguration) MemberwiseClone();
-
-            return returnee;
+            return (OSDOutputPortConfiguration) MemberwiseClone();
         }
 
         public void CopyClone(object value)

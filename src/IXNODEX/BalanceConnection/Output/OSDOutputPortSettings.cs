@@ -65,8 +65,7 @@ namespace IXNODEX.BalanceConnection.Output
 
         public OSDTableColumn Deepclone() {
             // Strings are immutable, so copying the references gives a fully independent column.
-            var ret = new OSDTableColumn(Name, PatternString);
-            return ret;
+            return new OSDTableColumn(Name, PatternString);
         }
 
         public OSDTableColumn(string name, string patternString) {
@@ -106,8 +105,7 @@ namespace IXNODEX.BalanceConnection.Output
         }
 
         public OSDChartSerie Deepclone() {
-            var ret = new OSDChartSerie(Index, Name, PatternString);
-            return ret;
+            return new OSDChartSerie(Index, Name, PatternString);
         }
     }
 }

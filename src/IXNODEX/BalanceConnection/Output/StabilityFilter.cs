@@ -241,8 +241,7 @@ namespace IXNODEX.BalanceConnection.Output {
                 sum += i.Value;
             }
 
-            var res = (double)sum / cnt;
-            return res;
+            return (double)sum / cnt;
         }
 
         private class DataEntry {

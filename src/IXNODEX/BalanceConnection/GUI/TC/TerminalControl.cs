@@ -611,8 +611,7 @@ namespace IXNODEX.BalanceConnection.GUI.TC
             try
             {
                 bool asSimulated = cbSendReceive.SelectedIndex == 1;
-                bool ok = SendEnteredText(txt, interpretAsHex, asSimulated);
-                return ok;
+                return SendEnteredText(txt, interpretAsHex, asSimulated);
             }
             catch (Exception ex)
             {

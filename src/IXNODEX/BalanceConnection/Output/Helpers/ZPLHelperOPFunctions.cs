@@ -58,8 +58,7 @@ namespace IXNODEX.BalanceConnection.Output.Helpers
             using (var font = new Font(fontFamily, (float)fontSize))
             {
                 var renderer = new GRFRenderer(300);
-                var result = renderer.RenderText(name, text, font);
-                return result;
+                return renderer.RenderText(name, text, font);
             }
         }
     }
@@ -101,8 +100,7 @@ namespace IXNODEX.BalanceConnection.Output.Helpers
             using (image)
             {
                 var renderer = new GRFRenderer(300);
-                var result = renderer.RenderBitmap(name, image, RotateFlipType.RotateNoneFlipNone);
-                return result;
+                return renderer.RenderBitmap(name, image, RotateFlipType.RotateNoneFlipNone);
             }
         }
     }
