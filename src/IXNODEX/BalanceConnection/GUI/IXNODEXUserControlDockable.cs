@@ -156,7 +156,7 @@ namespace IXNODEX.BalanceConnection.GUI
             }
             else if (control.Parent != null)
             {
-                Control parentControl = (Control)control.Parent;
+                Control parentControl = control.Parent;
 
                 IncreaseSizeIfNecessary(parentControl, w, control.Width, h, control.Height);
             }

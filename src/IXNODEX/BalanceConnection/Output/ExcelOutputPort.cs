@@ -1129,7 +1129,7 @@ namespace IXNODEX.BalanceConnection.Output
             { 
                     if (Configuration.AutoSaveAfterPackage)
                     {
-                        SaveWorkbook((string)null);
+                        SaveWorkbook(null);
                     }
                 }
             catch (Exception ex)

@@ -241,7 +241,7 @@ namespace IXNODEX.BalanceConnection.Output {
                 sum += i.Value;
             }
 
-            return (double)sum / cnt;
+            return sum / cnt;
         }
 
         private class DataEntry {

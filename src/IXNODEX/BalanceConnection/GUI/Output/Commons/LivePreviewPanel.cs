@@ -258,7 +258,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output.Commons
                     var passed = OutputOnPrinterPortRenderedSettings.BarcodeChecker(valueText, (BarcodeTypes)el.BarcodeConfig.BarcodeType);
                     if (passed)
                     {
-                        var format = GetBarcodeGenerator((BarcodeTypes)el.BarcodeConfig.BarcodeType);
+                        var format = GetBarcodeGenerator(el.BarcodeConfig.BarcodeType);
                         if (format != null)
                         {
                             try
