@@ -72,7 +72,7 @@ namespace IXNODEX.BalanceConnection.GUI
             {
                 try
                 {
-                    int _indexOfDisposedControl = -1;
+                    int indexOfDisposedControl = -1;
 
                     var control = OSDControls.FirstOrDefault(o =>
                     {
@@ -81,7 +81,7 @@ namespace IXNODEX.BalanceConnection.GUI
                         var isOK = false;
                         if(isForOutputPort)
                         {
-                            _indexOfDisposedControl = OSDControls.IndexOf(o);
+                            indexOfDisposedControl = OSDControls.IndexOf(o);
                             isOK = (isForOutputPort && o.Check().IsOK);
                         }
 
@@ -90,19 +90,19 @@ namespace IXNODEX.BalanceConnection.GUI
 
                     if (control != null)
                     {
-                        var _control = (IOSDOutputControl)control;
-                        EnsureOSDControlVisible(_control);
-                        return _control;
+                        var outputControl = (IOSDOutputControl)control;
+                        EnsureOSDControlVisible(outputControl);
+                        return outputControl;
                     }
 
-                    var _newControl = CreateControlForOutputPort(outputPort);
+                    var newControl = CreateControlForOutputPort(outputPort);
 
-                    if (OSDControls.Where(OSDControl => OSDControl.SafeEquals(_newControl)).ToList().Count == 0)
+                    if (OSDControls.Where(OSDControl => OSDControl.SafeEquals(newControl)).ToList().Count == 0)
                     {
-                        OSDControls.Add(_newControl);
+                        OSDControls.Add(newControl);
                     }
 
-                    return _newControl;
+                    return newControl;
                 }
                 catch(Exception exc)
                 {

@@ -753,11 +753,11 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
                     // Blocks on the watcher's check with the final argument true and treats the
                     // dynamic result as a boolean, where false means the services cannot be
                     // connected.
-                    Task<dynamic> _readAndWriteTask = Task.Run(async () => await _deviceWatcher.GetAndCheckServiceCharsOfSelectedPorts(_localPortConfiguration, BLEValueTypes.ReadChars,true));
-                    _readAndWriteTask.Wait();
+                    Task<dynamic> readAndWriteTask = Task.Run(async () => await _deviceWatcher.GetAndCheckServiceCharsOfSelectedPorts(_localPortConfiguration, BLEValueTypes.ReadChars,true));
+                    readAndWriteTask.Wait();
 
                     progressLoader.Visible = false;
-                    if (_readAndWriteTask.IsCompleted && _readAndWriteTask.Result == false)
+                    if (readAndWriteTask.IsCompleted && readAndWriteTask.Result == false)
                     {
                         CustomMessageBox.Show(Properties.Resources.ServicesNotConnectable, "", MessageBoxButtons.OK, MessageBoxIcon.None, false);
                         return;
