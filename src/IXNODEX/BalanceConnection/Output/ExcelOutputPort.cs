@@ -26,7 +26,7 @@ namespace IXNODEX.BalanceConnection.Output
         string _initialTargetCellRange = "";
         int _finalFilledColumnInTabularActive = -1;
         int _finalFilledRowInTabularActive = -1;
-        DateTime? _isErrorShown = null; // avoids repeated error dialogs
+        DateTime? _lastErrorShownAt = null; // avoids repeated error dialogs
         int _lastColCount = -1;
 
         private bool isOnlineFile = false;
@@ -91,7 +91,7 @@ namespace IXNODEX.BalanceConnection.Output
                         return PortState.Error("No excel instance found.");
                     }
 
-                    int counter1 = excelApplication.Workbooks.Count;
+                    int workbookCount = excelApplication.Workbooks.Count;
                     return PortState.OK();
                 }
                 catch (Exception)
@@ -641,12 +641,12 @@ namespace IXNODEX.BalanceConnection.Output
             }
             catch (Exception ex)
             {
-                bool isError1Minute = !_isErrorShown.HasValue ||
-                    DateTime.Now > _isErrorShown + TimeSpan.FromMinutes(1);
+                bool isErrorDialogDue = !_lastErrorShownAt.HasValue ||
+                    DateTime.Now > _lastErrorShownAt + TimeSpan.FromMinutes(1);
 
-                if (isError1Minute)
+                if (isErrorDialogDue)
                 {
-                    _isErrorShown = DateTime.Now;
+                    _lastErrorShownAt = DateTime.Now;
                     Helper.HandleMessageBox("Error occured: " + ex.FlatMessage(), true);
                 }
 
@@ -988,12 +988,12 @@ namespace IXNODEX.BalanceConnection.Output
             }
             catch (Exception ex)
             {
-                bool isError1Minute = !_isErrorShown.HasValue ||
-                    DateTime.Now > _isErrorShown + TimeSpan.FromMinutes(1);
+                bool isErrorDialogDue = !_lastErrorShownAt.HasValue ||
+                    DateTime.Now > _lastErrorShownAt + TimeSpan.FromMinutes(1);
 
-                if (isError1Minute)
+                if (isErrorDialogDue)
                 {
-                    _isErrorShown = DateTime.Now;
+                    _lastErrorShownAt = DateTime.Now;
                     Helper.HandleMessageBox("Error occured: " + ex.FlatMessage(), true);
                 }
 

@@ -38,7 +38,7 @@ namespace IXNODEX.BalanceConnection.Output
         private string _initialTargetCellRange = "";
         private int _finalFilledColumnInTabularActive = 1;
         private int _finalFilledRowInTabularActive = 1;
-        private DateTime? _isErrorShown = null;
+        private DateTime? _lastErrorShownAt = null;
         private int _lastColCount = 1;
         private bool _disposed = false;
 
@@ -447,9 +447,9 @@ namespace IXNODEX.BalanceConnection.Output
             catch (Exception ex)
             {
                 // Log the error message (but not more often than once per minute).
-                if (!_isErrorShown.HasValue || DateTime.Now > _isErrorShown.Value.AddMinutes(1))
+                if (!_lastErrorShownAt.HasValue || DateTime.Now > _lastErrorShownAt.Value.AddMinutes(1))
                 {
-                    _isErrorShown = DateTime.Now;
+                    _lastErrorShownAt = DateTime.Now;
                     _logger.Error("Error occured: " + ex.FlatMessage());
                 }
                 _logger.Error("Error in GSheet: " + ex.FlatMessage());
