@@ -116,14 +116,14 @@ namespace IXNODEX.GUI
         private void btPlus_Click(object sender, EventArgs e)
         {
             // The value is preloaded only when a data source exists, and Value changes only on OK.
-            using (FormStringSelector fre = new FormStringSelector(Title))
+            using (FormStringSelector selector = new FormStringSelector(Title))
             {
-                fre.DataSource = DataSource;
-                fre.Validator= Validator;
-                if(DataSource!=null)fre.Value = DataSource.GetNewFromString(Value);
-                fre.AskBeforeAdding = AskBeforeAdding;
-                if (fre.ShowDialog() == DialogResult.OK)
-                    Value = fre.Value.GetSelectableString();
+                selector.DataSource = DataSource;
+                selector.Validator= Validator;
+                if(DataSource!=null)selector.Value = DataSource.GetNewFromString(Value);
+                selector.AskBeforeAdding = AskBeforeAdding;
+                if (selector.ShowDialog() == DialogResult.OK)
+                    Value = selector.Value.GetSelectableString();
             }
         }
 

@@ -63,13 +63,13 @@ namespace IXNODEX.Printing {
                 bitmap.RotateFlip(rotateFlip);
             }
 
-            var tmpStr = RenderBitmapData(bitmap);
+            var bitmapData = RenderBitmapData(bitmap);
 
             var bytesPerRow = (long)Math.Ceiling(bitmap.Width / 8.0);
 
             var totalBytes = bytesPerRow * bitmap.Height;
 
-            return "~DG" + name + "," + totalBytes + "," + bytesPerRow + "," + tmpStr;
+            return "~DG" + name + "," + totalBytes + "," + bytesPerRow + "," + bitmapData;
         }
 
         public string RenderText(string name, string text, Font font) {

@@ -59,11 +59,11 @@ namespace IXNODEX.BalanceConnection.GUI
             tbTemplateFilePath.Text = configuration.TemplateFilePath;
 
             // Output file path
-            var ror = (NewOnOpenFileRollingStrategy)configuration.FileRollingStrategy;
-            if (ror == null) {
+            var rollingStrategy = (NewOnOpenFileRollingStrategy)configuration.FileRollingStrategy;
+            if (rollingStrategy == null) {
                 tbFilePath.Text = "";
             } else {
-                tbFilePath.Text = ror.FilePathPattern;
+                tbFilePath.Text = rollingStrategy.FilePathPattern;
             }
 
             tbSheetName.Text = configuration.SheetName;

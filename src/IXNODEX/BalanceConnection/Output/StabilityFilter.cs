@@ -233,11 +233,11 @@ namespace IXNODEX.BalanceConnection.Output {
             return Result.Success();
         }
 
-        private double CalculateAverage(IEnumerable<DataEntry> xxx) {
-            var cnt = xxx.Count();
+        private double CalculateAverage(IEnumerable<DataEntry> entries) {
+            var cnt = entries.Count();
             double sum = 0;
 
-            foreach (var i in xxx) {
+            foreach (var i in entries) {
                 sum += i.Value;
             }
 
