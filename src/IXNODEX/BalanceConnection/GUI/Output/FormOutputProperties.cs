@@ -103,7 +103,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
         }
 
         /// <summary>
-        /// The settings control of the kinds that have one; null for the others (later issues).
+        /// The settings control of the kinds that have one; null for the others.
         /// </summary>
         private static BCUserControl SettingsControlFor(Coordinator coordinator, IOutputPort output)
         {
