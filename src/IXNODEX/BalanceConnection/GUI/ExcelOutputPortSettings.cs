@@ -42,8 +42,6 @@ namespace IXNODEX.BalanceConnection.GUI
             get { return "Excel"; }
         }
 
-        private object _tmpCellValue;
-
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
