@@ -305,12 +305,11 @@ namespace IXNODEX.BalanceConnection.GUI
 
         private DataGridViewColumn BuildOutputPatternColumn(string name, string headerText)
         {
-            var tmp = new DataGridViewTextBoxColumn()
+            return new DataGridViewTextBoxColumn()
             {
                 HeaderText = headerText,
                 Name = name,
             };
-            return tmp;
         }
 
         private void FillGridFromConfiguration_Tabular(ExcelOutputPortConfiguration excelOutputPortConfiguration)
