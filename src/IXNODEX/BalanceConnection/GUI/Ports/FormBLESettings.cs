@@ -437,9 +437,9 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         /// </summary>
         private void SetAdvancedSettingsOption()
         {
-            Point temp = advanceSettingsLabel.Location;
-            temp.X = selectedDeviceText.Location.X + selectedDeviceText.Width - advanceSettingsLabel.Width;
-            advanceSettingsLabel.Location = temp;
+            Point location = advanceSettingsLabel.Location;
+            location.X = selectedDeviceText.Location.X + selectedDeviceText.Width - advanceSettingsLabel.Width;
+            advanceSettingsLabel.Location = location;
         }
         /// <summary>
         /// Watcher callbacks may arrive off the UI thread. In that case the method re-invokes
