@@ -57,7 +57,7 @@ namespace IXNODEX {
             {
                 if (requestCmd != null)
                 {
-                    Send(requestCmd, (Encoding)null);
+                    Send(requestCmd, null);
                 }
                 if (BufferAsString.ContainsSafe(answerText))
                 {

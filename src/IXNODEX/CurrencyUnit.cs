@@ -59,7 +59,7 @@ namespace IXNODEX
         // überschreibung der Basisklasse
         public override UnitBase ObjFromString(string s)
         {
-            return CurrencyUnit.FromString((string)s);
+            return CurrencyUnit.FromString(s);
         }
 
         public static CurrencyUnit FromString(string s)
@@ -91,7 +91,7 @@ namespace IXNODEX
 
         public override UnitBase TryObjFromString(string s)
         {
-            return CurrencyUnit.TryFromString((string)s);
+            return CurrencyUnit.TryFromString(s);
         }
 
         public static CurrencyUnit TryFromString(string s)

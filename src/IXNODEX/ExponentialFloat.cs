@@ -58,8 +58,8 @@ namespace IXNODEX
             int exp = ExponentialFloat.GetExponent(d);
             if (exp > 20)
                 return "infinity";
-            double mant = (double)ExponentialFloat.GetMantisse(d, exp);
-            return string.Format("{0}*10^{1}", (object)mant, (object)exp);
+            double mant = ExponentialFloat.GetMantisse(d, exp);
+            return string.Format("{0}*10^{1}", mant, exp);
         }
 
         /// <summary>

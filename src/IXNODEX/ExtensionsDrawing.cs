@@ -22,7 +22,7 @@ namespace IXNODEX
 		public static Bitmap ResizeImageByMm(this Image image, double targetWidthMm, int dpi)
 		{
 			// Preserve the ratio
-			var ratio = (double)image.Width / (double)image.Height;
+			var ratio = (double)image.Width / image.Height;
 			var targetWidth = DPI.MmToPx(targetWidthMm, dpi);
 			var targetHeight = (int) (targetWidth / ratio);
 

@@ -259,7 +259,7 @@ namespace IXNODEX
 			int total = list.Count();
 			var rolling = list;
 			int currentBatchNumber = 0;
-			int allBatches = (int)Math.Ceiling((double)total / (double)batchSize);
+			int allBatches = (int)Math.Ceiling((double)total / batchSize);
 			while (true)
 			{
 				// rolling is a growing chain of Skip calls over the original sequence, so every
@@ -539,7 +539,7 @@ namespace IXNODEX
 
 		public static string ToCommaSeparatedList<TKey, TValue>(this IDictionary<TKey, TValue> dict)
 		{
-			return dict.ToCommaSeparatedList((k, v) => k + "=" + v as string);
+			return dict.ToCommaSeparatedList((k, v) => k + "=" + v);
 		}
 
 		public static string ToCommaSeparatedList<TKey, TValue>(this IDictionary<TKey, TValue> dict, Func<TKey, TValue, string> stringifier)
@@ -874,7 +874,7 @@ namespace IXNODEX
 		{
 			// Matches are copied into a list before removing, because removing while Where is
 			// still enumerating the same collection would throw.
-			var removeEntries = ((IEnumerable<T>)list).Where(l => predicate(l)).Take(amountToRemove).ToList();
+			var removeEntries = list.Where(l => predicate(l)).Take(amountToRemove).ToList();
 			foreach (var e in removeEntries)
 				list.Remove(e);
 			var removed = removeEntries.Count;
@@ -884,7 +884,7 @@ namespace IXNODEX
 		/// <returns>number of removed entries</returns>
 		public static int RemoveAll<T>(this ICollection<T> list, Func<T, bool> predicate)
 		{
-			var removeEntries = ((IEnumerable<T>)list).Where(l => predicate(l)).ToList();
+			var removeEntries = list.Where(l => predicate(l)).ToList();
 			foreach (var e in removeEntries)
 				list.Remove(e);
 			var removed = removeEntries.Count;
@@ -895,7 +895,7 @@ namespace IXNODEX
 		{
 			// Each pair is removed through the pair-based Remove of ICollection<KeyValuePair>,
 			// after the matches have been collected first.
-			var removeEntries = ((IEnumerable < KeyValuePair<KT, VT> >)list).Where(l => predicate(l.Key, l.Value)).ToList();
+			var removeEntries = list.Where(l => predicate(l.Key, l.Value)).ToList();
 			foreach (var e in removeEntries)
 				list.Remove(e);
 			var removed = removeEntries.Count;

@@ -33,7 +33,7 @@ namespace IXNODEX
 
         public static ForceValue GetInDirection(ForceValue val, ForceDirection sourceDirection, ForceDirection targetDirection)
         {
-            return val * (double)ForceDirectionFactory.GetDirectionConversionFactor(sourceDirection, targetDirection);
+            return val * ForceDirectionFactory.GetDirectionConversionFactor(sourceDirection, targetDirection);
         }
 
         public static int GetDirectionConversionFactor(ForceDirection sourceDirection, ForceDirection targetDirection)

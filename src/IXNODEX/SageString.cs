@@ -29,7 +29,7 @@ namespace IXNODEX
         {
             if (obj is SageString other)
                 return _sNotNull == other._sNotNull;
-            return ((object)_sNotNull).SafeEquals(obj);
+            return _sNotNull.SafeEquals(obj);
         }
 
         public override int GetHashCode()

@@ -21,7 +21,7 @@ namespace IXNODEX
 
         public static TDest Average<TSource, TDest>(this IEnumerable<TSource> source, Func<TSource, TDest> selector, TDest def) where TDest : class, IUnitValue
         {
-            var res = AverageBase(source, s => selector(s) as IUnitValue, def?.Value);
+            var res = AverageBase(source, s => selector(s), def?.Value);
             return UnitValue.FromBaseValue<TDest>(res);
         }
 

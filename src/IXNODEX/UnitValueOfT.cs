@@ -68,7 +68,7 @@ namespace IXNODEX
       // The value is printed in the new unit with digits ignored and then parsed back. Digits
       // therefore become the number of decimals that text actually shows, converted to the base
       // unit, and the next line caps them at digitsLimit.
-      ParseFromString(ToStringIgnoreDigits((ValueType)null), true);
+      ParseFromString(ToStringIgnoreDigits(null), true);
       if (_digits > digitsLimit)
         _digits = digitsLimit;
     }
@@ -199,7 +199,7 @@ namespace IXNODEX
       UnitValue<ValueType, UnitType> a = obj as UnitValue<ValueType, UnitType>;
       if (a == null)
         return false;
-      return (bool)Equals(a);
+      return Equals(a);
     }
 
     public override int GetHashCode()
@@ -283,9 +283,9 @@ namespace IXNODEX
     [DebuggerStepThrough]
     protected static UnitType UnitMax(UnitType a, UnitType b)
     {
-      if ((UnitBase) a == null)
+      if (a == null)
         return b;
-      if ((UnitBase) b == null)
+      if (b == null)
         return a;
       // Picks the unit with the smaller Factor, and on a tie it picks b. A null unit defers to the
       // other operand, so the result is null only when both units are null.
@@ -306,12 +306,12 @@ namespace IXNODEX
       // throws before the + operator runs.
       if (!(b is UnitValue<ValueType, UnitType>))
         throw new Exception("Add: wrong unit value type");
-      return (IUnitValue) (this + (b as UnitValue<ValueType, UnitType>));
+      return this + (b as UnitValue<ValueType, UnitType>);
     }
 
     public IUnitValue Add(UnitValue<ValueType, UnitType> b)
     {
-      return (IUnitValue) (this + b);
+      return this + b;
     }
 
     public ValueType Multiply(double a, int additionalDigits = 0)
@@ -533,7 +533,7 @@ namespace IXNODEX
       // Digits count decimals of the base value. Example: 1.25 with 1 digit becomes 12.5, which
       // rounds away from zero to 13, giving 1.3. Negative digits round to tens, hundreds and so
       // on.
-      double num = Math.Pow(10.0, (double) mgDigits);
+      double num = Math.Pow(10.0, mgDigits);
       valueType.Value = Math.Round(valueType.Value * num, MidpointRounding.AwayFromZero) / num;
       valueType.Digits = mgDigits;
       return valueType;
@@ -609,7 +609,7 @@ namespace IXNODEX
       }
       // Reached only if even 10 decimals miss the tolerance, for example when the value is NaN.
       // Callers must handle null.
-      return (ValueType)null;
+      return null;
     }
 
     [DebuggerStepThrough]
@@ -649,7 +649,7 @@ namespace IXNODEX
     public ValueType Truncate(int mgDigits)
     {
       ValueType valueType = this.TypedClone();
-      double num = Math.Pow(10.0, (double) mgDigits);
+      double num = Math.Pow(10.0, mgDigits);
       // Floor moves toward negative infinity, so negative values move away from zero. Example:
       // -1.25 with 1 digit gives -12.5, which floors to -13, so the result is -1.3.
       valueType.Value = Math.Floor(valueType.Value * num) / num;
@@ -789,14 +789,14 @@ namespace IXNODEX
     {
       // The unit text is resolved through the current Unit instance, so it must be a unit of the
       // same kind.
-      UnitBase unit = (UnitBase)Unit.ObjFromString(unitStr);
+      UnitBase unit = Unit.ObjFromString(unitStr);
       return unit.ConvFromBaseValue(Value);
     }
 
     [DebuggerStepThrough]
     public virtual string ValueStrInUnit()
     {
-      return ValueStrInUnit((UnitBase)Unit, Digits);
+      return ValueStrInUnit(Unit, Digits);
     }
 
     [DebuggerStepThrough]
@@ -872,8 +872,8 @@ namespace IXNODEX
     public string ToStringSimple()
     {
       // Uses the unit that BestUnit picks for the value and ignores the stored Digits altogether.
-      UnitBase bestUnit = (UnitBase) this.BestUnit();
-      return this.ToStringIgnoreDigits(bestUnit, (ValueType) null);
+      UnitBase bestUnit = this.BestUnit();
+      return this.ToStringIgnoreDigits(bestUnit, null);
     }
 
     [DebuggerStepThrough]
@@ -891,7 +891,7 @@ namespace IXNODEX
     [DebuggerStepThrough]
     public string ToStringIgnoreDigits(ValueType maxDigits = null)
     {
-      return this.ToStringIgnoreDigits((UnitBase) this.Unit, maxDigits);
+      return this.ToStringIgnoreDigits(this.Unit, maxDigits);
     }
 
     /// <summary>
@@ -1199,7 +1199,7 @@ namespace IXNODEX
       // unit are then shifted to base-unit decimals to match the stored Value.
       Value = unit.ConvIntoBaseValue(xDbl);
       Unit = unit;
-      Digits = UnitValue<ValueType, UnitType>.DigitsFromToUnit(digits, (UnitBase)Unit, BaseUnit);
+      Digits = UnitValue<ValueType, UnitType>.DigitsFromToUnit(digits, Unit, BaseUnit);
     }
     #endregion
 
@@ -1441,7 +1441,7 @@ namespace IXNODEX
       // so that unit type must provide one.
       UnitType instance = Helper.Reflection.CallStaticMethodWithReturn<UnitType, UnitType>("FromString", new object[1]
       {
-        (object) unit
+        unit
       });
       if ((object) instance == null)
         throw new Exception("Cannot convert value to specified unit \"" + unit + "\": unknown unit");
@@ -1453,7 +1453,7 @@ namespace IXNODEX
       // DBNull yields null. Any non-string object becomes null through the 'as' cast, and
       // FromString then returns null too.
       if (Convert.IsDBNull(o))
-        return (ValueType)null;
+        return null;
       else
         return FromString(o as string);
     }
@@ -1470,7 +1470,7 @@ namespace IXNODEX
       // appended, and only if that parses. If both fail, the original text comes back.
       if (UnitValue<ValueType, UnitType>.TryFromString(p) != null)
         return p;
-      string s = p + " " + (object)defaultUnit;
+      string s = p + " " + defaultUnit;
       if ((UnitValue<ValueType, UnitType>.TryFromString(s) != null))
         return s;
       return p;
@@ -1498,7 +1498,7 @@ namespace IXNODEX
     {
       // The significant-digit count comes from Numbers.GetSignificantDigits applied to the base
       // value, so it can differ from what the display unit shows.
-      get { return (int)Helper.Numbers.GetSignificantDigits(Value); }
+      get { return Helper.Numbers.GetSignificantDigits(Value); }
     }
 
     /// <summary>

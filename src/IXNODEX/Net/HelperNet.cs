@@ -124,7 +124,7 @@ namespace IXNODEX.Net
             uint destinationAddress = ((uint)addrBytes[3] << 24)
                                     + ((uint)addrBytes[2] << 16)
                                     + ((uint)addrBytes[1] << 8)
-                                    + ((uint)addrBytes[0]);
+                                    + addrBytes[0];
 
             // Send the address request
             if (SendARP(destinationAddress, 0, mac, ref macAddrLen) != 0)

@@ -282,7 +282,7 @@ namespace IXNODEX.Com.Environment
                                 return -1;
                             }
 
-                            int opusID = (int)dataBytes[2] + dataBytes[3] * 256;
+                            int opusID = dataBytes[2] + dataBytes[3] * 256;
                             OnDetectedOpus(opusID);
 
                             _status = StatusType.Idle;
@@ -342,10 +342,10 @@ namespace IXNODEX.Com.Environment
                             _logger.Debug("Received Data (" + len.ToString() + " bytes): " + dataString);
                             if (!ValidChecksum(dataBytes, 6))
                             {
-                                var voltage1 = dataBytes[2] + (int)dataBytes[3] * 256;
+                                var voltage1 = dataBytes[2] + dataBytes[3] * 256;
                                 HandleRawSensorValue(info, 1, voltage1);
 
-                                var voltage2 = dataBytes[4] + (int)dataBytes[5] * 256;
+                                var voltage2 = dataBytes[4] + dataBytes[5] * 256;
                                 HandleRawSensorValue(info, 2, voltage2);
 
                                 _status = StatusType.RequestCompleted;
@@ -353,7 +353,7 @@ namespace IXNODEX.Com.Environment
                             }
                             else if (len >= 6)
                             {
-                                var voltage = dataBytes[2] + (int)dataBytes[3] * 256;
+                                var voltage = dataBytes[2] + dataBytes[3] * 256;
                                 HandleRawSensorValue(info, 1, voltage);
                                 HandleRawSensorValue(info, 2, voltage);
                                 _status = StatusType.RequestCompleted;
@@ -454,7 +454,7 @@ namespace IXNODEX.Com.Environment
                                 int.Parse(data.Substring(12, 2)), // Min
                                 int.Parse(data.Substring(14, 2)));// Sec
                             long timeInterval_ms = dataBytes[21] * 256 * 256 * 256 + dataBytes[20] * 256 * 256 + dataBytes[19] * 256 + dataBytes[18];
-                            var numValues = (int)((int)dataBytes[23] * 256 + (int)dataBytes[22]);
+                            var numValues = dataBytes[23] * 256 + dataBytes[22];
 
                             int packetLength = 32 + 2 * numValues;
                             packetLength = packetLength + (packetLength / 128) * 2; // Hack: Account for heartbeat packets

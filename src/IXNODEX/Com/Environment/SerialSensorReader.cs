@@ -93,10 +93,10 @@ namespace IXNODEX.Com.Environment
         protected void AppendLong(long l)
         {
             ThrowIfNotReady();
-            _currentPacketStream.WriteByte((byte)((long)(l % 256)));
-            _currentPacketStream.WriteByte((byte)((long)((l / 256 % 256))));
-            _currentPacketStream.WriteByte((byte)((long)((l / 256 / 256 % 256))));
-            _currentPacketStream.WriteByte((byte)((long)((l / 256 / 256 / 256 % 256))));
+            _currentPacketStream.WriteByte((byte)(l % 256));
+            _currentPacketStream.WriteByte((byte)(l / 256 % 256));
+            _currentPacketStream.WriteByte((byte)(l / 256 / 256 % 256));
+            _currentPacketStream.WriteByte((byte)(l / 256 / 256 / 256 % 256));
         }
 
         protected void AppendShort(int l)

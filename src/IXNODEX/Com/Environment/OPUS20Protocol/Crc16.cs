@@ -16,7 +16,7 @@ namespace IXNODEX.Com.Environment.OPUS20Protocol
 			ushort crc = 0xffff;
 			for(int i = 0; i < bytes.Length; ++i)
 			{
-                byte index = (byte)bytes[i];
+                byte index = bytes[i];
 				crc = calc_crc(crc, index);
 			}
 			return crc;

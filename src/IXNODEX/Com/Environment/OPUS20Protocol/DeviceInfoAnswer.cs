@@ -39,7 +39,7 @@ namespace IXNODEX.Com.Environment.OPUS20Protocol
                     var serial = (ushort)BitConverter.ToUInt32(payload, 6);
                     var skuCode = (ushort)BitConverter.ToUInt32(payload, 19);
 					var intPart = model / 100;
-					var decimalPart = model - ((int)intPart * 100);
+					var decimalPart = model - (intPart * 100);
                     DeviceSerial = string.Format("{2}.{0:00}{1:00}.{3:0000}.{4:000}", intPart, decimalPart, unitId, serial, skuCode);
                     break;
 
