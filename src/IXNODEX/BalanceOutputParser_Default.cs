@@ -41,8 +41,7 @@ namespace IXNODEX
 
                 if(noUnit) weightString += DefaultUnit?.ToString();
 
-                var weight = WeightValue.TryFromString(weightString);
-                return weight;
+                return WeightValue.TryFromString(weightString);
             }
             else
             {

@@ -22,26 +22,22 @@ namespace IXNODEX
 
         public static Coordinate1D operator +(Coordinate1D a, Coordinate1D b)
         {
-            var result = new Coordinate1D(a.Mm + b.Mm);
-            return result;
+            return new Coordinate1D(a.Mm + b.Mm);
         }
 
         public static Coordinate1D operator -(Coordinate1D a, Coordinate1D b)
         {
-            var result = new Coordinate1D(a.Mm - b.Mm);
-            return result;
+            return new Coordinate1D(a.Mm - b.Mm);
         }
 
         public static Coordinate1D operator *(Coordinate1D a, double b)
         {
-            var result = new Coordinate1D(a.Mm * b);
-            return result;
+            return new Coordinate1D(a.Mm * b);
         }
 
         public static Coordinate1D operator /(Coordinate1D a, double b)
         {
-            var result = new Coordinate1D(a.Mm / b);
-            return result;
+            return new Coordinate1D(a.Mm / b);
         }
 
         public static Coordinate1D FromString(string s)
@@ -56,8 +52,7 @@ namespace IXNODEX
             s = s.Trim();
             var s1 = s.Split(separator);
             if (s1.Length != 1) return null;
-            var result = new Coordinate1D(Helper.Numbers.String2Double(s1[0].Trim()));
-            return result;
+            return new Coordinate1D(Helper.Numbers.String2Double(s1[0].Trim()));
         }
 
         public override string ToString()

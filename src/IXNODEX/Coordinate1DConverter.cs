@@ -26,8 +26,7 @@ namespace IXNODEX
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
             var str = (string) value;
-            var result = Coordinate1D.FromString(str);
-            return result;
+            return Coordinate1D.FromString(str);
         }
     }
 }

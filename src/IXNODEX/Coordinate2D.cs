@@ -33,32 +33,27 @@ namespace IXNODEX
 
         public static Coordinate2D operator +(Coordinate2D a, Coordinate2D b)
         {
-            var result = new Coordinate2D(a.X + b.X, a.Y + b.Y);
-            return result;
+            return new Coordinate2D(a.X + b.X, a.Y + b.Y);
         }
 
         public static Coordinate2D operator -(Coordinate2D a, Coordinate2D b)
         {
-            var result = new Coordinate2D(a.X - b.X, a.Y - b.Y);
-            return result;
+            return new Coordinate2D(a.X - b.X, a.Y - b.Y);
         }
 
         public static Coordinate2D operator *(Coordinate2D a, double b)
         {
-            var result = new Coordinate2D(a.X * b, a.Y * b);
-            return result;
+            return new Coordinate2D(a.X * b, a.Y * b);
         }
 
         public Coordinate2D ElementMultiplication(Coordinate2D b)
         {
-            var result = new Coordinate2D(X * b.X, Y * b.Y);
-            return result;
+            return new Coordinate2D(X * b.X, Y * b.Y);
         }
 
         public static Coordinate2D operator /(Coordinate2D a, double b)
         {
-            var result = new Coordinate2D(a.X / b, a.Y / b);
-            return result;
+            return new Coordinate2D(a.X / b, a.Y / b);
         }
 
         public static Coordinate2D FromString(string s)

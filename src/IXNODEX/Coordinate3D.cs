@@ -54,20 +54,17 @@ namespace IXNODEX
 
         public static Coordinate3D operator +(Coordinate3D a, Coordinate3D b)
         {
-            var result = new Coordinate3D(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
-            return result;
+            return new Coordinate3D(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         }
 
         public static Coordinate3D operator -(Coordinate3D a, Coordinate3D b)
         {
-            var result = new Coordinate3D(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-            return result;
+            return new Coordinate3D(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         }
 
         public static Coordinate3D operator *(Coordinate3D a, double b)
         {
-            var result = new Coordinate3D(a.X * b, a.Y * b, a.Z * b);
-            return result;
+            return new Coordinate3D(a.X * b, a.Y * b, a.Z * b);
         }
 
         public static Coordinate3D FromString(string s)

@@ -140,8 +140,7 @@ namespace IXNODEX
         {
             get
             {
-                var result = AreaValue.FromMm2(2 * Width * Height + 2 * Depth * Height + 2 * Width * Depth);
-                return result;
+                return AreaValue.FromMm2(2 * Width * Height + 2 * Depth * Height + 2 * Width * Depth);
             }
         }
 

@@ -190,8 +190,7 @@ namespace IXNODEX
         private static MailAddress GetMailAddressForServer(string email)
         {
             email = email.Trim();
-            MailAddress result = new MailAddress(email);
-            return result;
+            return new MailAddress(email);
         }
 
         public void AddTo(string receiverEmailAddressesCSV)

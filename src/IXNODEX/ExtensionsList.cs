@@ -877,8 +877,7 @@ namespace IXNODEX
 			var removeEntries = list.Where(l => predicate(l)).Take(amountToRemove).ToList();
 			foreach (var e in removeEntries)
 				list.Remove(e);
-			var removed = removeEntries.Count;
-			return removed;
+			return removeEntries.Count;
 		}
 
 		/// <returns>number of removed entries</returns>
@@ -887,8 +886,7 @@ namespace IXNODEX
 			var removeEntries = list.Where(l => predicate(l)).ToList();
 			foreach (var e in removeEntries)
 				list.Remove(e);
-			var removed = removeEntries.Count;
-			return removed;
+			return removeEntries.Count;
 		}
 		/// <returns>number of removed entries</returns>
 		public static int RemoveAll<KT, VT>(this IDictionary<KT, VT> list, Func<KT, VT, bool> predicate)
@@ -898,8 +896,7 @@ namespace IXNODEX
 			var removeEntries = list.Where(l => predicate(l.Key, l.Value)).ToList();
 			foreach (var e in removeEntries)
 				list.Remove(e);
-			var removed = removeEntries.Count;
-			return removed;
+			return removeEntries.Count;
 		}
 
 		/// <summary>

@@ -517,8 +517,7 @@ namespace IXNODEX
 
             s = s.RemoveUselessNewlines();
             s = s.RemoveCarriageReturn();  
-            var arr = s.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
-            return arr;
+            return s.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         public static string ToUpperIfNotNull(this string s)
@@ -825,8 +824,7 @@ namespace IXNODEX
             foreach (var c in text)
                 if (!toRemove.Contains(c))
                     sb.Append(c);
-            var result = sb.ToString();
-            return result;
+            return sb.ToString();
 
         }
 

@@ -98,8 +98,7 @@ namespace IXNODEX
             // height. At 45° and 0 m, cos(90°)=0 and cos(180°)=-1, which gives
             // 9.80632-0.00003=9.80629; each 1000 m above that takes off 0.00293.
             var x = 9.80632 - 0.02586 * Math.Cos(2 * lat) + 3.0e-5 * Math.Cos(4 * lat) - 2.93e-6 * heightAboveNN;
-            var g = new GravityValue(x, 3, 0.001);
-            return g;
+            return new GravityValue(x, 3, 0.001);
         }
 
         public static GravityValue FromString(string s)

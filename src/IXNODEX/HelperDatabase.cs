@@ -310,8 +310,7 @@ namespace IXNODEX
                 subresult.Append("(" + fieldIdentifier + " = " + valueForConstant + ")");
             }
             
-            string queryPart = "(" + subresult + ")";
-            return queryPart;
+            return "(" + subresult + ")";
 
         }
 

@@ -29,8 +29,7 @@ namespace IXNODEX
 
         public IPComPortSettings TypedClone()
         {
-            var clone = (IPComPortSettings)MemberwiseClone();
-            return clone;
+            return (IPComPortSettings)MemberwiseClone();
         }
     }
 }

@@ -67,8 +67,7 @@ namespace IXNODEX
         [DebuggerStepThrough]
         public static AreaValue operator *(LengthValue a, LengthValue b)
         {
-            var res = AreaValue.FromMm2(a.Millimeters * b.Millimeters);
-            return res;
+            return AreaValue.FromMm2(a.Millimeters * b.Millimeters);
         }
     }
 }

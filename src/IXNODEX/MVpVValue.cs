@@ -41,8 +41,7 @@ namespace IXNODEX
         [DebuggerStepThrough]
         public static MVpVpNValue operator /(MVpVValue a, ForceValue b)
         {
-            var c = MVpVpNValue.FromMVpVpN(a.mVpV / b.Newton);
-            return c;
+            return MVpVpNValue.FromMVpVpN(a.mVpV / b.Newton);
         }
     }
 }

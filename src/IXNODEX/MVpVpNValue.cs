@@ -38,8 +38,7 @@ namespace IXNODEX
         [DebuggerStepThrough]
         public static MVpVValue operator *(MVpVpNValue a, ForceValue b)
         {
-            var c = MVpVValue.FromMVpV(a.mVpVpN * b.Newton);
-            return c;
+            return MVpVValue.FromMVpV(a.mVpVpN * b.Newton);
         }
     }
 }

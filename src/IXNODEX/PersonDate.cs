@@ -63,8 +63,7 @@ namespace IXNODEX
             if (!parsed.HasValue)
                 return null;
 
-            PersonDate perDate = new PersonDate(token, parsed.Value);
-            return perDate;
+            return new PersonDate(token, parsed.Value);
         }
 
         public override bool Equals(object obj)

@@ -242,8 +242,7 @@ namespace IXNODEX
 			var year = d.Year;
 			var month = d.Month;
 			var daysinmonth = DateTime.DaysInMonth(year, month);
-			var re = new DateTime(year, month, Math.Min(day, daysinmonth));
-			return re;
+			return new DateTime(year, month, Math.Min(day, daysinmonth));
 		}
 	}
 }

@@ -313,8 +313,7 @@ namespace IXNODEX
 
                 byte[] b = _inputBuffer;
                 _inputBuffer = null;
-                string s = Encoding.GetString(b);
-                return s;
+                return Encoding.GetString(b);
             }
         }
 
@@ -785,8 +784,7 @@ namespace IXNODEX
             // matching is case-sensitive against names that are always upper-cased, so "com3"
             // finds nothing.
             var p = GetPortsAvailable();
-            PortDesc pd = p.FirstOrDefault(pd2 => pd2.PortName == portName);
-            return pd;
+            return p.FirstOrDefault(pd2 => pd2.PortName == portName);
         }
 
         /// <summary>

@@ -153,8 +153,7 @@ namespace IXNODEX
 
 		public SerialComPortSettings TypedClone()
 		{
-			var obj = (SerialComPortSettings) this.MemberwiseClone();
-			return obj;
+			return (SerialComPortSettings) this.MemberwiseClone();
 		}
 
 		#endregion

@@ -113,8 +113,7 @@ namespace IXNODEX
 
         public SerialNumber TypedClone()
         {
-            SerialNumber sn = new SerialNumber(_serial);
-            return sn;
+            return new SerialNumber(_serial);
         }
         #endregion
 

@@ -22,8 +22,7 @@ namespace IXNODEX
         {
             DateTime startDate = timeBase.GetRootDate(midDate);
             DateTime endDate = timeBase.GetEndDate(midDate);
-            var tmp = new StatDateInterval(startDate, endDate, timeBase);
-            return tmp;
+            return new StatDateInterval(startDate, endDate, timeBase);
         }
         
         /// <summary>

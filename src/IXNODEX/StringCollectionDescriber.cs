@@ -131,8 +131,7 @@ namespace IXNODEX
             if (withEllipsis && visible < count)
                 sb.Append(Ellipsis);
 
-            string res = sb.ToString();
-            return res;
+            return sb.ToString();
         }
     }
 }

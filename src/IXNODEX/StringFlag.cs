@@ -152,8 +152,7 @@ namespace IXNODEX
 
         public override int GetHashCode()
         {
-            int hash = String == null ? 0 : String.GetHashCode();
-            return hash;
+            return String == null ? 0 : String.GetHashCode();
         }
         #endregion
 

@@ -54,8 +54,7 @@ namespace IXNODEX
 
             Helper.Files.EnsureFolder(path);
 
-            var finalFilePath = Helper.Files.GetFilePathWithSuffix(path.Combine(presetFileName), suffix);
-            return finalFilePath;
+            return Helper.Files.GetFilePathWithSuffix(path.Combine(presetFileName), suffix);
         }
     }
 }

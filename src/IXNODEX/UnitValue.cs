@@ -54,16 +54,14 @@ namespace IXNODEX
 
         public static UnitValueType FromBaseValue<UnitValueType>(double baseValue) where UnitValueType : class,IUnitValue
         {
-            UnitValueType val = (UnitValueType)Helper.Reflection.CallStaticMethodWithReturn<IUnitValue>(typeof(UnitValueType), "FromBaseValue", new object[] { baseValue });
-            return val;
+            return (UnitValueType)Helper.Reflection.CallStaticMethodWithReturn<IUnitValue>(typeof(UnitValueType), "FromBaseValue", new object[] { baseValue });
         }
 
         public static UnitValueType FromBaseValue<UnitValueType>(double? baseValue) where UnitValueType : class, IUnitValue
         {
             if (!baseValue.HasValue)
                 return default(UnitValueType);
-            UnitValueType val = (UnitValueType)Helper.Reflection.CallStaticMethodWithReturn<IUnitValue>(typeof(UnitValueType), "FromBaseValue", new object[] { baseValue.Value });
-            return val;
+            return (UnitValueType)Helper.Reflection.CallStaticMethodWithReturn<IUnitValue>(typeof(UnitValueType), "FromBaseValue", new object[] { baseValue.Value });
         }
 
         #endregion

@@ -56,8 +56,7 @@ namespace IXNODEX
         private static double? AverageBase<TSource>(IEnumerable<TSource> source, Func<TSource, IUnitValue> selector, double? def)
         {
             if (!source.Any()) return null;
-            var avg = source.Average(x => selector(x)?.Value ?? def ?? 0);
-            return avg;
+            return source.Average(x => selector(x)?.Value ?? def ?? 0);
         }
     }
 }

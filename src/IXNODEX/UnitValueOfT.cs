@@ -155,8 +155,7 @@ namespace IXNODEX
         throw new ArgumentNullException("other");
       // The default 1E-08 matches the precision that ==, <= and >= use, so these methods and the
       // operators agree unless the caller passes a different precision.
-      bool equals = HelperDouble.ApproximateEquals(Value, other.Value, relPrecision);
-      return equals;
+      return HelperDouble.ApproximateEquals(Value, other.Value, relPrecision);
     }
 
     [DebuggerStepThrough]

@@ -74,8 +74,7 @@ namespace IXNODEX
 
             try
             {
-                var result = GetNextStableIndication(stabilityTimeout, targetValueMaybe, targetValueTolerance);
-                return result;
+                return GetNextStableIndication(stabilityTimeout, targetValueMaybe, targetValueTolerance);
             }
             finally
             {

@@ -95,15 +95,13 @@ namespace IXNODEX
         [DebuggerStepThrough]
         public static WeightValue operator *(VolumeValue a, DensityValue b)
         {
-            var c = WeightValue.FromKg(a.m3 * b.KgPerM3);
-            return c;
+            return WeightValue.FromKg(a.m3 * b.KgPerM3);
         }
 
         [DebuggerStepThrough]
         public static WeightValue operator *(DensityValue a, VolumeValue b)
         {
-            var c = WeightValue.FromKg(a.KgPerM3 * b.m3);
-            return c;
+            return WeightValue.FromKg(a.KgPerM3 * b.m3);
         }
 
         #endregion

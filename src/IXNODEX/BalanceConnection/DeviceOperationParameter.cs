@@ -41,8 +41,7 @@ namespace IXNODEX.BalanceConnection {
     public DeviceOperationParameter Clone() {
       // The copy is shallow: Operation and DefaultValue still refer to the same objects as the
       // original.
-      var clone = (DeviceOperationParameter)MemberwiseClone();
-      return clone;
+      return (DeviceOperationParameter)MemberwiseClone();
     }
   }
 }

@@ -64,8 +64,7 @@ namespace IXNODEX.Calculation
         {
             var absChangeAtFMaxFromRounding = wFmax * maxRelChangeFromRoundingOneCoefficient
                 * Math.Abs(Z[0] * Math.Pow(fMax, zi) + Z[1] * Math.Pow(fMax, zi - 1) + Z[2] * Math.Pow(fMax, zi - 2));
-            var digits = (int)Math.Max(0, Math.Ceiling(-Math.Log10(absChangeAtFMaxFromRounding)));
-            return digits;
+            return (int)Math.Max(0, Math.Ceiling(-Math.Log10(absChangeAtFMaxFromRounding)));
 		}
 
 

@@ -139,8 +139,7 @@ namespace IXNODEX.Net
         public static string GetMacAddressString(IPAddress address)
         {
             byte[] mac = GetMacAddress(address);
-            string ret = Helper.Bytes.BytesToString(mac, true);
-            return ret;
+            return Helper.Bytes.BytesToString(mac, true);
         }
     }
 }

@@ -189,8 +189,7 @@ namespace IXNODEX.BalanceConnection.Parser {
     /// Get the parsers configuration values
     /// </summary>
     public ParserConfiguration GetConfiguration() {
-      var cfg = GetConfigurationInternal();
-      return cfg;
+      return GetConfigurationInternal();
     }
 
     public void Init(ParserConfiguration configuration) {

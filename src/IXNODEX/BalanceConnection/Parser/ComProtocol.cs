@@ -48,8 +48,7 @@ namespace IXNODEX.BalanceConnection.Parser
         {
             // MemberwiseClone makes a shallow copy, so reference-type fields stay shared with the
             // original unless an override copies them.
-            IComProtocol clone = (IComProtocol)MemberwiseClone();
-            return clone;
+            return (IComProtocol)MemberwiseClone();
         }
 
         public abstract string GetDescriptionHash();

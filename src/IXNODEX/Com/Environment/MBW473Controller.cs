@@ -182,14 +182,12 @@ namespace IXNODEX.Com.Environment
         private bool ReadValueBool(string cmd)
         {
             string v = ReadValueString(cmd);
-            bool r = Bool.FromStringByTrue(v);
-            return r;
+            return Bool.FromStringByTrue(v);
         }
 
         private string ReadValueString (string cmd)
         {
-            string response = SendCommandAndWaitForAnswerLine(cmd, 300);
-            return response;
+            return SendCommandAndWaitForAnswerLine(cmd, 300);
         }
 
         private string SendCommandAndWaitForAnswerLine (string commandString, int timeoutMs)

@@ -48,8 +48,7 @@ namespace IXNODEX.Com.Environment
         {
             var opus20Devices = HidDevices.Enumerate(0x23D1, new int[] { 0x0802 });
             IEnumerable<HidDevice> all = opus20Devices;
-            List<HidDevice> l = all.ToList();
-            return l;
+            return all.ToList();
         }
 
         protected override void SendInternal(byte[] bytes)

@@ -66,8 +66,7 @@ namespace IXNODEX.Com.Environment
             var info = QueueValueRead(opusCANID, channel, lowValue, highValue, TimeSpan.FromMinutes(10), dateInterval);
             if (info == null)
                 return null;
-            var res = info.ValueResults;
-            return res;
+            return info.ValueResults;
         }
 
         public double? GetCurrentValue(int opusCANID, int channel, double lowValue, double highValue)
@@ -78,8 +77,7 @@ namespace IXNODEX.Com.Environment
                 _logger.Debug("No result from read.");
                 return null;
             }
-            var res = info.ValueResult;
-            return res;
+            return info.ValueResult;
         }
 
         private RequestInformation QueueValueRead(int opusCANID, int channel, double lowValue, double highValue, TimeSpan timeout, DateInterval dateIntervalMaybe)

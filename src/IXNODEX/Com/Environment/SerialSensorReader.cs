@@ -30,8 +30,7 @@ namespace IXNODEX.Com.Environment
         {
             try
             {
-                var res = OnDataReceived(dataBuffer, data.AsArray);
-                return res;
+                return OnDataReceived(dataBuffer, data.AsArray);
             }
             catch (Exception ex)
             {

@@ -109,8 +109,7 @@ namespace IXNODEX.ForceCal.ForceMeterReaders
 				var answer = WaitForAnswerLine(2000);
 				if (answer.IsNullOrWhitespace())
 					throw new IXNODEXException("No answer to read command " + addrString);
-				var res = Helper.Numbers.String2Double(answer);
-				return res;
+				return Helper.Numbers.String2Double(answer);
 			}
 			finally {
 				//in case of heavy exception usage after resume, we must ensure requestabled is enabled again

@@ -14,8 +14,7 @@ namespace IXNODEX.Com.Environment.OPUS20Protocol
 
 		public static ChannelValueRequest ForChannel(UInt16 channelNr)
 		{
-			var result = new ChannelValueRequest(channelNr);
-			return result;
+			return new ChannelValueRequest(channelNr);
 		}
 
 

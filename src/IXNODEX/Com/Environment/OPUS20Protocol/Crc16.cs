@@ -45,8 +45,7 @@ namespace IXNODEX.Com.Environment.OPUS20Protocol
 		public byte[] ComputeChecksumBytes(byte[] bytes)
 		{
             var value = ComputeChecksum(bytes);
-			var b = BitConverter.GetBytes(value);
-			return b;
+			return BitConverter.GetBytes(value);
 		}
 	}
 
@@ -70,8 +69,7 @@ namespace IXNODEX.Com.Environment.OPUS20Protocol
 		public byte[] ComputeChecksumBytes(byte[] bytes)
 		{
             var value = ComputeChecksum(bytes);
-			var b = BitConverter.GetBytes(value);
-			return b;
+			return BitConverter.GetBytes(value);
 		}
 
 		public Crc16Org()

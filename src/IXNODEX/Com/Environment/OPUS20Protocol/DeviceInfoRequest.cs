@@ -17,20 +17,17 @@ namespace IXNODEX.Com.Environment.OPUS20Protocol
 
 		public static DeviceInfoRequest ForMAC()
 		{		
-			var result = new DeviceInfoRequest(0x60);
-			return result;
+			return new DeviceInfoRequest(0x60);
 		}
 
 		public static DeviceInfoRequest ForDeviceName()
 		{	
-			var result = new DeviceInfoRequest(0x10);
-			return result;
+			return new DeviceInfoRequest(0x10);
 		}
 
 		public static DeviceInfoRequest ForDeviceVersionInfo()
 		{	
-			var result = new DeviceInfoRequest(0x13);
-			return result;
+			return new DeviceInfoRequest(0x13);
 		}
 
 		protected override byte CommandByte
