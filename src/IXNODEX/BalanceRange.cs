@@ -76,7 +76,7 @@ namespace IXNODEX
 		/// <summary>
 		/// One-based counterpart of RangeIndex, e.g. index 0 gives range 1.
 		/// </summary>
-		public int RangeNumberTORENAMELATER
+		public int RangeNumber
 		{
 			get
 			{
