@@ -56,9 +56,9 @@ namespace IXNODEX.Com.Environment
         private RequestInformation _currentRequestInformation;
         private const int DefaultTimeoutSeconds = 3;
 
-        private DateTime _lastPacketXX = DateTime.MinValue;
-        private DateTime _lastPacketXXPrev = DateTime.MinValue;
-        private DateTime _lastOfflinePacketXX = DateTime.MinValue;
+        private DateTime _lastPacketTime = DateTime.MinValue;
+        private DateTime _previousPacketTime = DateTime.MinValue;
+        private DateTime _lastOfflinePacketTime = DateTime.MinValue;
         private DateTime _lastPacketDebugPrint = DateTime.MinValue;
 
         public IList<SensorValue> GetValuesInDateInterval(int opusCANID, int channel, double lowValue, double highValue, DateInterval dateInterval)
@@ -104,8 +104,8 @@ namespace IXNODEX.Com.Environment
                 _currentRequestInformation.ValueResult = -1;
             }
 
-            _lastPacketXX = DateTime.Now;
-            _lastOfflinePacketXX = DateTime.Now;
+            _lastPacketTime = DateTime.Now;
+            _lastOfflinePacketTime = DateTime.Now;
 
             var start = DateTime.Now;
             var timeoutAt = start + timeout;
@@ -125,7 +125,7 @@ namespace IXNODEX.Com.Environment
 
                     if (_status == StatusType.OfflineWaitingForData && _currentRequestInformation.ValueResults != null)
                     {
-                        if ((DateTime.Now - _lastPacketXX).TotalSeconds > 1)
+                        if ((DateTime.Now - _lastPacketTime).TotalSeconds > 1)
                         {
                             try
                             {
@@ -136,7 +136,7 @@ namespace IXNODEX.Com.Environment
                             catch { }
                         }
 
-                        if ((DateTime.Now - _lastOfflinePacketXX).TotalSeconds > 3) // Transfer should have ended now.
+                        if ((DateTime.Now - _lastOfflinePacketTime).TotalSeconds > 3) // Transfer should have ended now.
                         {
                             _logger.Warn("Forcing OFFLINE end...");
                             _status = StatusType.Idle;
@@ -241,8 +241,8 @@ namespace IXNODEX.Com.Environment
 
                 var time = DateTime.Now;
 
-                _lastPacketXXPrev = _lastPacketXX;
-                _lastPacketXX = time;
+                _previousPacketTime = _lastPacketTime;
+                _lastPacketTime = time;
 
                 if ((time - _lastPacketDebugPrint).TotalMilliseconds > 20)
                 {
@@ -430,7 +430,7 @@ namespace IXNODEX.Com.Environment
                                 return -1;
                             }
 
-                            _lastOfflinePacketXX = DateTime.Now;
+                            _lastOfflinePacketTime = DateTime.Now;
 
                             // Header: Bytes
                             // 0 - 1: Beginn Senden (255, 255)oder Senden noetig (255, 254)
