@@ -807,7 +807,7 @@ namespace IXNODEX
             }
         }
 
-        // change in 11009: we dont support regex anymore
+        // we dont support regex anymore
         public static string RemoveAnyOf(this string text, params char[] toRemove)
         {
             return text.RemoveAnyOf(toRemove.AsEnumerable());
@@ -829,7 +829,7 @@ namespace IXNODEX
         }
 
 
-        // change in 11009: we dont support regex anymore
+        // we dont support regex anymore
         public static string RemoveAnyOf(this string text, params string[] toRemove)
         {
             return text.RemoveAnyOf(toRemove.AsEnumerable());
@@ -860,7 +860,7 @@ namespace IXNODEX
         }
 
 
-        // change in 11009: we dont support regex anymore
+        // we dont support regex anymore
         public static string RemoveTextBeforeInclusive(this string text, string needle, bool lastOne = false)
         {
             // Cuts away everything up to and including the needle: "a=b=c" with "=" gives "b=c",
@@ -873,7 +873,7 @@ namespace IXNODEX
             return text.SubstringSafe(loc + needle.Length);
         }
 
-        // change in 11009: we dont support regex anymore
+        // we dont support regex anymore
         public static string RemoveTextAfterInclusive(this string text, string needle, bool lastOne = false)
         {
             // Keeps only the text before the needle: "a=b=c" gives "a", with lastOne "a=b".
@@ -912,7 +912,7 @@ namespace IXNODEX
         }
 
 
-        // change in 11009: we dont support regex anymore
+        // we dont support regex anymore
         public static string ReplaceCI(this string text, string oldValue, string newValue)
         {
             // Blank text is returned unchanged. Matching is ordinal and ignores case, and the
