@@ -79,25 +79,25 @@ namespace IXNODEX
 		  get { return AmpereValue.FromAmpere(0); }
 		}
 
-		public static AmpereValue FromAmpere(double lx)
+		public static AmpereValue FromAmpere(double value)
 		{
 		   var val = AmpereValue.MakeNew ();
-		   val.Value = AmpereUnit.A.ConvIntoBaseValue(lx);
+		   val.Value = AmpereUnit.A.ConvIntoBaseValue(value);
 		   return val;
 		}
 
-		public static AmpereValue FromMilliAmpere(double lx)
+		public static AmpereValue FromMilliAmpere(double value)
 		{
 		   var val = AmpereValue.MakeNew ();
-		   val.Value = AmpereUnit.mA.ConvIntoBaseValue(lx);
+		   val.Value = AmpereUnit.mA.ConvIntoBaseValue(value);
 		   return val;
 		}
 
 
-		public static AmpereValue FromBaseValue(double mn)
+		public static AmpereValue FromBaseValue(double baseValue)
 		{
 		   var val = AmpereValue.MakeNew();
-		   val.Value = AmpereUnit.BaseUnit.ConvIntoBaseValue(mn);
+		   val.Value = AmpereUnit.BaseUnit.ConvIntoBaseValue(baseValue);
 		   return val;
 		}
 	}

@@ -21,10 +21,10 @@ namespace IXNODEX
 		   return val;
 		}
 
-		public static BelValue FromBaseValue(double mn)
+		public static BelValue FromBaseValue(double baseValue)
 		{
 		   var val = BelValue.MakeNew();
-		   val.Value = BelUnit.BaseUnit.ConvIntoBaseValue(mn);
+		   val.Value = BelUnit.BaseUnit.ConvIntoBaseValue(baseValue);
 		   return val;
 		}
 	}

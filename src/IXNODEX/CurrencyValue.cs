@@ -70,9 +70,9 @@ namespace IXNODEX {
             v1.Unit = CurrencyUnit.Rmb;
             return v1;
         }
-        public static CurrencyValue FromBaseValue(double mn) {
+        public static CurrencyValue FromBaseValue(double baseValue) {
             CurrencyValue v = MakeNew();
-            v.Value = CurrencyUnit.BaseUnit.ConvIntoBaseValue(mn);
+            v.Value = CurrencyUnit.BaseUnit.ConvIntoBaseValue(baseValue);
             v.Unit = CurrencyUnit.Euro;
             return v;
         }

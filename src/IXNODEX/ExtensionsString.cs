@@ -901,9 +901,9 @@ namespace IXNODEX
                 if (fullWords) throw new NotImplementedException();
                 return text.RemoveAnyOf(caseInsensitive, toRemoveRegexes);
             }
-            foreach (var regex0 in toRemoveRegexes)
+            foreach (var pattern in toRemoveRegexes)
             {
-                var regex = regex0;
+                var regex = pattern;
                 if (fullWords) regex = @"\b" + regex + @"\b";
                 text = Regex.Replace(text, regex, "", caseInsensitive ? RegexOptions.IgnoreCase : RegexOptions.None);
             }

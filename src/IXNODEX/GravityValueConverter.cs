@@ -26,12 +26,12 @@ namespace IXNODEX
         public override object ConvertFrom(System.ComponentModel.ITypeDescriptorContext context,
                                            CultureInfo culture, object value)
         {
-            string szn = (string)value;
+            string str = (string)value;
 
-            if( string.IsNullOrEmpty( szn ) )
+            if( string.IsNullOrEmpty( str ) )
                 return null;
 
-            return GravityValue.FromString( szn );
+            return GravityValue.FromString( str );
         }
     }
 

@@ -52,10 +52,10 @@ namespace IXNODEX
             return v;
         }
 
-        public static LengthValue FromBaseValue(double mn)
+        public static LengthValue FromBaseValue(double baseValue)
         {
             LengthValue v = MakeNew();
-            v.Value = LengthUnit.BaseUnit.ConvIntoBaseValue(mn);
+            v.Value = LengthUnit.BaseUnit.ConvIntoBaseValue(baseValue);
             return v;
         }
 

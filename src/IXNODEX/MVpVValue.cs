@@ -26,10 +26,10 @@ namespace IXNODEX
             return result;
         }
 
-        public static MVpVValue FromBaseValue(double mn)
+        public static MVpVValue FromBaseValue(double baseValue)
         {
             var result = MakeNew();
-            result.Value = MVpVUnit.BaseUnit.ConvIntoBaseValue(mn);
+            result.Value = MVpVUnit.BaseUnit.ConvIntoBaseValue(baseValue);
             return result;
         }
 

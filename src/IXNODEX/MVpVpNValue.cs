@@ -26,10 +26,10 @@ namespace IXNODEX
             return result;
         }
 
-        public static MVpVpNValue FromBaseValue(double mn)
+        public static MVpVpNValue FromBaseValue(double baseValue)
         {
             var result = MakeNew();
-            result.Value = MVpVpNUnit.BaseUnit.ConvIntoBaseValue(mn);
+            result.Value = MVpVpNUnit.BaseUnit.ConvIntoBaseValue(baseValue);
             return result;
         }
 

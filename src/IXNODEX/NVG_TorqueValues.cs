@@ -81,11 +81,11 @@ namespace IXNODEX
             return tv;
         }
 
-        public static TorqueValue FromBaseValue(double mn)
+        public static TorqueValue FromBaseValue(double baseValue)
         {
             TorqueValue tv = MakeNew();
 
-            tv.Value = TorqueUnit.BaseUnit.ConvIntoBaseValue(mn);
+            tv.Value = TorqueUnit.BaseUnit.ConvIntoBaseValue(baseValue);
             return tv;
         }
 

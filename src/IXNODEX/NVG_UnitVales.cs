@@ -45,11 +45,11 @@ namespace IXNODEX
             return sv;
         }
 
-        public static FrequencyValue FromBaseValue(double mn)
+        public static FrequencyValue FromBaseValue(double baseValue)
         {
             FrequencyValue sv = MakeNew();
 
-            sv.Value = FrequencyUnit.BaseUnit.ConvIntoBaseValue(mn);
+            sv.Value = FrequencyUnit.BaseUnit.ConvIntoBaseValue(baseValue);
             return sv;
         }
 
@@ -84,11 +84,11 @@ namespace IXNODEX
             return sv;
         }
 
-        public static LuxValue FromBaseValue(double mn)
+        public static LuxValue FromBaseValue(double baseValue)
         {
             LuxValue sv = MakeNew();
 
-            sv.Value = LuxUnit.BaseUnit.ConvIntoBaseValue(mn);
+            sv.Value = LuxUnit.BaseUnit.ConvIntoBaseValue(baseValue);
             return sv;
         }
     }

@@ -20,11 +20,11 @@ namespace IXNODEX
 
         public static TemperatureUnit FromString(string s)
         {
-            var tmp = new TemperatureUnit(s);
-            var tmp2 = tmp.Factor;
-            if (tmp2 < 0)
+            var unit = new TemperatureUnit(s);
+            var factor = unit.Factor;
+            if (factor < 0)
                 throw new Exception("Unbekannte Einheit für Temperatur-Wert!");
-            return tmp;
+            return unit;
         }
         public override UnitBase TryObjFromString(string s)
         {
@@ -33,11 +33,11 @@ namespace IXNODEX
 
         public static TemperatureUnit TryFromString(string s)
         {
-            var tmp = new TemperatureUnit(s);
-            var tmp2 = tmp.Factor;
-            if (tmp2 < 0)
+            var unit = new TemperatureUnit(s);
+            var factor = unit.Factor;
+            if (factor < 0)
                 return null;
-            return tmp;
+            return unit;
         }
 
 
@@ -129,18 +129,18 @@ namespace IXNODEX
 
 
 
-        /// <param name="lx">Value in Celsius.</param>
-        public static TemperatureValue FromCelsius(double lx)
+        /// <param name="value">Value in Celsius.</param>
+        public static TemperatureValue FromCelsius(double value)
         {
             var tmp = MakeNew();
-            tmp.Value = TemperatureUnit.C.ConvIntoBaseValue(lx);
+            tmp.Value = TemperatureUnit.C.ConvIntoBaseValue(value);
             return tmp;
         }
-        /// <param name="mn">BaseValue</param>
-        public static TemperatureValue FromBaseValue(double mn)
+        /// <param name="baseValue">BaseValue</param>
+        public static TemperatureValue FromBaseValue(double baseValue)
         {
             var tmp = MakeNew();
-            tmp.Value = TemperatureUnit.BaseUnit.ConvIntoBaseValue( mn);
+            tmp.Value = TemperatureUnit.BaseUnit.ConvIntoBaseValue( baseValue);
             return tmp;
         } 
  

@@ -72,10 +72,10 @@ namespace IXNODEX
             return v;
         }
 
-        public static TimeValue FromBaseValue(double mn)
+        public static TimeValue FromBaseValue(double baseValue)
         {
             TimeValue v = MakeNew();
-            v.Value = TimeUnit.BaseUnit.ConvIntoBaseValue(mn);
+            v.Value = TimeUnit.BaseUnit.ConvIntoBaseValue(baseValue);
             return v;
         }
 

@@ -149,11 +149,11 @@ namespace IXNODEX
         {
             // The sample number turns the unit text into a value string, and only the unit part of
             // the parsed result is returned; null from UnitValue yields null here.
-            var bla = UnitValue.TryFromStringWithTypeGuessing("1.2345 " + unitStr);
-            if (bla == null) return null;
+            var sampleValue = UnitValue.TryFromStringWithTypeGuessing("1.2345 " + unitStr);
+            if (sampleValue == null) return null;
             else
             {
-                return bla.UnitAsGeneric;
+                return sampleValue.UnitAsGeneric;
             }
         }
 

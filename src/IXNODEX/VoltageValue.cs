@@ -12,31 +12,31 @@ namespace IXNODEX {
             get { return VoltageValue.FromVolt(0); }
         }
 
-        public static VoltageValue FromMegaVolt(double lx) {
+        public static VoltageValue FromMegaVolt(double value) {
             VoltageValue v = MakeNew();
-            v.Value = VoltageUnit.MV.ConvIntoBaseValue(lx);
+            v.Value = VoltageUnit.MV.ConvIntoBaseValue(value);
             return v;
         }
 
-        public static VoltageValue FromKiloVol(double lx) {
+        public static VoltageValue FromKiloVol(double value) {
             VoltageValue v = MakeNew();
-            v.Value = VoltageUnit.kV.ConvIntoBaseValue(lx);
+            v.Value = VoltageUnit.kV.ConvIntoBaseValue(value);
             return v;
         }
-        public static VoltageValue FromVolt(double lx) {
+        public static VoltageValue FromVolt(double value) {
             VoltageValue v = MakeNew();
-            v.Value = VoltageUnit.V.ConvIntoBaseValue(lx);
+            v.Value = VoltageUnit.V.ConvIntoBaseValue(value);
             return v;
         }
 
-        public static VoltageValue FromMilliVolt(double lx) {
+        public static VoltageValue FromMilliVolt(double value) {
             VoltageValue v = MakeNew();
-            v.Value = VoltageUnit.mV.ConvIntoBaseValue(lx);
+            v.Value = VoltageUnit.mV.ConvIntoBaseValue(value);
             return v;
         }
-        public static VoltageValue FromBaseValue(double mn) {
+        public static VoltageValue FromBaseValue(double baseValue) {
             VoltageValue v = MakeNew();
-            v.Value = VoltageUnit.BaseUnit.ConvIntoBaseValue(mn);
+            v.Value = VoltageUnit.BaseUnit.ConvIntoBaseValue(baseValue);
             return v;
         }
     }
