@@ -393,7 +393,7 @@ namespace IXNODEX
             }
             catch
             {
-                MailAddress senderAddress = new MailAddress("noreply@company.example", nameOrAddress, Encoding.UTF8);
+                MailAddress senderAddress = new MailAddress(FromEMailAddress, nameOrAddress, Encoding.UTF8);
                 this.From = senderAddress;
             }
         }
