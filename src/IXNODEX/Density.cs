@@ -189,9 +189,7 @@ namespace IXNODEX
             VolumeValue totalVolume = volumes.Sum(v => v);
             WeightValue totalMass = masses.Sum(m => m);
 
-            DensityValue avg = FromMassAndVolume(totalMass, totalVolume);
-
-            return avg;
+            return FromMassAndVolume(totalMass, totalVolume);
         }
 
         public static DensityValue CalculateAverageUncertainty<T>(
@@ -209,9 +207,7 @@ namespace IXNODEX
             VolumeValue totalVolume = volumes.Sum(v => v);
             WeightValue totalMass = masses.Sum(m => m);
 
-            DensityValue avg = FromMassAndVolume(totalMass, totalVolume);
-
-            return avg;
+            return FromMassAndVolume(totalMass, totalVolume);
         }
 
         #endregion

@@ -9,9 +9,7 @@ namespace IXNODEX
 		{
 			string inner = ExtractBodyHtml(html);
 
-			string text = StripTags(inner);
-
-			return text;
+			return StripTags(inner);
 		}
 
 		public static string StripTags(string html)

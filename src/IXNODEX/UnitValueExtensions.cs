@@ -48,9 +48,7 @@ namespace IXNODEX
         private static double? SumBase<TSource>(IEnumerable<TSource> source, Func<TSource, IUnitValue> selector, double? def)
         {
             if (!source.Any()) return null;
-            var sum = source.Sum(x => selector(x)?.Value ?? def ?? 0);
-
-            return sum;
+            return source.Sum(x => selector(x)?.Value ?? def ?? 0);
         }
 
         private static double? AverageBase<TSource>(IEnumerable<TSource> source, Func<TSource, IUnitValue> selector, double? def)

@@ -105,9 +105,7 @@ namespace IXNODEX.Com
 				int endOfLine = IndexOfFirst(true, newlineChars);
 				if(endOfLine < 0) return null;
 
-				byte[] result = ExtractStart(endOfLine + 1);
-
-				return result;
+				return ExtractStart(endOfLine + 1);
 			}
 		}
 

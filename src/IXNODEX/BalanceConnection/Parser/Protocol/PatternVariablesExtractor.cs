@@ -48,9 +48,7 @@ namespace IXNODEX.BalanceConnection.Parser.Protocol
 				if (varpat == null)
 					throw new NotImplementedException("Variable pattern for " + match.Value);
 				
-				var varpatloc = new VariablePatternLocation(varpat, name, match.Index, match.Length);
-				
-				yield return varpatloc;
+				yield return new VariablePatternLocation(varpat, name, match.Index, match.Length);
 			}
 		}
 
