@@ -381,10 +381,9 @@ namespace IXNODEX
         var xb = Math.Abs(b);
         if (xb < 1.0 && xb > 0.0)
         {
-          ref ValueType local = ref valueType;
           // Example: a factor of 0.25 gives -log10(0.25) ≈ 0.602, which rounds up to 1, so one
           // digit is added. A factor of 0.001 adds exactly 3.
-          local.Digits = local.Digits + (int) Math.Ceiling(-Math.Log(xb, 10.0));
+          valueType.Digits = valueType.Digits + (int) Math.Ceiling(-Math.Log(xb, 10.0));
         }
       }
       return valueType;
@@ -427,11 +426,10 @@ namespace IXNODEX
       ValueType valueType = this.Divide(b);
       if (Constants.IsValid(valueType.Digits))
       {
-        ref ValueType local = ref valueType;
         // Example: dividing by 4 gives log10(4) ≈ 0.602, which rounds up to 1, so one digit is
         // added. Dividing by 0.5 gives log10(0.5) ≈ -0.301, which rounds up to 0, so nothing
         // changes.
-        local.Digits = local.Digits + (int) Math.Ceiling(Math.Log(Math.Abs(b), 10.0));
+        valueType.Digits = valueType.Digits + (int) Math.Ceiling(Math.Log(Math.Abs(b), 10.0));
       }
       return valueType;
     }
@@ -662,8 +660,7 @@ namespace IXNODEX
       // The result holds the truncated value minus the original value, with the truncated Digits.
       // Example: 12.345 at 1 digit gives 12.3 - 12.345 = -0.045.
       ValueType a = this.Truncate(digits);
-      ref ValueType local = ref a;
-      local.Value -= Value;
+      a.Value -= Value;
       return a;
     }
 
