@@ -317,9 +317,9 @@ namespace IXNODEX
     {
       // The digit shift applied by the * operator is discarded here. The result always gets this
       // instance's Digits plus additionalDigits.
-      ValueType valueType = this * a;
-      valueType.Digits = Constants.IsValid(Digits) ? Digits + additionalDigits : int.MinValue;
-      return valueType;
+      ValueType result = this * a;
+      result.Digits = Constants.IsValid(Digits) ? Digits + additionalDigits : int.MinValue;
+      return result;
     }
 
     [DebuggerStepThrough]
@@ -327,18 +327,18 @@ namespace IXNODEX
       UnitValue<ValueType, UnitType> a,
       UnitValue<ValueType, UnitType> b)
     {
-      ValueType valueType = a.TypedClone();
+      ValueType result = a.TypedClone();
       // The result starts as a clone of a, so it keeps a's other state. Only value, digits and
       // unit are recomputed from both operands.
-      valueType.Value = a.Value + b.Value;
+      result.Value = a.Value + b.Value;
       // If either precision is unset, the sum's precision is unset too. Otherwise the finer one
       // wins: 2 and 3 digits give 3.
       if (!Constants.IsValid(a.Digits) || !Constants.IsValid(b.Digits))
-        valueType.Digits = int.MinValue;
+        result.Digits = int.MinValue;
       else
-        valueType.Digits = Math.Max(a.Digits, b.Digits);
-      valueType.Unit = UnitValue<ValueType, UnitType>.UnitMax(a.Unit, b.Unit);
-      return valueType;
+        result.Digits = Math.Max(a.Digits, b.Digits);
+      result.Unit = UnitValue<ValueType, UnitType>.UnitMax(a.Unit, b.Unit);
+      return result;
     }
 
     [DebuggerStepThrough]
@@ -346,22 +346,22 @@ namespace IXNODEX
       UnitValue<ValueType, UnitType> a,
       UnitValue<ValueType, UnitType> b)
     {
-      ValueType valueType = a.TypedClone();
-      valueType.Value = a.Value - b.Value;
+      ValueType result = a.TypedClone();
+      result.Value = a.Value - b.Value;
       if (!Constants.IsValid(a.Digits) || !Constants.IsValid(b.Digits))
-        valueType.Digits = int.MinValue;
+        result.Digits = int.MinValue;
       else
-        valueType.Digits = Math.Max(a.Digits, b.Digits);
-      valueType.Unit = UnitValue<ValueType, UnitType>.UnitMax(a.Unit, b.Unit);
-      return valueType;
+        result.Digits = Math.Max(a.Digits, b.Digits);
+      result.Unit = UnitValue<ValueType, UnitType>.UnitMax(a.Unit, b.Unit);
+      return result;
     }
 
     [DebuggerStepThrough]
     public static ValueType operator -(UnitValue<ValueType, UnitType> a)
     {
-      ValueType valueType = a.TypedClone();
-      valueType.Value = -a.Value;
-      return valueType;
+      ValueType result = a.TypedClone();
+      result.Value = -a.Value;
+      return result;
     }
 
     [DebuggerStepThrough]
@@ -371,22 +371,22 @@ namespace IXNODEX
     [DebuggerStepThrough]
     public static ValueType operator *(UnitValue<ValueType, UnitType> a, double b)
     {
-      ValueType valueType = a.TypedClone();
-      valueType.Value = a.Value * b;
+      ValueType result = a.TypedClone();
+      result.Value = a.Value * b;
 
       // A factor whose magnitude is between 0 and 1 shrinks the value, so the digits grow to keep
       // its resolution. Factors of 1 or more, and 0, leave Digits unchanged.
-      if (Constants.IsValid(valueType.Digits))
+      if (Constants.IsValid(result.Digits))
       {
         var xb = Math.Abs(b);
         if (xb < 1.0 && xb > 0.0)
         {
           // Example: a factor of 0.25 gives -log10(0.25) ≈ 0.602, which rounds up to 1, so one
           // digit is added. A factor of 0.001 adds exactly 3.
-          valueType.Digits = valueType.Digits + (int) Math.Ceiling(-Math.Log(xb, 10.0));
+          result.Digits = result.Digits + (int) Math.Ceiling(-Math.Log(xb, 10.0));
         }
       }
-      return valueType;
+      return result;
     }
 
     [DebuggerStepThrough]
@@ -394,16 +394,16 @@ namespace IXNODEX
       UnitValue<ValueType, UnitType> a,
       UnitValue<ValueType, UnitType> b)
     {
-      ValueType valueType = a.TypedClone();
+      ValueType result = a.TypedClone();
       // The product keeps a's type and one of the two units chosen by UnitMax, just like + and -.
       // Only the number is multiplied.
-      valueType.Value = a.Value * b.Value;
+      result.Value = a.Value * b.Value;
       if (!Constants.IsValid(a.Digits) || !Constants.IsValid(b.Digits))
-        valueType.Digits = int.MinValue;
+        result.Digits = int.MinValue;
       else
-        valueType.Digits = Math.Max(a.Digits, b.Digits);
-      valueType.Unit = UnitValue<ValueType, UnitType>.UnitMax(a.Unit, b.Unit);
-      return valueType;
+        result.Digits = Math.Max(a.Digits, b.Digits);
+      result.Unit = UnitValue<ValueType, UnitType>.UnitMax(a.Unit, b.Unit);
+      return result;
     }
 
     [DebuggerStepThrough]
@@ -413,25 +413,25 @@ namespace IXNODEX
     [DebuggerStepThrough]
     public ValueType Divide(double b)
     {
-      ValueType valueType = this.TypedClone();
+      ValueType result = this.TypedClone();
       // Only the number changes here; Digits stay as they were. The / operator goes through
       // DivideWithDigitsAdjust instead.
-      valueType.Value = this.Value / b;
-      return valueType;
+      result.Value = this.Value / b;
+      return result;
     }
 
     [DebuggerStepThrough]
     public ValueType DivideWithDigitsAdjust(double b)
     {
-      ValueType valueType = this.Divide(b);
-      if (Constants.IsValid(valueType.Digits))
+      ValueType result = this.Divide(b);
+      if (Constants.IsValid(result.Digits))
       {
         // Example: dividing by 4 gives log10(4) ≈ 0.602, which rounds up to 1, so one digit is
         // added. Dividing by 0.5 gives log10(0.5) ≈ -0.301, which rounds up to 0, so nothing
         // changes.
-        valueType.Digits = valueType.Digits + (int) Math.Ceiling(Math.Log(Math.Abs(b), 10.0));
+        result.Digits = result.Digits + (int) Math.Ceiling(Math.Log(Math.Abs(b), 10.0));
       }
-      return valueType;
+      return result;
     }
 
     [DebuggerStepThrough]
@@ -455,9 +455,9 @@ namespace IXNODEX
       {
         // Abs, Sqrt and Squared change only the number. Unit and Digits are copied from this
         // instance, even though squaring changes the scale.
-        ValueType valueType = this.TypedClone();
-        valueType.Value = Math.Abs(this.Value);
-        return valueType;
+        ValueType result = this.TypedClone();
+        result.Value = Math.Abs(this.Value);
+        return result;
       }
     }
 
@@ -466,9 +466,9 @@ namespace IXNODEX
       [DebuggerStepThrough]
       get
       {
-        ValueType valueType = this.TypedClone();
-        valueType.Value = Math.Sqrt(this.Value);
-        return valueType;
+        ValueType result = this.TypedClone();
+        result.Value = Math.Sqrt(this.Value);
+        return result;
       }
     }
 
@@ -477,9 +477,9 @@ namespace IXNODEX
       [DebuggerStepThrough]
       get
       {
-        ValueType valueType = this.TypedClone();
-        valueType.Value = Math.Pow(this.Value, 2.0);
-        return valueType;
+        ValueType result = this.TypedClone();
+        result.Value = Math.Pow(this.Value, 2.0);
+        return result;
       }
     }
 
@@ -526,38 +526,38 @@ namespace IXNODEX
     [DebuggerStepThrough]
     public ValueType Round(int mgDigits)
     {
-      ValueType valueType = this.TypedClone();
+      ValueType result = this.TypedClone();
       // Digits count decimals of the base value. Example: 1.25 with 1 digit becomes 12.5, which
       // rounds away from zero to 13, giving 1.3. Negative digits round to tens, hundreds and so
       // on.
       double num = Math.Pow(10.0, mgDigits);
-      valueType.Value = Math.Round(valueType.Value * num, MidpointRounding.AwayFromZero) / num;
-      valueType.Digits = mgDigits;
-      return valueType;
+      result.Value = Math.Round(result.Value * num, MidpointRounding.AwayFromZero) / num;
+      result.Digits = mgDigits;
+      return result;
     }
 
     public ValueType RoundUpToAMultiple(ValueType increment, int? additionalDigits = null)
     {
-      ValueType valueType = this.TypedClone();
+      ValueType result = this.TypedClone();
 
       // Example: 201 with an increment of 5 gives 40.2, which rounds up to 41, so the result is
       // 205. The ratio must fit into an int, because of the cast below.
       var mult = Math.Ceiling(Value / increment.Value);
       // avoid that 200 mm stays 200.00001 mm (which breaks comparison of measurements)
-      valueType.Value = increment.Value * (int)mult;
+      result.Value = increment.Value * (int)mult;
 
       // Without additionalDigits, the precision comes from the digits needed to print the
       // increment's value. With it, the precision is the increment's own Digits plus the extra.
       if (additionalDigits == null)
       {
         var digits = Numbers.CountDigitsToFullyDisplay(increment.Value.ToString());
-        valueType.Digits = digits;
+        result.Digits = digits;
       }
       else
       {
-        valueType.Digits = Constants.IsValid(increment.Digits) ? increment.Digits + additionalDigits.Value : int.MinValue;
+        result.Digits = Constants.IsValid(increment.Digits) ? increment.Digits + additionalDigits.Value : int.MinValue;
       }
-      return valueType;
+      return result;
     }
     
     public ValueType RoundToAMultiple(ValueType increment)
@@ -569,24 +569,24 @@ namespace IXNODEX
       // operand as unequal to everything except null.
       if (((UnitValue<ValueType, UnitType>)increment) == null)
         throw new ArgumentNullException("increment");
-      ValueType valueType = this.TypedClone();
+      ValueType result = this.TypedClone();
 
       // Example: 7.5 with an increment of 5 gives 1.5, which rounds away from zero to 2, so the
       // result is 10. Negative values round symmetrically.
       double mult1 = Math.Round(this.Value / increment.Value, MidpointRounding.AwayFromZero);
       // avoid that 200 mm stays 200.00001 mm (which breaks comparison of measurements)
-      valueType.Value = increment.Value * (int)mult1;
+      result.Value = increment.Value * (int)mult1;
 
       if (additionalDigits == null)
       {
         var digits = Numbers.CountDigitsToFullyDisplay(increment.Value.ToString());
-        valueType.Digits = digits;
+        result.Digits = digits;
       }
       else
       {
-        valueType.Digits = Constants.IsValid(increment.Digits) ? increment.Digits + additionalDigits.Value : int.MinValue;
+        result.Digits = Constants.IsValid(increment.Digits) ? increment.Digits + additionalDigits.Value : int.MinValue;
       }
-      return valueType;
+      return result;
     }
 
     public ValueType RoundToPercentage(double rel0To1)
@@ -600,9 +600,9 @@ namespace IXNODEX
         // Example: 1234.5 with 0.01 allows 12.345. Truncating at -3 gives 1000 (off by 234.5) and
         // at -2 gives 1200 (off by 34.5). At -1 it gives 1230 (off by 4.5), so 1230 with Digits -1
         // is returned.
-        ValueType valueType = this.Truncate(mgDigits);
-        if ((valueType - this).Abs <= other)
-          return valueType;
+        ValueType result = this.Truncate(mgDigits);
+        if ((result - this).Abs <= other)
+          return result;
       }
       // Reached only if even 10 decimals miss the tolerance, for example when the value is NaN.
       // Callers must handle null.
@@ -618,12 +618,12 @@ namespace IXNODEX
     [DebuggerStepThrough]
     public ValueType RoundUp(int mgDigits)
     {
-      ValueType valueType = this.TypedClone();
+      ValueType result = this.TypedClone();
       // The rounding itself is delegated to Numbers.RoundUp. Digits are then set to mgDigits, just
       // as Round and Truncate do.
-      valueType.Value = Helper.Numbers.RoundUp(valueType.Value, mgDigits);
-      valueType.Digits = mgDigits;
-      return valueType;
+      result.Value = Helper.Numbers.RoundUp(result.Value, mgDigits);
+      result.Digits = mgDigits;
+      return result;
     }
 
     public ValueType TruncateToSignificant(int digits)
@@ -645,13 +645,13 @@ namespace IXNODEX
 
     public ValueType Truncate(int mgDigits)
     {
-      ValueType valueType = this.TypedClone();
+      ValueType result = this.TypedClone();
       double num = Math.Pow(10.0, mgDigits);
       // Floor moves toward negative infinity, so negative values move away from zero. Example:
       // -1.25 with 1 digit gives -12.5, which floors to -13, so the result is -1.3.
-      valueType.Value = Math.Floor(valueType.Value * num) / num;
-      valueType.Digits = mgDigits;
-      return valueType;
+      result.Value = Math.Floor(result.Value * num) / num;
+      result.Digits = mgDigits;
+      return result;
     }
 
     [DebuggerStepThrough]
@@ -956,10 +956,10 @@ namespace IXNODEX
       int additionalDigits,
       bool forceUnitFromUncertainty)
     {
-      ValueType valueType = this.RoundUpToAMultiple(uncertainty, additionalDigits);
+      ValueType result = this.RoundUpToAMultiple(uncertainty, additionalDigits);
       if (forceUnitFromUncertainty)
-        valueType.Unit = uncertainty.Unit;
-      return valueType.ToString();
+        result.Unit = uncertainty.Unit;
+      return result.ToString();
     }
 
     public string ValueStrRounded(
@@ -978,8 +978,8 @@ namespace IXNODEX
       // The display precision is taken from the uncertainty's base value via
       // Numbers.GuessDigitsFromUncertainty2, and the value is rounded to it.
       var digits = Helper.Numbers.GuessDigitsFromUncertainty2(uncertainty.Value);
-      ValueType valueType = this.Round(digits);
-      return valueType.ToString();
+      ValueType result = this.Round(digits);
+      return result.ToString();
     }
 
     public ValueType GetWithPrecisionForUncertainty(ValueType uncertainty)
@@ -1407,16 +1407,16 @@ namespace IXNODEX
 
     public static ValueType FromUnit(double v, int? digits, UnitType unit)
     {
-      ValueType valueType = UnitValue<ValueType, UnitType>.MakeNew();
+      ValueType result = UnitValue<ValueType, UnitType>.MakeNew();
       // The value is converted into the base unit, but digits are stored as given. They are not
       // shifted with DigitsFromToUnit, so they count base-unit decimals.
-      valueType.Value = unit.ConvIntoBaseValue(v);
+      result.Value = unit.ConvIntoBaseValue(v);
       if (digits == null)
-        valueType.Digits = int.MinValue;
+        result.Digits = int.MinValue;
       else
-        valueType.Digits = digits.Value;
-      valueType.Unit = unit;
-      return valueType;
+        result.Digits = digits.Value;
+      result.Unit = unit;
+      return result;
     }
 
     public static ValueType FromUnit(double v, string unit)
