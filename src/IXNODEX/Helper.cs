@@ -131,8 +131,7 @@ namespace IXNODEX
         /// </summary>
         public static string GetLayoutPathBasedOnType(bool isMainLayout = false)
         {
-            var folderPath = GetLayoutFolderPath + (isMainLayout ? "\\FormMainLayout" : "\\OSDLayout") + " - " + currentUserInstanceIndex.ToString();
-            return folderPath;
+            return GetLayoutFolderPath + (isMainLayout ? "\\FormMainLayout" : "\\OSDLayout") + " - " + currentUserInstanceIndex.ToString();
         }
 
         public static bool IsAdminUser { get; set; } = false;
@@ -2348,8 +2347,7 @@ namespace IXNODEX
                 using (var stringWriter = new StringWriter())
                 {
                     x.Serialize(stringWriter, obj);
-                    var str = stringWriter.ToString();
-                    return str;
+                    return stringWriter.ToString();
                 }
             }
 

@@ -115,8 +115,7 @@ namespace IXNODEX.BalanceConnection
 			if (patternString.IsNullOrWhitespace()) return patternString;
 			var pattern = new OutputPattern(patternString, false, false);
 			var pd = BuildCompleteParsedData();
-			var resultString = pattern.ApplyTo(pd, false);
-			return resultString;
+			return pattern.ApplyTo(pd, false);
 		}
 	}
 }

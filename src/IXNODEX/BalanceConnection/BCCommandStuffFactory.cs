@@ -35,8 +35,7 @@ namespace IXNODEX.BalanceConnection
 			{
 				serializer.Serialize(writer, cs);
 				writer.Flush();
-				var desc = sb.ToString();
-				return desc;
+				return sb.ToString();
 			}
 		}
 

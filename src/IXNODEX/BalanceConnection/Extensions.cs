@@ -1184,8 +1184,7 @@ namespace IXNODEX.BalanceConnection
             s = RemoveUselessNewlines(s);
             s = EnsureNoCarriageReturn(s);
 
-            var result = s.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
-            return result;
+            return s.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         public static string ToUpperIfNotNull(this string s) {

@@ -70,8 +70,7 @@ namespace IXNODEX.BalanceConnection
 		/// </summary>
 		public OutputPattern DeepClone()
 		{
-			OutputPattern ret = (OutputPattern)this.MemberwiseClone();
-			return ret;
+			return (OutputPattern)this.MemberwiseClone();
 		}
 
 		/// <summary>
@@ -417,8 +416,7 @@ namespace IXNODEX.BalanceConnection
 			// special \x-coded character?
 			if (s.Length >= 3 && s[0] == '\\' && s[1] == 'x')
 			{
-				var answer = Helper.Bytes.StringToBytes(s.Substring(2));
-				return answer;
+				return Helper.Bytes.StringToBytes(s.Substring(2));
 			}
 
 			switch (s)

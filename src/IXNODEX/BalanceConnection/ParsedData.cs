@@ -214,8 +214,7 @@ namespace IXNODEX.BalanceConnection
 			}
 			internal Variable Clone()
 			{
-				var clone = new Variable(Name, Value, Source);
-				return clone;
+				return new Variable(Name, Value, Source);
 			}
 
 			public override string ToString()

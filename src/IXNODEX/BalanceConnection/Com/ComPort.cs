@@ -201,8 +201,7 @@ namespace IXNODEX.BalanceConnection.Com {
         }
 
         public ComPortConfiguration GetConfiguration() {
-            var result = GetConfigurationInternal();
-            return result;
+            return GetConfigurationInternal();
         }
 
 

@@ -93,14 +93,12 @@ namespace IXNODEX.BalanceConnection.Com
             else
                 answerCode = parameters[1];
 
-            var forRead = ((KCPCommandBase)cmd).BuildAnswer(answerCode, parameters.Skip(2).ToArray());
-            return forRead;
+            return ((KCPCommandBase)cmd).BuildAnswer(answerCode, parameters.Skip(2).ToArray());
         }
 
         private string[] ParseStandardResponse(string response)
         {
-            var strArray = Helper.Strings.SplitEscaped(response, ' ', '"', true);
-            return strArray;
+            return Helper.Strings.SplitEscaped(response, ' ', '"', true);
         }
     }
 }

@@ -120,8 +120,7 @@ namespace IXNODEX.BalanceConnection.Com
 			{
 				if (this.RS232Settings == null)
 					return "RS-232";
-				var s = this.RS232Settings.PortName;
-				return s;
+				return this.RS232Settings.PortName;
 			}
 		}
 

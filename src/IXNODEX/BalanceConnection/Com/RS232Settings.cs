@@ -212,8 +212,7 @@ namespace IXNODEX.BalanceConnection.Com
         {
             get
             {
-                var settings = new RS232Settings(9600, 8, StopBits.One, Parity.None, Handshake.None);
-                return settings;
+                return new RS232Settings(9600, 8, StopBits.One, Parity.None, Handshake.None);
             }
         }
 

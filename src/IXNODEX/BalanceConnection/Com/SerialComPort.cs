@@ -189,16 +189,14 @@ namespace IXNODEX.BalanceConnection.Com
             string s1 = s.Substring(pos + 1);
             pos = s1.LastIndexOf(")");
             if (pos < 0) return null;
-            string s2 = s1.Substring(0, pos);
-            return s2;
+            return s1.Substring(0, pos);
         }
 
         static private string ExtractPortDescFromWMI(string s)
         {
             int pos = s.LastIndexOf("(");
             if (pos < 0) return null;
-            string s1 = s.Substring(0, pos - 1);
-            return s1;
+            return s.Substring(0, pos - 1);
         }
     }
 }

@@ -151,8 +151,7 @@ namespace IXNODEX.BalanceConnection.Com
 		protected override ComPortConfiguration GetConfigurationInternal()
 		{
 			// Use dummy RS232
-			var configuration = new RS232PortConfiguration();
-			return configuration;
+			return new RS232PortConfiguration();
 		}
 
 		protected override PortState OpenInternal()

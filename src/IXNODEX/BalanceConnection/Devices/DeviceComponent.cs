@@ -60,8 +60,7 @@ namespace IXNODEX.BalanceConnection.Devices
 
 		public override IDeviceComponent DeepClone()
 		{
-			DeviceComComponent clone = (DeviceComComponent)MemberwiseClone();
-			return clone;
+			return (DeviceComComponent)MemberwiseClone();
 		}
 
 		public override bool HasSameSpecifications(IDeviceComponent otherComponent)

@@ -47,8 +47,7 @@ namespace IXNODEX.BalanceConnection.OutputPatterns
 		{
 			// Simple auto-clone
 			OutputPatternFunction instance = (OutputPatternFunction)this.MemberwiseClone();
-			string commandResult = instance.CallInternal(argumentValues, context);
-			return commandResult;
+			return instance.CallInternal(argumentValues, context);
 		}
 
 		protected abstract string CallInternal(IList<string> argumentValues, PatternProcessContext context);
@@ -76,8 +75,7 @@ namespace IXNODEX.BalanceConnection.OutputPatterns
 					else if (p.DefaultValue != "") parametersStr.Add("[" + p.Name + "]");
 				}
 			}
-			string functionStr = Name + "(" + string.Join(",", parametersStr) + ")";
-			return functionStr;
+			return Name + "(" + string.Join(",", parametersStr) + ")";
 		}
 	}
 }

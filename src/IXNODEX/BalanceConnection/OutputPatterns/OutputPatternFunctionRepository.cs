@@ -32,8 +32,7 @@ namespace IXNODEX.BalanceConnection.OutputPatterns
 
 		public static OutputPatternFunction GetFunction(string functionName)
 		{
-			var function = AvailableFunctions.TryGetValue(functionName.ToLower());
-			return function;
+			return AvailableFunctions.TryGetValue(functionName.ToLower());
 		}
 	}
 }

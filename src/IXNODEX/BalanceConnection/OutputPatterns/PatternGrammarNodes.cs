@@ -94,8 +94,7 @@ namespace IXNODEX.BalanceConnection.OutputPatterns
 
             try
             {
-                string functionResult = CallFunction(FunctionName, argumentValues, context);
-                return functionResult;
+                return CallFunction(FunctionName, argumentValues, context);
             }
             catch (Exception e)
             {
@@ -219,8 +218,7 @@ namespace IXNODEX.BalanceConnection.OutputPatterns
 
         protected ParsedData.Variable GetBaseVariable(ParsedData data)
         {
-            var variable = data.GlobalGroup.Variables[VariableNameNode.VariableName];
-            return variable;
+            return data.GlobalGroup.Variables[VariableNameNode.VariableName];
         }
     }
 
