@@ -90,7 +90,7 @@ namespace IXNODEX
 
       // if not manually set
       if (Math.Abs(BinSize) < double.Epsilon)
-        CurrentBinSize = Math.Pow(10, (int)(Math.Log10((Max - Min) / (double)DefaultBinCount)));
+        CurrentBinSize = Math.Pow(10, (int)(Math.Log10((Max - Min) / DefaultBinCount)));
       else
         CurrentBinSize = BinSize;
 

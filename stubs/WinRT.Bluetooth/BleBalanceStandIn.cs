@@ -31,7 +31,7 @@ namespace Windows.Devices.Bluetooth
 
         /// <summary>The source's port from the environment, or null when the balance is not set up.</summary>
         public static int? SourcePort
-            => int.TryParse(Environment.GetEnvironmentVariable(SourcePortVariable), out var port) && port > 0 && port < 65536 ? port : (int?)null;
+            => int.TryParse(Environment.GetEnvironmentVariable(SourcePortVariable), out var port) && port > 0 && port < 65536 ? port : null;
 
         public static bool IsThere => SourcePort.HasValue;
 

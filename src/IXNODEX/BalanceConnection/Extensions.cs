@@ -587,7 +587,7 @@ namespace IXNODEX.BalanceConnection
         }
 
         public static string ToCommaSeparatedList<T>(this IEnumerable<T> objects, bool order = false) {
-            return ToCommaSeparatedList(objects, (Func<T, string>)null, ",", order, false);
+            return ToCommaSeparatedList(objects, null, ",", order, false);
         }
 
         public static string ToCommaSeparatedList<T>(this IEnumerable<T> objects, Func<T, string> stringifier, bool order = false) {
@@ -595,7 +595,7 @@ namespace IXNODEX.BalanceConnection
         }
 
         public static string ToCommaSeparatedList<T>(this IEnumerable<T> objects, string separator, bool order = false) {
-            return ToCommaSeparatedList(objects, (Func<T, string>)null, separator, order, false);
+            return ToCommaSeparatedList(objects, null, separator, order, false);
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace IXNODEX.BalanceConnection
 		{
 			Configuration = configuration;
 			_ownsPort = port == null;
-			Port = port ?? (Com.IComPort)new RS232Port(configuration.GetRS232Settings());
+			Port = port ?? new RS232Port(configuration.GetRS232Settings());
 			_parser.ParsedDataAvailable += OnParsed;
 		}
 

@@ -421,7 +421,7 @@ namespace IXNODEX.BalanceConnection
 
 			switch (s)
 			{
-				case "ENTER": return new byte[] { (byte)13, (byte)10 };
+				case "ENTER": return new byte[] { 13, 10 };
 			}
 
 			var result = ConvertKeyToByte(s);

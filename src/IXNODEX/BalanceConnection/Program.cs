@@ -60,7 +60,7 @@ namespace IXNODEX.BalanceConnection
                 // The simple mode runs without the Coordinator: its window reads the one balance itself.
                 var coordinator = configuration.Main.LegacyMode ? null : new Coordinator(configuration, setOSDRepository);
                 if (coordinator == null) setOSDRepository(null);
-                Form mainForm = coordinator == null ? (Form)new LegacyForm(configuration) : new MainForm(configuration, coordinator);
+                Form mainForm = coordinator == null ? new LegacyForm(configuration) : new MainForm(configuration, coordinator);
                 CoreGUIConfiguration.MainForm = mainForm;
                 Application.Run(mainForm);
 

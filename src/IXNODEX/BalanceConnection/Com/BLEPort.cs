@@ -248,7 +248,7 @@ namespace IXNODEX.BalanceConnection.Com
                                     foreach (var item in services)
                                     {
                                         if (_isConnected) break;
-                                        var service = (GattDeviceService)item;
+                                        var service = item;
                                         var serviceUUID = service.Uuid;
                                         if (ConnectableServices.Any(serviceId => service.Uuid.ToString().Contains(serviceId)))
                                         {
@@ -287,7 +287,7 @@ namespace IXNODEX.BalanceConnection.Com
                                     foreach (var item in services)
                                     {
                                         if (_isConnected) break;
-                                        var service = (GattDeviceService)item;
+                                        var service = item;
                                         var serviceUUID = service.Uuid;
                                         if (Configuration.AdvancedSettings ? service.Uuid.ToString() == Configuration.ServiceUUID : !Configuration.NonConnectableServices.Any(serviceId => service.Uuid.ToString().Contains(serviceId)))
                                         {

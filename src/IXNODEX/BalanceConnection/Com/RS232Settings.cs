@@ -300,9 +300,9 @@ namespace IXNODEX.BalanceConnection.Com
             this.PortName = reader.ReadElementContentAsString();
             this.BaudRate = reader.ReadElementContentAsInt();
             this.DataBits = reader.ReadElementContentAsInt();
-            this.StopBits = (StopBits)reader.ReadElementContentAsEnum<StopBits>();
-            this.Parity = (Parity)reader.ReadElementContentAsEnum<Parity>();
-            this.Handshake = (Handshake)reader.ReadElementContentAsEnum<Handshake>();
+            this.StopBits = reader.ReadElementContentAsEnum<StopBits>();
+            this.Parity = reader.ReadElementContentAsEnum<Parity>();
+            this.Handshake = reader.ReadElementContentAsEnum<Handshake>();
             reader.ReadEndElement();
         }
 

@@ -47,8 +47,8 @@ namespace IXNODEX.BalanceConnection.GUI
         void setFontSize(float size)
         {
             this.fontsize = size;
-            lbLight.Font = new Font(fontName, fontsize, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
-            lbDark.Font = new Font(fontName, fontsize, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            lbLight.Font = new Font(fontName, fontsize, FontStyle.Bold, GraphicsUnit.Point, 0);
+            lbDark.Font = new Font(fontName, fontsize, FontStyle.Regular, GraphicsUnit.Point, 0);
             Invalidate();
         }
 
@@ -78,15 +78,15 @@ namespace IXNODEX.BalanceConnection.GUI
             if (isToggled)
             {
                 isToggled = false;
-                lbLight.Font = new Font(fontName, fontsize, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
-                lbDark.Font = new Font(fontName, fontsize, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+                lbLight.Font = new Font(fontName, fontsize, FontStyle.Bold, GraphicsUnit.Point, 0);
+                lbDark.Font = new Font(fontName, fontsize, FontStyle.Regular, GraphicsUnit.Point, 0);
                 bgPanel.BackgroundImage = IXNODEX.BalanceConnection.Properties.Resources.ThemeToggle;
             }
             else
             {
                 isToggled = true;
-                lbDark.Font = new Font(fontName, fontsize, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
-                lbLight.Font = new Font(fontName, fontsize, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+                lbDark.Font = new Font(fontName, fontsize, FontStyle.Bold, GraphicsUnit.Point, 0);
+                lbLight.Font = new Font(fontName, fontsize, FontStyle.Regular, GraphicsUnit.Point, 0);
                 bgPanel.BackgroundImage = IXNODEX.BalanceConnection.Properties.Resources.DarkToggle;
             }
             this.Invalidate();
