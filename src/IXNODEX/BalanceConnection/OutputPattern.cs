@@ -475,7 +475,7 @@ namespace IXNODEX.BalanceConnection
 				case "ESC": return 27;
 				case "FS": return 28;
 				case "GS": return 29;
-				case "RS": return (byte)MaxEasyMacroLength;
+				case "RS": return 30;
 				case "US": return 31;
 				case "DEL": return 127;
 			}
