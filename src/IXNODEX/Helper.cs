@@ -1749,15 +1749,15 @@ namespace IXNODEX
                         sourceProp.SetValue(targetObject, val);
                 }
 
-                var sourcePropeties = GetPublicProperties(sourceType);
-                foreach (var sourceProptery in sourcePropeties)
+                var sourceProperties = GetPublicProperties(sourceType);
+                foreach (var sourceProperty in sourceProperties)
                 {
-                    var targetProp = GetPublicProperty(targetType, sourceProptery.Name); // NB: with GetProperty all inherited properties are returned aswell!
+                    var targetProp = GetPublicProperty(targetType, sourceProperty.Name); // NB: with GetProperty all inherited properties are returned aswell!
                     if (targetProp == null)
                     {
                         if (ignoreMissingTargetFields)
                             continue;
-                        throw new Exception("Property '" + sourceProptery.Name + "' not found on target object!");
+                        throw new Exception("Property '" + sourceProperty.Name + "' not found on target object!");
                     }
 
                     // Read-only target properties are skipped silently, and so are non-public
@@ -1766,7 +1766,7 @@ namespace IXNODEX
                         continue;
                     if (!allowNonPublicFields && !targetProp.SetMethod.IsPublic)
                         continue;
-                    var val = sourceProptery.GetValue(sourceObject, null);
+                    var val = sourceProperty.GetValue(sourceObject, null);
                     if (cloneIfCloneable && val is ICloneable)
                         targetProp.SetValue(targetObject, ((ICloneable)val).Clone(), null);
                     else

@@ -258,9 +258,9 @@ namespace IXNODEX.BalanceConnection.Com
                                             if (!_isConnected && _characteristicResult.Status == GattCommunicationStatus.Success)
                                             {
                                                 _logger.Info($"BLE port - {Configuration.BLEName}- Trying to connect known BLE services and characteristics");
-                                                var charecteristics = _characteristicResult.Characteristics;
+                                                var characteristics = _characteristicResult.Characteristics;
 
-                                                foreach (var characteristic in charecteristics)
+                                                foreach (var characteristic in characteristics)
                                                 {
                                                     GattCharacteristicProperties properties = characteristic.CharacteristicProperties;
                                                     if ((properties.HasFlag(GattCharacteristicProperties.WriteWithoutResponse) || properties.HasFlag(GattCharacteristicProperties.Write)) && ConnectableCharacteristics.Any(charId => characteristic.Uuid.ToString().Contains(charId)))
