@@ -383,9 +383,9 @@ namespace IXNODEX.BalanceConnection
 
 
             //create a list that contains the objects with the correct NICE string
-            List<NicedStrings> cartoons = new List<NicedStrings>();
+            List<NicedStrings> nicedStrings = new List<NicedStrings>();
             foreach (T item in lst) {
-                cartoons.Add(
+                nicedStrings.Add(
                     new NicedStrings() { 
                         StringValue = stringinator(item), 
                         Ordering = orderingator(item) 
@@ -395,7 +395,7 @@ namespace IXNODEX.BalanceConnection
 
             //just choose the min ordering with each group. no biggie.
             var items = from a in
-                            (from str in cartoons
+                            (from str in nicedStrings
                              group str by str.StringValue into g
                              select new { g, ordering = g.Min(x => x.Ordering) })
                         orderby a.ordering
@@ -871,11 +871,11 @@ namespace IXNODEX.BalanceConnection
         /// Saves the image into a new stream in the given format
         /// </summary>
         /// <param name="image"></param>
-        /// <param name="formaw"></param>
+        /// <param name="format"></param>
         /// <returns></returns>
-        public static Stream ToStream(this Image image, ImageFormat formaw) {
+        public static Stream ToStream(this Image image, ImageFormat format) {
             var ms = new MemoryStream();
-            image.Save(ms, formaw);
+            image.Save(ms, format);
             ms.Position = 0;
             return ms;
         }

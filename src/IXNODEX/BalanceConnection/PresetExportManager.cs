@@ -31,9 +31,9 @@ namespace IXNODEX.BalanceConnection
 
         public MemoryStream SavePackageIntoStream(PresetPackage package)
         {
-            MemoryStream stream2 = new MemoryStream(SavePackageIntoBytes(package));
-            stream2.Seek(0L, SeekOrigin.Begin);
-            return stream2;
+            MemoryStream stream = new MemoryStream(SavePackageIntoBytes(package));
+            stream.Seek(0L, SeekOrigin.Begin);
+            return stream;
         }
 
         public void SavePackage(PresetPackage package, string fileName)

@@ -149,7 +149,7 @@ namespace IXNODEX.BalanceConnection.Com
         {
             List<PortDesc> ports = new List<PortDesc>();
             _logger.Debug("Resolving ports with description from WMI...");
-            using (var _tmplog = ExtensionsLogger.Stopwatch(_logger))
+            using (var stopwatch = ExtensionsLogger.Stopwatch(_logger))
             {
                 using (ManagementObjectSearcher searcher =
                             new ManagementObjectSearcher("root\\CIMV2",
@@ -176,7 +176,7 @@ namespace IXNODEX.BalanceConnection.Com
                 }
 
                 ports.Sort(new PortDesc.Comparer());
-                _portDescLastResolveDuration = _tmplog.Elapsed;
+                _portDescLastResolveDuration = stopwatch.Elapsed;
             }
             _logger.Debug("complete.");
             return ports;
