@@ -12,7 +12,7 @@ using System.Reflection;
 
 namespace IXNODEX.BalanceConnection
 {
-    public static class HelpersXXX
+    public static class TypeFinder
     {
         /// <summary>
         /// concreteOnly drops abstract classes, interfaces and open generic definitions;
