@@ -99,7 +99,7 @@ namespace IXNODEX.BalanceConnection.Com
 
         protected override ComPortConfiguration GetConfigurationInternal() => Configuration;
 
-        public void IsConfigurationHandling(bool status = false)
+        public void SetConfigurationChanging(bool status = false)
         {
             Configuration.IsConfigurationChanging = status;
         }

@@ -157,7 +157,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
             var parserType = (cbParser.SelectedItem as ParserRepository.ParserDescription)?.Type;
             // the Bluetooth LE settings are done (the ports list held the port back while they were
             // open): they reach the port, which connects with them, before the ports list is told
-            (_input.Port as BLEPort)?.IsConfigurationHandling(false);
+            (_input.Port as BLEPort)?.SetConfigurationChanging(false);
             (_childSettings as IChildControlActions)?.OnAccept();
             if (_coordinator != null) _coordinator.UpdateInput(_input, parserType);
             if (_input.Parser != null)

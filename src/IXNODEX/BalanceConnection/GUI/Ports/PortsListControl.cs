@@ -609,7 +609,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         {
             if (input.Port is BLEPort)
             {
-                ((BLEPort)input.Port).IsConfigurationHandling(true);
+                ((BLEPort)input.Port).SetConfigurationChanging(true);
             }
             return input;
         }
