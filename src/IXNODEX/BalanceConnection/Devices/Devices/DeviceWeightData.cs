@@ -23,7 +23,7 @@ namespace IXNODEX.BalanceConnection.Devices.Devices
 		}
 	}
 
-	public class ListOfMyClassEqualityComparer : IEqualityComparer<List<WeightAndVariables>>
+	public class WeightAndVariablesListEqualityComparer : IEqualityComparer<List<WeightAndVariables>>
 	{
 		public bool Equals(List<WeightAndVariables> x, List<WeightAndVariables> y)
 		{
@@ -74,12 +74,12 @@ namespace IXNODEX.BalanceConnection.Devices.Devices
 			{
 				List<WeightAndVariables> clonedInnerList = new List<WeightAndVariables>();
 
-				foreach (var cls in innerList)
+				foreach (var item in innerList)
 				{
 					clonedInnerList.Add(new WeightAndVariables
 					{
-						Name = cls.Name,
-						Value = cls.Value
+						Name = item.Name,
+						Value = item.Value
 					});
 				}
 				clone.WeightDetailsGroup.Add(clonedInnerList);
