@@ -40,7 +40,7 @@ namespace IXNODEX.BalanceConnection
 
 		public BCCommand CreateInstance(IEnumerable<IBCCommandArgument> args)
 		{
-			var a = new BCCommandArgumentCollection();
+			var arguments = new BCCommandArgumentCollection();
 			foreach (var param in Parameters)
 			{
 				var argument = args.FirstOrDefault(arg => arg.Name == param.Name);
@@ -53,11 +53,11 @@ namespace IXNODEX.BalanceConnection
 					}
 					if (param.DefaultValue != BCArgumentValue.Null) argument = new BCCommandArgument(param.Name, param.DefaultValue);
 				}
-				if (argument != null) a.Add(argument);
+				if (argument != null) arguments.Add(argument);
 			}
 
 			var result = (BCCommand)MemberwiseClone();
-			result.Arguments = a;
+			result.Arguments = arguments;
 			result.IsInstance = true;
 			return result;
 		}

@@ -16,42 +16,42 @@ namespace IXNODEX.BalanceConnection.Com
             var param = cmd.GetParameters();
             foreach (var p in param)
             {
-                string tmp;
+                string parameterText;
                 if (p is KCPCommandBaseParameterString)
                 {
                     var str = (KCPCommandBaseParameterString)p;
                     if (str.Quoted)
-                        tmp = Quote(str.Value);
+                        parameterText = Quote(str.Value);
                     else
-                        tmp = str.Value;
+                        parameterText = str.Value;
                 }
                 else if (p is KCPCommandBaseParameterBool01)
                 {
                     var b = (KCPCommandBaseParameterBool01)p;
-                    tmp = b.Value ? "1" : "0";
+                    parameterText = b.Value ? "1" : "0";
                 }
                 else if (p is KCPCommandBaseParameterInt)
                 {
                     var i = (KCPCommandBaseParameterInt)p;
-                    tmp = i.Value.ToString();
+                    parameterText = i.Value.ToString();
                 }
                 else if (p is KCPCommandBaseParameterDouble)
                 {
-                    var i = (KCPCommandBaseParameterDouble)p;
-                    tmp = i.Value.ToString("0.#############").Replace(",", ".");
+                    var d = (KCPCommandBaseParameterDouble)p;
+                    parameterText = d.Value.ToString("0.#############").Replace(",", ".");
                 }
                 else
                     throw new IXNODEXNotImplementedException("Unknown parameter type: " + p.GetType());
 
-                parameterList.Add(tmp);
+                parameterList.Add(parameterText);
             }
 
-            var str2 = head;
+            var commandLine = head;
             if (parameterList.Any())
-                str2 += " " + string.Join(ParameterSeparator, parameterList);
-            str2 += LineEnd;
+                commandLine += " " + string.Join(ParameterSeparator, parameterList);
+            commandLine += LineEnd;
 
-            return System.Text.Encoding.ASCII.GetBytes(str2);
+            return System.Text.Encoding.ASCII.GetBytes(commandLine);
         }
 
         private const string ParameterSeparator = " ";
