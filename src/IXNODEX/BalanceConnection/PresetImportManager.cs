@@ -55,15 +55,15 @@ namespace IXNODEX.BalanceConnection
 
         public PresetPackage LoadPackage(string fileName, string deviceXML = null)
         {
-            bool presetFileExists = !File.Exists(fileName);
-            if (presetFileExists && deviceXML.IsNullOrWhitespace()) return null;
+            bool presetFileMissing = !File.Exists(fileName);
+            if (presetFileMissing && deviceXML.IsNullOrWhitespace()) return null;
             else {
                 if (!deviceXML.IsNullOrWhitespace()) { 
-                    if (presetFileExists) {
+                    if (presetFileMissing) {
                         CreateXMLFile(fileName, deviceXML);
                     } else {
-                        string installV = Path.Combine(Application.CommonAppDataPath, "installV4.4.1.0.marker");
-                        if (!File.Exists(installV)) CreateXMLFile(fileName, deviceXML);
+                        string installMarker = Path.Combine(Application.CommonAppDataPath, "installV4.4.1.0.marker");
+                        if (!File.Exists(installMarker)) CreateXMLFile(fileName, deviceXML);
                     }                    
                 }
                 using (FileStream stream = File.OpenRead(fileName))
