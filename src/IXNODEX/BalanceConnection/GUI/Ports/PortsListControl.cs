@@ -288,7 +288,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         private void btAddPortTCPServer_Click(object sender, EventArgs e)
         {
             var ipPort = new IPPort();
-            ipPort.Configuration.LocalPort = 1844;
+            ipPort.Configuration.LocalPort = IPPort.DefaultListenPort;
             ipPort.Configuration.PortType = IPPortTypes.TCPWaiting;
             CreatePortAndOpenProperties(ipPort);
         }
@@ -303,7 +303,7 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         private void btAddPortUDPServer_Click(object sender, EventArgs e)
         {
             var ipPort = new IPPort();
-            ipPort.Configuration.LocalPort = 1844;
+            ipPort.Configuration.LocalPort = IPPort.DefaultListenPort;
             ipPort.Configuration.PortType = IPPortTypes.UDPWaiting;
             CreatePortAndOpenProperties(ipPort);
         }
