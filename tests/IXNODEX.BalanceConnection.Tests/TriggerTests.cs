@@ -173,6 +173,30 @@ namespace IXNODEX.BalanceConnection.Tests
         }
 
         [Fact]
+        public void TriggersList_DeleteKey_RemovesTheTriggerOnlyWhileTheSettingsAreUnlocked()
+        {
+            var timer = Add(new TimerTrigger { IntervalMs = 2000 });
+            using (var form = new Form())
+            using (var answerOK = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                answerOK.Tick += (s, e) => { foreach (var box in Application.OpenForms.OfType<GUI.Theme.CustomMessageBox>().ToList()) box.DialogResult = DialogResult.OK; };
+                answerOK.Start();
+                var list = new TriggersListControl(_coordinator) { Dock = DockStyle.Fill };
+                form.Controls.Add(list);
+                form.Show();
+                var tree = (TreeView)list.Controls.Find("treeView", true).Single();
+                tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                var keyDown = typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                UserConfiguration.SettingsLockedGlobal = true;
+                try { keyDown.Invoke(tree, new object[] { new KeyEventArgs(Keys.Delete) }); }
+                finally { UserConfiguration.SettingsLockedGlobal = false; }
+                Assert.Same(timer, _coordinator.Triggers.Single());
+                keyDown.Invoke(tree, new object[] { new KeyEventArgs(Keys.Delete) });
+                Assert.Empty(_coordinator.Triggers);
+            }
+        }
+
+        [Fact]
         public void TriggerEditor_IntervalRejectedOnOK_ThenCancel_LeavesTheTriggerAsItWas()
         {
             var timer = Add(new TimerTrigger { IntervalMs = 2000 });

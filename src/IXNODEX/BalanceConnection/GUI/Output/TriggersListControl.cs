@@ -416,7 +416,7 @@ namespace IXNODEX.BalanceConnection.GUI.Output
 
         private void Delete_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Delete)
+            if (e.KeyCode == Keys.Delete && SettingsUnlocked)
             {
                 RemoveTrigger();
             }
