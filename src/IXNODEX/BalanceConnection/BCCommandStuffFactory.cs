@@ -41,7 +41,7 @@ namespace IXNODEX.BalanceConnection
 
 		public IBCCommandContext BuildCommandContextForOutputPort(IXNODEX.BalanceConnection.Output.IOutputPort outputPort)
 		{
-			return new BCCommandContext();
+			return new BCCommandContext { OutputPort = outputPort };
 		}
 	}
 }
