@@ -196,6 +196,19 @@ namespace IXNODEX.BalanceConnection.Tests
                 Assert.Equal(2, receiver.Blocks.Count);
                 Assert.True(receiver.Cancelled);
             }
+
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            try
+            {
+                var port = new IPComPort(new IPComPortSettings("127.0.0.1", ((IPEndPoint)silent.LocalEndpoint).Port));
+                port.Open();
+                var upload = System.Threading.Tasks.Task.Run(() => { using (var uploader = new YModemFileUploader(port)) uploader.UploadBinaryFile(new System.IO.FileInfo(file)); });
+                Assert.True(((IAsyncResult)upload).AsyncWaitHandle.WaitOne(20000), "the upload waits for ever on a device that does not answer");
+                Assert.True(upload.IsFaulted);
+                port.Close(false);
+            }
+            finally { silent.Stop(); }
         }
 
         [Fact]

@@ -1,8 +1,9 @@
 /*
  * Uploads a byte array to a device over a ComPort using YModem: a header packet with the name and
  * size, numbered data blocks, an EOT byte and an end packet. After each packet the calling thread
- * polls a volatile status that the port's receive callback sets to ACK or NAK. The constructor
- * attaches that callback and Dispose detaches it.
+ * polls a volatile status that the port's receive callback sets to ACK or NAK, for at most
+ * AnswerTimeout; with no answer the upload fails. The constructor attaches that callback and
+ * Dispose detaches it.
  */
 using System;
 using System.IO;
@@ -19,6 +20,7 @@ namespace IXNODEX.Com.YModem
         /// </summary>
         private volatile YModemStatus _packageAcknowledged;
         private bool _disposed = false;
+        private static readonly TimeSpan AnswerTimeout = TimeSpan.FromSeconds(10);
 
         public YModemFileUploader(ComPort comPort)
         {
@@ -127,7 +129,8 @@ namespace IXNODEX.Com.YModem
 
         private YModemStatus WaitForAnswer()
         {
-            while (_packageAcknowledged == YModemStatus.WAIT)
+            var waited = System.Diagnostics.Stopwatch.StartNew();
+            while (_packageAcknowledged == YModemStatus.WAIT && waited.Elapsed < AnswerTimeout)
                 Thread.Sleep(10);
             return _packageAcknowledged;
         }
