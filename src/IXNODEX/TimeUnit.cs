@@ -58,8 +58,8 @@ namespace IXNODEX
                 s = s.ReplaceCI("hour", "h");
 
                 s = s.ReplaceCI("Minuten", "min");
-                s = s.ReplaceCI("Minute", "min");
                 s = s.ReplaceCI("minutes", "min");
+                s = s.ReplaceCI("Minute", "min");
                 s = s.ReplaceCI("minute", "min");
 
                 s = s.ReplaceCI("Sekunden", "s");

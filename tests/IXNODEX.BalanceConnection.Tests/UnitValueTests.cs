@@ -30,5 +30,12 @@ namespace IXNODEX.BalanceConnection.Tests
             Assert.Equal(4500, ForceValue.FromString("4.5 kN").Newton, 6);
             Assert.Equal(4500, ForceValue.FromkN(4.5).Newton, 6);
         }
+
+        [Fact]
+        public void TimeUnit_ReadsTheUnitWords()
+        {
+            Assert.Equal(60000, TimeUnit.FromString("minutes").Factor);
+            Assert.Equal(60000, TimeUnit.FromString("Minuten").Factor);
+        }
     }
 }
