@@ -81,6 +81,26 @@ namespace IXNODEX.BalanceConnection.Tests
         }
 
         [Fact]
+        public void SheetProtection_TheConfiguredPasswordUnlocksTheSavedSheet()
+        {
+            using (var book = new XLWorkbook())
+            {
+                book.AddWorksheet("Sheet1").Protect("lab");
+                book.SaveAs(Path.Combine(_dir, "protected.xlsx"));
+            }
+            var sheet = Write("protected.xlsx", c =>
+            {
+                c.OutputMode = ExcelOutputModes.FillCellRanges;
+                c.SheetProtection = true;
+                c.SheetProtectionPassword = "lab";
+                c.CellSpecs.Add(new ExcelCellSpec { TargetCellRange = "A1:A9", OutputPatternString = "<<<weight.value>>>" });
+            }, NetworkOutputTests.Weight("4.2"));
+            Assert.Equal(new[] { true }, _results);
+            Assert.Equal("4.2", Cell(sheet, "A1"));
+            Assert.True(sheet.IsProtected);
+        }
+
+        [Fact]
         public void RollingPath_TakesACopyOfTheTemplate_AndWritesTheNamedSheet()
         {
             var template = Path.Combine(_dir, "template.xlsx");

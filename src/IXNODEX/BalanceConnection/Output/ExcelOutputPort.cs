@@ -1062,7 +1062,7 @@ namespace IXNODEX.BalanceConnection.Output
             }
         }
 
-        // Use a secure password generator to lock the sheet at runtime
+        // The configured password locks the sheet; without one, a secure password generated at runtime
         private static string _runtimePassword;
 
         private void EnsureUnlocked(Worksheet sheet)
@@ -1072,7 +1072,7 @@ namespace IXNODEX.BalanceConnection.Output
 
             try
             {
-                var pw = GetRuntimePassword();
+                var pw = string.IsNullOrEmpty(Configuration.SheetProtectionPassword) ? GetRuntimePassword() : Configuration.SheetProtectionPassword;
                 sheet.Unprotect(pw);
             }
             catch (Exception ex)
@@ -1088,7 +1088,7 @@ namespace IXNODEX.BalanceConnection.Output
 
             try
             {
-                var pw = GetRuntimePassword();
+                var pw = string.IsNullOrEmpty(Configuration.SheetProtectionPassword) ? GetRuntimePassword() : Configuration.SheetProtectionPassword;
                 sheet.Protect(pw);
                 sheet.EnableSelection = XlEnableSelection.xlNoSelection;
             }
