@@ -37,10 +37,10 @@ namespace IXNODEX.BalanceConnection
             if (_disposed)
                 return;
 
-            // The flag is set only after the action returns, so an action that throws can run
+            // The flag is set before the action runs, so an action that throws does not run
             // again on a later Dispose or from the finalizer.
-            _action();
             _disposed = true;
+            _action();
         }
     }
 }
