@@ -260,7 +260,7 @@ namespace IXNODEX
 		{
 			get
 			{
-				return false;
+				return true;
 			}
 		}
 
