@@ -205,9 +205,12 @@ namespace IXNODEX.BalanceConnection.Tests
         [Fact]
         public void OSD_Histogram_CountsEachValueInItsBin()
         {
-            var chart = ShowTwo<OSDChartControl>(OSDTypes.Histogram, c => c.HistogramBinSize = 1);
+            var chart = ShowTwo<OSDChartControl>(OSDTypes.Histogram, c => { c.HistogramBinSize = 1; c.ChartUnit = "g"; });
             WaitFor(() => chart.HistogramBins.Values.Sum() == 2);
             Assert.Equal(new Dictionary<double, int> { { 12, 1 }, { 13, 1 } }, chart.HistogramBins);
+            var saved = (OSDOutputPortConfiguration)OutputConfiguration.FromXml(chart.OutputPort.GetConfiguration().ToXml());
+            Assert.Equal(1, saved.HistogramBinSize);
+            Assert.Equal("g", saved.ChartUnit);
         }
     }
 }

@@ -96,6 +96,8 @@ namespace IXNODEX.BalanceConnection.Output
             cfg.TableColumns = Configuration.TableColumns;
             cfg.ChartSeries = Configuration.ChartSeries;
             cfg.ChartFilterSettings = Configuration.ChartFilterSettings;
+            cfg.HistogramBinSize = Configuration.HistogramBinSize;
+            cfg.ChartUnit = Configuration.ChartUnit;
 
         }
 
