@@ -1,6 +1,7 @@
 /*
  * Polls a serial instrument with a fixed series of query commands and keeps the latest answers as
- * typed properties. The constructor subscribes to DataReceived, opens the port and starts a
+ * typed properties. The constructor subscribes to DataReceived, opens the port (and throws if it
+ * cannot) and starts a
  * background thread that runs ReadAllValues, then sleeps two seconds, until the object is
  * disposed. Each query clears _answerLine, sends one line and waits up to 300 ms. During that wait
  * the receive handler stores the first non-blank line it decodes in _answerLine. That single field
@@ -35,7 +36,9 @@ namespace IXNODEX.Com.Environment
             // Subscribing before Open lets the handler see any line that arrives once the port is
             // open.
             _comPort.DataReceived += _comPort_DataReceived;
-            _comPort.Open(false);
+            var state = _comPort.Open(false);
+            if (!state.IsOK)
+                throw new IXNODEXException(state.Message);
 
             // Sent and answered before the polling thread starts, so the reply to the control
             // command is not taken as the answer to a query. The state read back from the

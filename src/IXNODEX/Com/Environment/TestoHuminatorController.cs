@@ -29,7 +29,9 @@ namespace IXNODEX.Com.Environment
             {
                 _comPort = comPort;
                 _comPort.DataReceived += _comPort_DataReceived;
-                _comPort.Open(false);
+                var state = _comPort.Open(false);
+                if (!state.IsOK)
+                    throw new IXNODEXException(state.Message);
 
                 StartContinuousTransmission();
             }
