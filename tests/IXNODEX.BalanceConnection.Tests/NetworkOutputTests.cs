@@ -151,6 +151,11 @@ namespace IXNODEX.BalanceConnection.Tests
                     Assert.Equal("application/x-www-form-urlencoded", received[1].ContentType);
                     Assert.Equal("lab", received[1].User);
                 }
+
+                using (var url = new Http { UrlPattern = new OutputPattern($"http://127.0.0.1:{port}/url-only"), UserName = "lab", Password = "secret" })
+                    Assert.True(url.Run(Weight("1.5")).IsSuccess);
+                lock (received)
+                    Assert.Equal("/url-only", received[2].Url);
             }
             finally { listener.Close(); }
         }

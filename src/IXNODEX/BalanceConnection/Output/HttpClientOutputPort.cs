@@ -223,14 +223,15 @@ namespace IXNODEX.BalanceConnection.Output
 
         /// <summary>
         /// GET example: url "/api/w" and data "id=5&amp;kg=12" give "/api/w?id=5&amp;kg=12". The
-        /// data is appended as it is, so the pattern output must already be URL-encoded.
+        /// data is appended as it is, so the pattern output must already be URL-encoded. Without a
+        /// data pattern, GET sends the url alone and POST an empty body.
         /// </summary>
         private HttpWebRequest BuildHttpRequest(PipelinePackage package)
         {
             var url = UrlPattern.ApplyTo(package.Data);
-            var data = DataPattern.ApplyTo(package.Data);
+            var data = DataPattern?.ApplyTo(package.Data) ?? "";
 
-            if (HttpMethod == HttpClientMethods.Get)
+            if (HttpMethod == HttpClientMethods.Get && DataPattern != null)
             {
                 url = url + "?" + data;
             }
