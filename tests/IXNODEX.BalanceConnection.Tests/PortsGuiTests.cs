@@ -81,6 +81,27 @@ namespace IXNODEX.BalanceConnection.Tests
         }
 
         [Fact]
+        public void InputProperties_BLEAdvancedOptionsToggled_ThenCancel_LeavesThePortConfigurationAsItWas()
+        {
+            var coordinator = new Coordinator(new UserInstanceConfiguration());
+            using (var port = new BLEPort())
+            {
+                port.Init(new BLEPortConfiguration { BLEName = "Balance", BLEID = "123456789" });
+                var input = coordinator.AddInput(port);
+                var properties = new FormInputProperties(coordinator, input);
+                using (var host = new FormUserControlHost(null, properties))
+                {
+                    host.Show();
+                    var advanced = Find<Label>(properties, "advanceSettingsLabel");
+                    typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(advanced, new object[] { EventArgs.Empty });
+                    Find<Button>(properties, "btCancel").PerformClick();
+                }
+                Assert.False(port.Configuration.AdvancedSettings);
+                coordinator.RemoveInput(input);
+            }
+        }
+
+        [Fact]
         public void InputStatistics_ShowTheCountsAfterPackages()
         {
             var coordinator = new Coordinator(new UserInstanceConfiguration());

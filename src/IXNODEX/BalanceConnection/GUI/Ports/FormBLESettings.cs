@@ -4,7 +4,8 @@
  * PortConfiguration on accept. The constructor checks Bluetooth status synchronously and, when it
  * is on, creates the watcher, whose DeviceFoundHandler callback fills availableBLEDevices and the
  * filtered list box. _localPortConfiguration is the working configuration that every handler reads
- * and writes. Opening advanced settings loads services, and choosing a service loads
+ * and writes; it is a copy, so only OnAccept changes the bound PortConfiguration and Cancel leaves
+ * it as it was. Opening advanced settings loads services, and choosing a service loads
  * characteristics. A 3-second timer retries Bluetooth, re-selects devices and reloads denied
  * characteristics. OnAccept runs the apply checks before copying.
  */
@@ -49,9 +50,9 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         /// </summary>
         List<BLEPortConfiguration> availableBLEDevices = new List<BLEPortConfiguration>();
         /// <summary>
-        /// Working configuration. ShowSettings first sets it to the bound PortConfiguration object
-        /// itself, so edits through it reach that object at once; a list pick replaces it with the
-        /// picked device object.
+        /// Working configuration. ShowSettings first sets it to a copy of the bound PortConfiguration,
+        /// so edits through it reach that object only through OnAccept; a list pick replaces it with
+        /// the picked device object.
         /// </summary>
         BLEPortConfiguration _localPortConfiguration;
         /// <summary>
@@ -213,7 +214,8 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
         {
             if (bleConfiguration == null) { return; }
             selectedDeviceText.Text = bleConfiguration.BLEName;
-            _localPortConfiguration = bleConfiguration;
+            _localPortConfiguration = new BLEPortConfiguration();
+            _localPortConfiguration.CopyFrom(bleConfiguration);
             applyButton.Visible = bleConfiguration.AdvancedSettings;
             if (bleConfiguration.AdvancedSettings && bleConfiguration.ServiceUUID != null)
             {
@@ -515,16 +517,16 @@ namespace IXNODEX.BalanceConnection.GUI.Ports
             {
                 foreach (BLEPortConfiguration bleDevice in availableBLEDevices)
                 {
-                    // Swaps the watcher's entry for the saved device with the PortConfiguration object
-                    // and selects it. The selection handler then sees the same name as _tempBLEName
-                    // and does not reset the advanced state.
+                    // Swaps the watcher's entry for the saved device with the working copy of the
+                    // PortConfiguration and selects it. The selection handler then sees the same name
+                    // as _tempBLEName and does not reset the advanced state.
                     if (PortConfiguration != null)
                     {
                         if (bleDevice.BLEID == PortConfiguration.BLEID)
                         {
                             availableBLEListBox.Items.Remove(bleDevice);
-                            availableBLEListBox.Items.Add(PortConfiguration);
-                            availableBLEListBox.SelectedItem = PortConfiguration;
+                            availableBLEListBox.Items.Add(_localPortConfiguration);
+                            availableBLEListBox.SelectedItem = _localPortConfiguration;
                             availableBLEListBox.Text = bleDevice.BLEName;
                         }
                     }
