@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using ClosedXML.Excel;
 using Google.Apis.Drive.v3;
 using Google.Apis.Services;
@@ -34,6 +35,34 @@ namespace IXNODEX.BalanceConnection.Tests
         }
 
         private class GoogleSheet : GoogleSheetOutputPort { public Result Run(PipelinePackage p) => ProcessPackageInternalDefaultScenario(p); }
+
+        /// <summary>A port on the spreadsheet "&lt;id&gt;.xlsx", made with the tab "Data" holding the given cells, handed its services as its sign-in would set them.</summary>
+        private GoogleSheet Port(string id, ExcelOutputModes mode, params (string Cell, string Value)[] cells)
+        {
+            using (var book = new XLWorkbook())
+            {
+                var sheet = book.AddWorksheet("Data");
+                foreach (var (cell, value) in cells)
+                    sheet.Cell(cell).SetValue(value);
+                book.SaveAs(Path.Combine(_dir, id + ".xlsx"));
+            }
+            var port = new GoogleSheet();
+            port.Configuration.TemplateFileURL = "https://docs.google.com/spreadsheets/d/" + id + "/edit";
+            port.Configuration.ServiceAccountJson = "key.json";
+            port.Configuration.OutputMode = mode;
+            port.Configuration.SheetName = "Data";
+            foreach (var (field, service) in new (string, object)[] { ("service", new SheetsService(new BaseClientService.Initializer())), ("driveService", new DriveService(new BaseClientService.Initializer())) })
+                typeof(GoogleSheetOutputPort).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(port, service);
+            port.Configuration.isConfigurationPropertiesChanged = false;
+            return port;
+        }
+
+        /// <summary>The rows of a range of the tab "Data" of the spreadsheet, each as its cells joined by commas.</summary>
+        private string[] Rows(string id, string range)
+        {
+            using (var book = new XLWorkbook(Path.Combine(_dir, id + ".xlsx")))
+                return book.Worksheet("Data").Range(range).Rows().Select(r => string.Join(",", r.Cells().Select(c => c.GetString()))).ToArray();
+        }
 
         [Fact]
         public void Tabular_WritesEachPackagesColumnsIntoTheNextFreeRowOfTheSpreadsheetOfThatId_AnUnknownIdFails()
@@ -68,6 +97,23 @@ namespace IXNODEX.BalanceConnection.Tests
 
             cfg.TemplateFileURL = "https://docs.google.com/spreadsheets/d/no-such-id/edit";
             Assert.False(port.Run(NetworkOutputTests.Weight("3.00")).IsSuccess);
+        }
+
+        [Fact]
+        public void Tabular_ReadsFailing_EndsWithAnErrorInsteadOfScanningOnForever()
+        {
+            var port = Port("gone", ExcelOutputModes.Tabular);
+            port.Configuration.TargetCellRange = "B2";
+            port.Configuration.TableColumns.Add(new ExcelTableColumn { Index = 0, OutputPatternString = "<<<weight.value>>>" });
+            Assert.True(port.Run(NetworkOutputTests.Weight("1.00")).IsSuccess);
+
+            string file = Path.Combine(_dir, "gone.xlsx");
+            File.Move(file, file + ".away"); // the spreadsheet no longer answers (404) while the port keeps its tab
+            var run = Task.Run(() => port.Run(NetworkOutputTests.Weight("2.00")));
+            bool ended = run.Wait(TimeSpan.FromSeconds(20));
+            File.Move(file + ".away", file); // lets a scan still running find a free row and end
+            Assert.True(ended);
+            Assert.False(run.Result.IsSuccess);
         }
     }
 }

@@ -892,6 +892,8 @@ namespace IXNODEX.BalanceConnection.Output
             {
                 isFirstRow = false;
                 _logger.Error("TabularGetStartRowCol: " + ex.ToString());
+                // Without a known free row nothing is written; the caller reports the error.
+                throw;
             }
         }
 
@@ -944,17 +946,16 @@ namespace IXNODEX.BalanceConnection.Output
                         delayMs = (int)(delayMs * 1.8); // back off longer each time
                     }
                     // Only a 429 is retried. Any other API error or the 10 s timeout leaves this
-                    // loop and ends up in the outer catch, which returns false.
+                    // loop and ends up in the outer catch, which passes it on.
                     attempt++;
                 }
 
                 if (response == null)
                 {
                     _logger.Error($"IsRowEmptyAsync aborted after {maxRetries} retries at row {row}");
-                    // A false result here makes the caller's while loop advance another chunk and
-                    // query again. Repeated failures therefore walk the start row forward by 5000
-                    // each time.
-                    return false;
+                    // A failed read is an error, not a filled chunk: it ends the caller's scan
+                    // instead of moving the start row on by another 5000.
+                    throw new Exception($"IsRowEmptyAsync aborted after {maxRetries} retries at row {row}");
                 }
 
                 // The Sheets API omits trailing empty rows and returns no values for a fully empty
@@ -999,7 +1000,7 @@ namespace IXNODEX.BalanceConnection.Output
             catch (Exception ex)
             {
                 _logger.Error($"IsRowEmptyAsync failed at row {row}: {ex}");
-                return false;
+                throw;
             }
         }
         public bool IsCellEmpty(string spreadsheetId, string sheetName, int row, int col)
