@@ -539,6 +539,10 @@ namespace IXNODEX.BalanceConnection.Output
             GC.WaitForPendingFinalizers();
             service?.Dispose();
             driveService?.Dispose();
+            // Cleared so that the next package signs in again instead of using the disposed services
+            service = null;
+            driveService = null;
+            _currentSheet = null;
         }
         public void CreateCloneTargetGoogleSheet(string baseFilename)
         {
