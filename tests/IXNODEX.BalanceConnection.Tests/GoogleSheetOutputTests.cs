@@ -64,6 +64,8 @@ namespace IXNODEX.BalanceConnection.Tests
                 return book.Worksheet("Data").Range(range).Rows().Select(r => string.Join(",", r.Cells().Select(c => c.GetString()))).ToArray();
         }
 
+        private static PipelinePackage Raw(string text) => new PipelinePackage(null, RawData.FromBytes(System.Text.Encoding.ASCII.GetBytes(text)));
+
         [Fact]
         public void Tabular_WritesEachPackagesColumnsIntoTheNextFreeRowOfTheSpreadsheetOfThatId_AnUnknownIdFails()
         {
@@ -114,6 +116,20 @@ namespace IXNODEX.BalanceConnection.Tests
             File.Move(file + ".away", file); // lets a scan still running find a free row and end
             Assert.True(ended);
             Assert.False(run.Result.IsSuccess);
+        }
+
+        [Fact]
+        public void WithoutSheetName_TabularAndSplitTextWriteIntoTheFirstTab()
+        {
+            var port = Port("first-tab", ExcelOutputModes.Tabular);
+            port.Configuration.SheetName = null;
+            port.Configuration.TargetCellRange = "B2";
+            port.Configuration.TableColumns.Add(new ExcelTableColumn { Index = 0, OutputPatternString = "<<<weight.value>>>" });
+            Assert.True(port.Run(NetworkOutputTests.Weight("72.50")).IsSuccess);
+            port.Configuration.OutputMode = ExcelOutputModes.SplitTextIntoCells;
+            Assert.True(port.Run(Raw("1 2\r\n")).IsSuccess);
+
+            Assert.Equal(new[] { "72.50,", "1,2" }, Rows("first-tab", "B2:C3"));
         }
     }
 }

@@ -823,7 +823,7 @@ namespace IXNODEX.BalanceConnection.Output
                 }
                 if (updates.Count > 0)
                 {
-                    UpdateCellsInBatch(CurrentTargetSheetID, Configuration.SheetName, updates).GetAwaiter().GetResult();
+                    UpdateCellsInBatch(CurrentTargetSheetID, workSheet.Properties.Title, updates).GetAwaiter().GetResult();
                 }
 
                 // This moves the cursor to the next row after the write. The next call rescans
@@ -1067,7 +1067,7 @@ namespace IXNODEX.BalanceConnection.Output
                 }
 
                 string startCell = $"{ColumnIndexToLetter(_tabularStartCol)}{_tabularNextFreeRow}";
-                var writeRange = (Configuration.SheetName + "!" + startCell); // e.g., "Sheet1!B39"
+                var writeRange = (workSheet.Properties.Title + "!" + startCell); // e.g., "Sheet1!B39"
 
                 var batch = new Google.Apis.Sheets.v4.Data.ValueRange
                 {
@@ -1158,7 +1158,7 @@ namespace IXNODEX.BalanceConnection.Output
                     // change allGood only after this method may already have returned, so the
                     // returned Result reflects the local checks only.
                     Task.Run(() =>
-                        allGood = UpdateCellsInBatch(CurrentTargetSheetID, Configuration.SheetName, updates).GetAwaiter().GetResult()
+                        allGood = UpdateCellsInBatch(CurrentTargetSheetID, workSheet.Properties.Title, updates).GetAwaiter().GetResult()
                     );
                 }
 
