@@ -131,5 +131,16 @@ namespace IXNODEX.BalanceConnection.Tests
 
             Assert.Equal(new[] { "72.50,", "1,2" }, Rows("first-tab", "B2:C3"));
         }
+
+        [Fact]
+        public void SplitText_SeveralLinesFromB2_TheNextPackageGoesBelowAllOfThem()
+        {
+            var port = Port("split", ExcelOutputModes.SplitTextIntoCells);
+            port.Configuration.TargetCellRange = "B2";
+            foreach (var text in new[] { "1 2\r\n3 4\r\n", "5 6\r\n7 8\r\n", "9 10\r\n" })
+                Assert.True(port.Run(Raw(text)).IsSuccess);
+
+            Assert.Equal(new[] { "1,2", "3,4", "5,6", "7,8", "9,10" }, Rows("split", "B2:C6"));
+        }
     }
 }

@@ -1079,9 +1079,8 @@ namespace IXNODEX.BalanceConnection.Output
                 update.ValueInputOption = SpreadsheetsResource.ValuesResource.UpdateRequest.ValueInputOptionEnum.RAW;
                 update.Execute();
 
-                // Only one row is added to the cursor, even when several lines were written. The
-                // next call's scan is what finds the real next free row.
-                _tabularNextFreeRow++;
+                // The cursor moves past every line written, since the next call may not rescan.
+                _tabularNextFreeRow += rows.Count;
 
                 return Result.Success();
             }
