@@ -142,5 +142,17 @@ namespace IXNODEX.BalanceConnection.Tests
 
             Assert.Equal(new[] { "1,2", "3,4", "5,6", "7,8", "9,10" }, Rows("split", "B2:C6"));
         }
+
+        [Fact]
+        public void FillCellRanges_TheValueIsInItsCellWhenTheRunReturns_TheNextPackageTakesTheNextCell()
+        {
+            var port = Port("fill", ExcelOutputModes.FillCellRanges);
+            port.Configuration.CellSpecs.Add(new ExcelCellSpec { TargetCellRange = "B2:B4", OutputPatternString = "<<<weight.value>>>" });
+
+            Assert.True(port.Run(NetworkOutputTests.Weight("1.00")).IsSuccess);
+            Assert.Equal(new[] { "1.00", "", "" }, Rows("fill", "B2:B4"));
+            Assert.True(port.Run(NetworkOutputTests.Weight("2.00")).IsSuccess);
+            Assert.Equal(new[] { "1.00", "2.00", "" }, Rows("fill", "B2:B4"));
+        }
     }
 }

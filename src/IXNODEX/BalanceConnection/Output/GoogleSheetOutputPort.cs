@@ -1153,12 +1153,9 @@ namespace IXNODEX.BalanceConnection.Output
                 }
                 if (updates.Count > 0)
                 {
-                    // The batch write runs on a background task and is not awaited. Its result can
-                    // change allGood only after this method may already have returned, so the
-                    // returned Result reflects the local checks only.
-                    Task.Run(() =>
-                        allGood = UpdateCellsInBatch(CurrentTargetSheetID, workSheet.Properties.Title, updates).GetAwaiter().GetResult()
-                    );
+                    // The batch write is awaited, so it has landed before the next package reads
+                    // the ranges, and a failed write makes the returned Result an error.
+                    allGood &= UpdateCellsInBatch(CurrentTargetSheetID, workSheet.Properties.Title, updates).GetAwaiter().GetResult();
                 }
 
               
