@@ -154,5 +154,18 @@ namespace IXNODEX.BalanceConnection.Tests
             Assert.True(port.Run(NetworkOutputTests.Weight("2.00")).IsSuccess);
             Assert.Equal(new[] { "1.00", "2.00", "" }, Rows("fill", "B2:B4"));
         }
+
+        [Fact]
+        public void FillCellRanges_DryWeightPackageSkipsTheTimeSpec_TheValueSpecStillFillsItsOwnRange()
+        {
+            var port = Port("dry", ExcelOutputModes.FillCellRanges, ("B2", "t1"), ("B3", "t2"), ("B4", "t3"));
+            port.Configuration.CellSpecs.Add(new ExcelCellSpec { TargetCellRange = "B2:B9", OutputPatternString = "<<<time>>>" });
+            port.Configuration.CellSpecs.Add(new ExcelCellSpec { TargetCellRange = "C2:C9", OutputPatternString = "<<<weight.value>>>" });
+            var dry = NetworkOutputTests.Weight("5.00");
+            dry.Data.AllRawData = RawData.FromBytes(System.Text.Encoding.ASCII.GetBytes("Dry W(g) 5.00"));
+
+            Assert.True(port.Run(dry).IsSuccess);
+            Assert.Equal(new[] { "t1,5.00", "t2,", "t3,", "," }, Rows("dry", "B2:C5"));
+        }
     }
 }

@@ -1134,14 +1134,15 @@ namespace IXNODEX.BalanceConnection.Output
                 foreach (ExcelCellSpec cs in Configuration.CellSpecs)
                 {
                     // Packages whose raw data starts with "Dry W(g) " skip specs that use the time
-                    // or value placeholders. Note that i is not incremented on skip, so later
-                    // specs are paired with earlier entries of valueRanges.
+                    // or value placeholders. i still moves on, so later specs keep their own entry
+                    // of valueRanges and their own cursor slot.
                     var rawDataList = package.Data?.AllRawData?.ToString();
                     if (rawDataList?.StartsWith("Dry W(g) ") == true &&
                         (cs.OutputPattern.PatternString.Contains("<<<time>>>") ||
                          cs.OutputPattern.PatternString.Contains("<<<value>>>")))
                     {
                         // Skip time and value patterns for data starting with "Dry W(g) "
+                        i++;
                         continue;
                     }
 
@@ -1204,11 +1205,11 @@ namespace IXNODEX.BalanceConnection.Output
                     endRow = startRow;
                     endCol = startCol;
                 }
-                // A cursor slot is added per call until the list has one entry per CellSpec. The
-                // index argument then addresses that spec's slot.
-                if (_lastOverwrittenRowsForEachColumns.IsNullOrEmpty() || _lastOverwrittenRowsForEachColumns.Count != Configuration.CellSpecs.Count)
+                // Cursor slots are added until the list reaches the index argument, which then
+                // addresses that spec's slot. A spec skipped so far gets its slot at its own start row.
+                while (_lastOverwrittenRowsForEachColumns.Count <= index)
                 {
-                    _lastOverwrittenRowsForEachColumns.Add(startRow);
+                    _lastOverwrittenRowsForEachColumns.Add(Helper.GetRowAndColumnIndex(Configuration.CellSpecs[_lastOverwrittenRowsForEachColumns.Count].TargetCellRange.Split(':')[0]).Row);
                 }
                 if (valueRange.Values == null)
                 {
