@@ -167,5 +167,16 @@ namespace IXNODEX.BalanceConnection.Tests
             Assert.True(port.Run(dry).IsSuccess);
             Assert.Equal(new[] { "t1,5.00", "t2,", "t3,", "," }, Rows("dry", "B2:C5"));
         }
+
+        [Fact]
+        public void FillCellRanges_OverwriteCyclesThroughEveryRowOfTheRange()
+        {
+            var port = Port("cycle", ExcelOutputModes.FillCellRanges);
+            port.Configuration.CellSpecs.Add(new ExcelCellSpec { TargetCellRange = "B2:B4", OutputPatternString = "<<<weight.value>>>", AllowOverwrite = true });
+
+            foreach (var kg in new[] { "1.00", "2.00", "3.00", "4.00", "5.00" })
+                Assert.True(port.Run(NetworkOutputTests.Weight(kg)).IsSuccess);
+            Assert.Equal(new[] { "4.00", "5.00", "3.00" }, Rows("cycle", "B2:B4"));
+        }
     }
 }

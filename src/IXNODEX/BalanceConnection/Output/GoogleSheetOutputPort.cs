@@ -1220,8 +1220,9 @@ namespace IXNODEX.BalanceConnection.Output
                 // If there are values in the column, find the first empty row
                 if ((valueRange.Values?.Count ?? 0) > 0)
                 {
-                    // In overwrite mode with a range, the cursor wraps back to the start row once
-                    // it has passed the end row, so writing cycles through the range.
+                    // In overwrite mode with a range, a cursor past the end row starts over at the
+                    // start row, and the step below goes back to the start row once the end row was
+                    // written, so writing cycles through the range.
                     if (!allowOverwrite || (allowOverwrite && cellRanges.Length > 1 && _lastOverwrittenRowsForEachColumns[index] > endRow))
                     {
                         _lastOverwrittenRowsForEachColumns[index] = startRow;
@@ -1242,8 +1243,9 @@ namespace IXNODEX.BalanceConnection.Output
                     }
                     else
                     {
-                        // Overwrite mode: move on to the row after the last overwritten one
-                        _lastOverwrittenRowsForEachColumns[index] = _lastOverwrittenRowsForEachColumns[index]+1;
+                        // Overwrite mode: move on to the row after the last overwritten one, or in a
+                        // range back to the start row after the end row
+                        _lastOverwrittenRowsForEachColumns[index] = cellRanges.Length > 1 && _lastOverwrittenRowsForEachColumns[index] >= endRow ? startRow : _lastOverwrittenRowsForEachColumns[index]+1;
                         freeRowIndex = _lastOverwrittenRowsForEachColumns[index];
                     }
                 }
