@@ -821,9 +821,9 @@ namespace IXNODEX.BalanceConnection.Output
                         updates[cellRangeGoogle] = cellStringGoogle;
                     }
                 }
-                if (updates.Count > 0)
+                if (updates.Count > 0 && !UpdateCellsInBatch(CurrentTargetSheetID, workSheet.Properties.Title, updates).GetAwaiter().GetResult())
                 {
-                    UpdateCellsInBatch(CurrentTargetSheetID, workSheet.Properties.Title, updates).GetAwaiter().GetResult();
+                    return Result.Error("Issue in GSheetoutput mode Operation");
                 }
 
                 // This moves the cursor to the next row after the write. The next call rescans
