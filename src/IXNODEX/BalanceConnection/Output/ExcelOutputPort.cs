@@ -1065,6 +1065,8 @@ namespace IXNODEX.BalanceConnection.Output
         // The configured password locks the sheet; without one, a secure password generated at runtime
         private static string _runtimePassword;
 
+        private string SheetPassword => string.IsNullOrEmpty(Configuration.SheetProtectionPassword) ? GetRuntimePassword() : Configuration.SheetProtectionPassword;
+
         private void EnsureUnlocked(Worksheet sheet)
         {
             if (!Configuration.SheetProtection)
@@ -1072,7 +1074,7 @@ namespace IXNODEX.BalanceConnection.Output
 
             try
             {
-                var pw = string.IsNullOrEmpty(Configuration.SheetProtectionPassword) ? GetRuntimePassword() : Configuration.SheetProtectionPassword;
+                var pw = SheetPassword;
                 sheet.Unprotect(pw);
             }
             catch (Exception ex)
@@ -1088,7 +1090,7 @@ namespace IXNODEX.BalanceConnection.Output
 
             try
             {
-                var pw = string.IsNullOrEmpty(Configuration.SheetProtectionPassword) ? GetRuntimePassword() : Configuration.SheetProtectionPassword;
+                var pw = SheetPassword;
                 sheet.Protect(pw);
                 sheet.EnableSelection = XlEnableSelection.xlNoSelection;
             }
